@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker for inspector fields; holds no data of its own.
+/// </summary>
+public class AdvertiserOptInAttribute : PropertyAttribute {}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+namespace Analytics{
+	public class MonoSingleton<T> : MonoBehaviour where T:MonoBehaviour{
+
+		private static T s_Instance;
+		private static bool s_IsDestroyed;
+
+		public static T Instance{
+			get{
+				// Once any instance is destroyed, Instance returns null for good, because nothing
+				// clears this flag.
+				if(s_IsDestroyed)
+					return null;
+
+				if(s_Instance == null){
+					// An existing scene object is reused before a persistent one is created.
+					s_Instance = FindObjectOfType(typeof(T)) as T;
+					if(s_Instance == null){
+						GameObject go = new GameObject(typeof(T).Name);
+						DontDestroyOnLoad(go);
+						s_Instance = go.AddComponent(typeof(T)) as T;
+					}
+				}
+				return s_Instance;
+			}
+		}
+	
+		protected virtual void OnDestroy(){
+			if(s_Instance)
+				Destroy(s_Instance);
+			s_Instance = null;
+			s_IsDestroyed = true;
+		}
+
+	}
+}

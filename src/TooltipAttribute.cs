@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class TooltipAttribute : PropertyAttribute {
+	public readonly string text;
+
+	public TooltipAttribute(string text) {
+		this.text = text;
+	}
+}
