@@ -420,7 +420,7 @@ public class GameLogic : MonoBehaviour
 			}
 		}
 		Transform cameraEffects = Camera.main.transform.Find("Camera_Effects");
-		if (GameSettings.Instance.SandstormQuality == QualitySandstorm.QS_Simple)
+		if (GameSettings.Instance.SandstormQuality == QualitySandStorm.QSS_Full)
 		{
 			if ((bool)cameraEffects)
 			{
@@ -1098,7 +1098,7 @@ public class GameLogic : MonoBehaviour
 			}
 			break;
 		}
-		if (!G2WDR.ignoreEscape)
+		if (!EscapeKeyGate.ignoreEscape)
 		{
 			if (gameState == GameState.Paused && Input.GetKeyUp(KeyCode.Escape))
 			{
@@ -1166,8 +1166,8 @@ public class GameLogic : MonoBehaviour
 			{
 				playerVehicle.transform.position = new Vector3(posX, playerVehicle.transform.position.y, posZ);
 			}
-			playerSpeed.text = PlayerProfile.Instance.GetSpeed(playerVehicle.GetComponent<Rigidbody>().velocity.magnitude);
-			playerSpeed2.text = PlayerProfile.Instance.GetSpeed(playerVehicle.GetComponent<Rigidbody>().velocity.magnitude, og: false);
+			playerSpeed.text = PlayerProfile.Instance.GetSpeed(playerVehicle.GetComponent<Rigidbody>().velocity.magnitude, true);
+			playerSpeed2.text = PlayerProfile.Instance.GetSpeed(playerVehicle.GetComponent<Rigidbody>().velocity.magnitude, false);
 		}
 	}
 
@@ -1203,7 +1203,7 @@ public class GameLogic : MonoBehaviour
 		}
 		if (!PlayerPrefs.HasKey("RALVENIX_REVIEW_ASKED_AT") && _3StarWinCount == 3)
 		{
-			G2WDR.ignoreEscape = true;
+			EscapeKeyGate.ignoreEscape = true;
 			RALVENIXAnalyticsHelper.LogEvent("Rate popup - Shown");
 			PlayerPrefs.SetString("RALVENIX_REVIEW_ASKED_AT", DateTime.Now.Ticks.ToString());
 			Debug.Log("3 stars gained 3 times- ASK FOR REVIEW");
@@ -1215,7 +1215,7 @@ public class GameLogic : MonoBehaviour
 			if (now.Subtract(dateTime).Days >= 1)
 			{
 				ReviewAskedCount++;
-				G2WDR.ignoreEscape = true;
+				EscapeKeyGate.ignoreEscape = true;
 				RALVENIXAnalyticsHelper.LogEvent("Rate popup - Shown");
 				PlayerPrefs.SetString("RALVENIX_REVIEW_ASKED_AT", DateTime.Now.Ticks.ToString());
 				Debug.Log(string.Format("Last asked on {0}, now its {1}. Have asked {2} times. - ASK FOR REVIEW", dateTime, now, ReviewAskedCount));
@@ -1229,14 +1229,14 @@ public class GameLogic : MonoBehaviour
 
 	public void RateNow()
 	{
-		G2WDR.ignoreEscape = false;
+		EscapeKeyGate.ignoreEscape = false;
 		RALVENIXAnalyticsHelper.LogEvent("Rate popup - Rate Now");
 		Application.OpenURL("https://play.google.com/store/apps/details?id=APP_PACKAGE_ID");
 	}
 
 	public void RateLater()
 	{
-		G2WDR.ignoreEscape = false;
+		EscapeKeyGate.ignoreEscape = false;
 		RALVENIXAnalyticsHelper.LogEvent("Rate popup - Later");
 	}
 

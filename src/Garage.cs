@@ -364,7 +364,7 @@ public class Garage : MonoBehaviour
         if (Application.internetReachability != NetworkReachability.NotReachable)
         {
             RALVENIXAnalyticsHelper.LogEvent("Get IAP All Cars + No Ads", "Source", "Garage");
-            InAppManager.Instance.PurchaseProduct(PlayerProfile.ALL_CAR_SKU, false, (r) =>
+            InAppManager.Instance.PurchaseProduct(RALVENIXAdHelper.UnlockEverythingIAP, false, (r) =>
             {
                 ComboPurchaseHandler(r);
                 RefreshIcons();

@@ -151,7 +151,7 @@ public class Options : MonoBehaviour
 
     static void RestoreProductID(string iapID)
     {
-        if (iapID == Purchaser.IAP_ALL)
+        if (iapID == RALVENIXAdHelper.UnlockEverythingIAP)
         {
             PlayerProfile.Instance.ShowAds = 0;
             RALVENIXAdHelper.DestroyAds();
@@ -162,14 +162,14 @@ public class Options : MonoBehaviour
             PlayerProfile.Instance.ComboPurchased = true;
             PlayerProfile.Instance.Save();
         }
-        else if (iapID == Purchaser.IAP_ADS)
+        else if (iapID == RALVENIXAdHelper.RemoveAdsIAP)
         {
 
             PlayerProfile.Instance.ShowAds = 0;
             RALVENIXAdHelper.DestroyAds();
             PlayerProfile.Instance.Save();
         }
-        else if (iapID.StartsWith(Purchaser.IAP_CAR))
+        else if (iapID.StartsWith(Shop.IAPCarTag))
         {
             int index = int.Parse(iapID.Trim().Last().ToString()) - 1;
             PlayerProfile.Instance.UnlockCar(index, false, false);
@@ -346,7 +346,7 @@ public class Options : MonoBehaviour
     private bool setByCode = false;
     private void OnEnable()
     {
-        SochoSdk.Instance.ShowInterstitial();
+        CytarenSdk.Instance.ShowInterstitial();
 
         EscapeKeyGate.ignoreEscape = true;
 

@@ -11,7 +11,7 @@ public class PausePanel : MonoBehaviour
 
     private void OnEnable()
     {
-        SochoSdk.Instance.ShowInterstitial();
+        CytarenSdk.Instance.ShowInterstitial();
 
         setByCode = true;
 

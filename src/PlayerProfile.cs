@@ -493,7 +493,7 @@ public class PlayerProfile
 	{
 		switch (l)
 		{
-			case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.BeginnersLeague:
+			case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.BeginnerLeague:
 				return _qrBLStars[index];
 			case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.MediumLeague:
 				return _qrMLStars[index];
@@ -506,7 +506,7 @@ public class PlayerProfile
 	public void SetStarForQR(RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague l, int index, int stars) {
 		switch (l)
 		{
-		case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.BeginnersLeague:
+		case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.BeginnerLeague:
 			_qrBLStars[index] = Mathf.Max(stars, _qrBLStars[index]);
 			break;
 		case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.MediumLeague:

@@ -59,7 +59,7 @@ public class RALVENIXQuickRaceSelection : MonoBehaviour {
   }
 
   void OnEnable(){
-    G2WDR.ignoreEscape = true;
+    EscapeKeyGate.ignoreEscape = true;
     leagueSelection.SetActive(true);
     if (raceSelection)
       raceSelection.SetActive(false);
@@ -79,7 +79,7 @@ public class RALVENIXQuickRaceSelection : MonoBehaviour {
 
   private void OnDisable()
   {
-    G2WDR.ignoreEscape = false;
+    EscapeKeyGate.ignoreEscape = false;
   }
 
   // Use this for initialization

@@ -23,6 +23,7 @@ public class Shop : MonoBehaviour {
 	public Button comboButton;
 	public Button raButton;
 
+	public const string IAPCarTag = "proca";
 	public static string[] SkusAndroid = new string[] {"pro1", "pro2", "pro3", "", "", "proca2","proca3","proca4","proca5","proca6"};
 	
 	public GameObject[] storeItems;

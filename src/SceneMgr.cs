@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SceneMgr : MonoBehaviour
+{
+	public static SceneMgr instance;
+	public GameObject prefab;
+	public GameObject particObj;
+}

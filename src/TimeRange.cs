@@ -1,0 +1,6 @@
+[System.Serializable]
+public class TimeRange
+{
+	public float min;
+	public float max;
+}

@@ -1,0 +1,47 @@
+// Stand-in for the publisher's ad service: banner and interstitial requests are recorded and
+// printed; no ad is shown. It also names the in-app products that turn ads off.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class RALVENIXAdHelper
+{
+	public const string RemoveAdsIAP = "removeads";
+	public const string UnlockEverythingIAP = "combo";
+	public static bool BannerCreated;
+	public static bool BannerVisible;
+	public static readonly List<string> Requests = new List<string>();
+
+	static void Record(string what)
+	{
+		Requests.Add(what);
+		Debug.Log("ads: " + what);
+	}
+
+	public static void CreateBanner()
+	{
+		BannerCreated = true;
+		Record("create banner");
+	}
+
+	public static void ShowBanner()
+	{
+		BannerVisible = BannerCreated;
+		Record("show banner");
+	}
+
+	public static void HideBanner()
+	{
+		BannerVisible = false;
+	}
+
+	public static void DestroyAds()
+	{
+		BannerCreated = BannerVisible = false;
+		Record("destroy ads");
+	}
+
+	public static void RequestInterstitial()
+	{
+		Record("request interstitial");
+	}
+}

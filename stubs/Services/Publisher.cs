@@ -1,0 +1,68 @@
+// Stand-in for the publisher's SDK (interstitials, rate and more-games links) and its sign-in and
+// achievements service: each request is recorded and printed; nothing is shown or opened.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class CytarenSdk
+{
+	static CytarenSdk instance;
+	public readonly List<string> Requests = new List<string>();
+
+	public static CytarenSdk Instance
+	{
+		get
+		{
+			if (instance == null)
+				instance = new CytarenSdk();
+			return instance;
+		}
+	}
+
+	void Record(string what)
+	{
+		Requests.Add(what);
+		Debug.Log("publisher: " + what);
+	}
+
+	public void ShowInterstitial()
+	{
+		Record("show interstitial");
+	}
+
+	public void OpenMoreGame()
+	{
+		Record("open more games");
+	}
+
+	public void RateApp()
+	{
+		Record("rate app");
+	}
+}
+
+public class SocialHelper
+{
+	public enum AchievementID
+	{
+		None
+	}
+
+	static SocialHelper instance;
+	public readonly List<string> Requests = new List<string>();
+
+	public static SocialHelper Instance
+	{
+		get
+		{
+			if (instance == null)
+				instance = new SocialHelper();
+			return instance;
+		}
+	}
+
+	public void ShowAchievementsUI()
+	{
+		Requests.Add("show achievements");
+		Debug.Log("social: show achievements");
+	}
+}

@@ -1,0 +1,1453 @@
+// Stand-in for the Unity engine's math types (UnityEngine): plain .NET maths, no rendering.
+using System;
+using System.Globalization;
+using System.Runtime.InteropServices;
+
+namespace UnityEngine
+{
+	public static class Mathf
+	{
+		public const float PI = MathF.PI;
+		public const float Infinity = float.PositiveInfinity;
+		public const float NegativeInfinity = float.NegativeInfinity;
+		public const float Deg2Rad = PI * 2f / 360f;
+		public const float Rad2Deg = 1f / Deg2Rad;
+		public static readonly float Epsilon = float.Epsilon;
+
+		public static float Sin(float f) => MathF.Sin(f);
+		public static float Cos(float f) => MathF.Cos(f);
+		public static float Tan(float f) => MathF.Tan(f);
+		public static float Asin(float f) => MathF.Asin(f);
+		public static float Acos(float f) => MathF.Acos(f);
+		public static float Atan(float f) => MathF.Atan(f);
+		public static float Atan2(float y, float x) => MathF.Atan2(y, x);
+		public static float Sqrt(float f) => MathF.Sqrt(f);
+		public static float Abs(float f) => MathF.Abs(f);
+		public static int Abs(int value) => Math.Abs(value);
+		public static float Min(float a, float b) => a < b ? a : b;
+		public static int Min(int a, int b) => a < b ? a : b;
+		public static float Max(float a, float b) => a > b ? a : b;
+		public static int Max(int a, int b) => a > b ? a : b;
+		public static float Min(params float[] values)
+		{
+			if (values.Length == 0) return 0f;
+			float m = values[0];
+			for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
+			return m;
+		}
+		public static int Min(params int[] values)
+		{
+			if (values.Length == 0) return 0;
+			int m = values[0];
+			for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
+			return m;
+		}
+		public static float Max(params float[] values)
+		{
+			if (values.Length == 0) return 0f;
+			float m = values[0];
+			for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
+			return m;
+		}
+		public static int Max(params int[] values)
+		{
+			if (values.Length == 0) return 0;
+			int m = values[0];
+			for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
+			return m;
+		}
+		public static float Pow(float f, float p) => MathF.Pow(f, p);
+		public static float Exp(float power) => MathF.Exp(power);
+		public static float Log(float f) => MathF.Log(f);
+		public static float Log(float f, float p) => MathF.Log(f, p);
+		public static float Log10(float f) => MathF.Log10(f);
+		public static float Ceil(float f) => MathF.Ceiling(f);
+		public static float Floor(float f) => MathF.Floor(f);
+		public static float Round(float f) => MathF.Round(f);
+		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
+		public static int FloorToInt(float f) => (int)Math.Floor(f);
+		public static int RoundToInt(float f) => (int)Math.Round(f);
+		public static float Sign(float f) => f >= 0f ? 1f : -1f;
+		public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
+		public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
+		public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
+		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+		public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
+		public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
+		public static float LerpAngle(float a, float b, float t)
+		{
+			float delta = Repeat(b - a, 360f);
+			if (delta > 180f) delta -= 360f;
+			return a + delta * Clamp01(t);
+		}
+		public static float MoveTowards(float current, float target, float maxDelta)
+		{
+			if (Abs(target - current) <= maxDelta) return target;
+			return current + Sign(target - current) * maxDelta;
+		}
+		public static float MoveTowardsAngle(float current, float target, float maxDelta)
+		{
+			float delta = DeltaAngle(current, target);
+			if (-maxDelta < delta && delta < maxDelta) return target;
+			return MoveTowards(current, current + delta, maxDelta);
+		}
+		public static float DeltaAngle(float current, float target)
+		{
+			float delta = Repeat(target - current, 360f);
+			if (delta > 180f) delta -= 360f;
+			return delta;
+		}
+		public static float SmoothStep(float from, float to, float t)
+		{
+			t = Clamp01(t);
+			t = -2f * t * t * t + 3f * t * t;
+			return to * t + from * (1f - t);
+		}
+		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime) => SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
+		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed) => SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
+		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
+		{
+			smoothTime = Max(0.0001f, smoothTime);
+			float omega = 2f / smoothTime;
+			float x = omega * deltaTime;
+			float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+			float change = current - target;
+			float originalTo = target;
+			float maxChange = maxSpeed * smoothTime;
+			change = Clamp(change, -maxChange, maxChange);
+			target = current - change;
+			float temp = (currentVelocity + omega * change) * deltaTime;
+			currentVelocity = (currentVelocity - omega * temp) * exp;
+			float output = target + (change + temp) * exp;
+			if (originalTo - current > 0f == output > originalTo)
+			{
+				output = originalTo;
+				currentVelocity = deltaTime > 0f ? (output - originalTo) / deltaTime : 0f;
+			}
+			return output;
+		}
+		public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime) => SmoothDampAngle(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
+		public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed) => SmoothDampAngle(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
+		public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
+		{
+			target = current + DeltaAngle(current, target);
+			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, deltaTime);
+		}
+		public static float Repeat(float t, float length) => Clamp(t - MathF.Floor(t / length) * length, 0f, length);
+		public static float PingPong(float t, float length)
+		{
+			t = Repeat(t, length * 2f);
+			return length - Abs(t - length);
+		}
+		public static bool Approximately(float a, float b) => Abs(b - a) < Max(0.000001f * Max(Abs(a), Abs(b)), Epsilon * 8f);
+		public static bool IsPowerOfTwo(int value) => (value & (value - 1)) == 0;
+		public static int NextPowerOfTwo(int value)
+		{
+			if (value <= 0) return 0;
+			value--;
+			value |= value >> 1; value |= value >> 2; value |= value >> 4; value |= value >> 8; value |= value >> 16;
+			return value + 1;
+		}
+		public static int ClosestPowerOfTwo(int value)
+		{
+			if (value <= 0) return 0;
+			int next = NextPowerOfTwo(value);
+			int prev = next >> 1;
+			return next - value <= value - prev ? next : prev;
+		}
+
+		static readonly int[] perm = BuildPermutation();
+		static int[] BuildPermutation()
+		{
+			var p = new int[512];
+			for (int i = 0; i < 256; i++) p[i] = i;
+			uint s = 2463534242u;
+			for (int i = 255; i > 0; i--)
+			{
+				s ^= s << 13; s ^= s >> 17; s ^= s << 5;
+				int j = (int)(s % (uint)(i + 1));
+				(p[i], p[j]) = (p[j], p[i]);
+			}
+			for (int i = 0; i < 256; i++) p[256 + i] = p[i];
+			return p;
+		}
+		static float Fade(float t) => t * t * t * (t * (t * 6f - 15f) + 10f);
+		static float Grad(int hash, float x, float y)
+		{
+			switch (hash & 7)
+			{
+				case 0: return x + y;
+				case 1: return -x + y;
+				case 2: return x - y;
+				case 3: return -x - y;
+				case 4: return x;
+				case 5: return -x;
+				case 6: return y;
+				default: return -y;
+			}
+		}
+		public static float PerlinNoise(float x, float y)
+		{
+			float fx = MathF.Floor(x), fy = MathF.Floor(y);
+			int xi = (int)((long)fx & 255), yi = (int)((long)fy & 255);
+			x -= fx; y -= fy;
+			float u = Fade(x), v = Fade(y);
+			int a = perm[xi] + yi, b = perm[xi + 1] + yi;
+			float n = LerpUnclamped(
+				LerpUnclamped(Grad(perm[a], x, y), Grad(perm[b], x - 1f, y), u),
+				LerpUnclamped(Grad(perm[a + 1], x, y - 1f), Grad(perm[b + 1], x - 1f, y - 1f), u), v);
+			return Clamp01(0.5f + 0.5f * n);
+		}
+
+		internal static string Fmt(float f, string format, IFormatProvider provider) => f.ToString(string.IsNullOrEmpty(format) ? "F1" : format, provider ?? CultureInfo.InvariantCulture.NumberFormat);
+	}
+
+	public struct Vector2 : IEquatable<Vector2>, IFormattable
+	{
+		public const float kEpsilon = 0.00001f;
+		public const float kEpsilonNormalSqrt = 1e-15f;
+		public float x;
+		public float y;
+
+		public Vector2(float x, float y) { this.x = x; this.y = y; }
+
+		public float this[int index]
+		{
+			get => index switch { 0 => x, 1 => y, _ => throw new IndexOutOfRangeException("Invalid Vector2 index!") };
+			set
+			{
+				switch (index)
+				{
+					case 0: x = value; break;
+					case 1: y = value; break;
+					default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
+				}
+			}
+		}
+
+		public static Vector2 zero => new Vector2(0f, 0f);
+		public static Vector2 one => new Vector2(1f, 1f);
+		public static Vector2 up => new Vector2(0f, 1f);
+		public static Vector2 down => new Vector2(0f, -1f);
+		public static Vector2 left => new Vector2(-1f, 0f);
+		public static Vector2 right => new Vector2(1f, 0f);
+		public static Vector2 positiveInfinity => new Vector2(float.PositiveInfinity, float.PositiveInfinity);
+		public static Vector2 negativeInfinity => new Vector2(float.NegativeInfinity, float.NegativeInfinity);
+
+		public void Set(float newX, float newY) { x = newX; y = newY; }
+		public float magnitude => MathF.Sqrt(x * x + y * y);
+		public float sqrMagnitude => x * x + y * y;
+		public Vector2 normalized
+		{
+			get
+			{
+				float m = magnitude;
+				return m > kEpsilon ? this / m : zero;
+			}
+		}
+		public void Normalize() { this = normalized; }
+		public void Scale(Vector2 scale) { x *= scale.x; y *= scale.y; }
+
+		public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
+		public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
+		public static float SqrMagnitude(Vector2 a) => a.x * a.x + a.y * a.y;
+		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
+		public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
+		public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
+		{
+			Vector2 d = target - current;
+			float sq = d.sqrMagnitude;
+			if (sq == 0f || (maxDistanceDelta >= 0f && sq <= maxDistanceDelta * maxDistanceDelta)) return target;
+			return current + d / MathF.Sqrt(sq) * maxDistanceDelta;
+		}
+		public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
+		public static Vector2 Reflect(Vector2 inDirection, Vector2 inNormal) => -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
+		public static Vector2 Perpendicular(Vector2 inDirection) => new Vector2(-inDirection.y, inDirection.x);
+		public static float Angle(Vector2 from, Vector2 to)
+		{
+			float denom = MathF.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
+			if (denom < kEpsilonNormalSqrt) return 0f;
+			return MathF.Acos(Mathf.Clamp(Dot(from, to) / denom, -1f, 1f)) * Mathf.Rad2Deg;
+		}
+		public static float SignedAngle(Vector2 from, Vector2 to) => Angle(from, to) * Mathf.Sign(from.x * to.y - from.y * to.x);
+		public static Vector2 ClampMagnitude(Vector2 vector, float maxLength)
+		{
+			float sq = vector.sqrMagnitude;
+			if (sq > maxLength * maxLength) return vector / MathF.Sqrt(sq) * maxLength;
+			return vector;
+		}
+		public static Vector2 Min(Vector2 a, Vector2 b) => new Vector2(MathF.Min(a.x, b.x), MathF.Min(a.y, b.y));
+		public static Vector2 Max(Vector2 a, Vector2 b) => new Vector2(MathF.Max(a.x, b.x), MathF.Max(a.y, b.y));
+		public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime) => SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
+		public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime, float maxSpeed) => SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
+		public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
+		{
+			Vector3 v = currentVelocity;
+			Vector3 r = Vector3.SmoothDamp(current, target, ref v, smoothTime, maxSpeed, deltaTime);
+			currentVelocity = v;
+			return r;
+		}
+
+		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
+		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
+		public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
+		public static Vector2 operator /(Vector2 a, Vector2 b) => new Vector2(a.x / b.x, a.y / b.y);
+		public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
+		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
+		public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
+		public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
+		public static bool operator ==(Vector2 a, Vector2 b)
+		{
+			float dx = a.x - b.x, dy = a.y - b.y;
+			return dx * dx + dy * dy < kEpsilon * kEpsilon;
+		}
+		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
+		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
+
+		public bool Equals(Vector2 other) => x == other.x && y == other.y;
+		public override bool Equals(object other) => other is Vector2 v && Equals(v);
+		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
+		public override string ToString() => ToString(null, null);
+		public string ToString(string format) => ToString(format, null);
+		public string ToString(string format, IFormatProvider formatProvider) => "(" + Mathf.Fmt(x, format, formatProvider) + ", " + Mathf.Fmt(y, format, formatProvider) + ")";
+	}
+
+	public struct Vector3 : IEquatable<Vector3>, IFormattable
+	{
+		public const float kEpsilon = 0.00001f;
+		public const float kEpsilonNormalSqrt = 1e-15f;
+		public float x;
+		public float y;
+		public float z;
+
+		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
+
+		public float this[int index]
+		{
+			get => index switch { 0 => x, 1 => y, 2 => z, _ => throw new IndexOutOfRangeException("Invalid Vector3 index!") };
+			set
+			{
+				switch (index)
+				{
+					case 0: x = value; break;
+					case 1: y = value; break;
+					case 2: z = value; break;
+					default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
+				}
+			}
+		}
+
+		public static Vector3 zero => new Vector3(0f, 0f, 0f);
+		public static Vector3 one => new Vector3(1f, 1f, 1f);
+		public static Vector3 up => new Vector3(0f, 1f, 0f);
+		public static Vector3 down => new Vector3(0f, -1f, 0f);
+		public static Vector3 left => new Vector3(-1f, 0f, 0f);
+		public static Vector3 right => new Vector3(1f, 0f, 0f);
+		public static Vector3 forward => new Vector3(0f, 0f, 1f);
+		public static Vector3 back => new Vector3(0f, 0f, -1f);
+		public static Vector3 positiveInfinity => new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
+		public static Vector3 negativeInfinity => new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity);
+
+		public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
+		public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
+		public float sqrMagnitude => x * x + y * y + z * z;
+		public Vector3 normalized => Normalize(this);
+		public void Normalize() { this = Normalize(this); }
+		public void Scale(Vector3 scale) { x *= scale.x; y *= scale.y; z *= scale.z; }
+
+		public static Vector3 Normalize(Vector3 value)
+		{
+			float m = value.magnitude;
+			return m > kEpsilon ? value / m : zero;
+		}
+		public static float Magnitude(Vector3 v) => v.magnitude;
+		public static float SqrMagnitude(Vector3 v) => v.sqrMagnitude;
+		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
+		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
+		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
+		public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
+		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
+		{
+			Vector3 d = target - current;
+			float sq = d.sqrMagnitude;
+			if (sq == 0f || (maxDistanceDelta >= 0f && sq <= maxDistanceDelta * maxDistanceDelta)) return target;
+			return current + d / MathF.Sqrt(sq) * maxDistanceDelta;
+		}
+		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+		public static Vector3 Project(Vector3 vector, Vector3 onNormal)
+		{
+			float sq = Dot(onNormal, onNormal);
+			if (sq < Mathf.Epsilon) return zero;
+			return onNormal * (Dot(vector, onNormal) / sq);
+		}
+		public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal) => vector - Project(vector, planeNormal);
+		public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal) => -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
+		public static float Angle(Vector3 from, Vector3 to)
+		{
+			float denom = MathF.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
+			if (denom < kEpsilonNormalSqrt) return 0f;
+			return MathF.Acos(Mathf.Clamp(Dot(from, to) / denom, -1f, 1f)) * Mathf.Rad2Deg;
+		}
+		public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis) => Angle(from, to) * Mathf.Sign(Dot(axis, Cross(from, to)));
+		public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
+		{
+			float sq = vector.sqrMagnitude;
+			if (sq > maxLength * maxLength) return vector / MathF.Sqrt(sq) * maxLength;
+			return vector;
+		}
+		public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(MathF.Min(a.x, b.x), MathF.Min(a.y, b.y), MathF.Min(a.z, b.z));
+		public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(MathF.Max(a.x, b.x), MathF.Max(a.y, b.y), MathF.Max(a.z, b.z));
+		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime) => SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
+		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed) => SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
+		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
+		{
+			smoothTime = Mathf.Max(0.0001f, smoothTime);
+			float omega = 2f / smoothTime;
+			float x = omega * deltaTime;
+			float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+			Vector3 change = ClampMagnitude(current - target, maxSpeed * smoothTime);
+			Vector3 originalTo = target;
+			target = current - change;
+			Vector3 temp = (currentVelocity + omega * change) * deltaTime;
+			currentVelocity = (currentVelocity - omega * temp) * exp;
+			Vector3 output = target + (change + temp) * exp;
+			if (Dot(originalTo - current, output - originalTo) > 0f)
+			{
+				output = originalTo;
+				currentVelocity = zero;
+			}
+			return output;
+		}
+		public static Vector3 Slerp(Vector3 a, Vector3 b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
+		public static Vector3 SlerpUnclamped(Vector3 a, Vector3 b, float t)
+		{
+			float ma = a.magnitude, mb = b.magnitude;
+			if (ma < kEpsilon || mb < kEpsilon) return LerpUnclamped(a, b, t);
+			Vector3 da = a / ma, db = b / mb;
+			float angle = MathF.Acos(Mathf.Clamp(Dot(da, db), -1f, 1f));
+			return RotateDir(da, db, angle * t) * (ma + (mb - ma) * t);
+		}
+		public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
+		{
+			float cm = current.magnitude, tm = target.magnitude;
+			if (cm < kEpsilon || tm < kEpsilon) return MoveTowards(current, target, maxMagnitudeDelta);
+			Vector3 cd = current / cm, td = target / tm;
+			float angle = MathF.Acos(Mathf.Clamp(Dot(cd, td), -1f, 1f));
+			float mag = Mathf.MoveTowards(cm, tm, maxMagnitudeDelta);
+			if (maxRadiansDelta >= angle) return td * mag;
+			return RotateDir(cd, td, MathF.Max(maxRadiansDelta, angle - MathF.PI)) * mag;
+		}
+		public static void OrthoNormalize(ref Vector3 normal, ref Vector3 tangent)
+		{
+			normal = Normalize(normal);
+			if (normal == zero) normal = forward;
+			tangent = Normalize(tangent - normal * Dot(normal, tangent));
+			if (tangent == zero) tangent = AnyPerpendicular(normal);
+		}
+		public static void OrthoNormalize(ref Vector3 normal, ref Vector3 tangent, ref Vector3 binormal)
+		{
+			OrthoNormalize(ref normal, ref tangent);
+			binormal = Normalize(binormal - normal * Dot(normal, binormal) - tangent * Dot(tangent, binormal));
+			if (binormal == zero) binormal = Cross(normal, tangent);
+		}
+		internal static Vector3 AnyPerpendicular(Vector3 v) => Cross(v, MathF.Abs(v.x) < 0.9f * v.magnitude ? right : up).normalized;
+		static Vector3 RotateDir(Vector3 from, Vector3 to, float radians)
+		{
+			Vector3 axis = Cross(from, to);
+			float am = axis.magnitude;
+			axis = am > 1e-6f ? axis / am : AnyPerpendicular(from);
+			return (from * MathF.Cos(radians) + Cross(axis, from) * MathF.Sin(radians)).normalized;
+		}
+
+		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
+		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+		public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
+		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
+		public static bool operator ==(Vector3 a, Vector3 b)
+		{
+			float dx = a.x - b.x, dy = a.y - b.y, dz = a.z - b.z;
+			return dx * dx + dy * dy + dz * dz < kEpsilon * kEpsilon;
+		}
+		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
+
+		public bool Equals(Vector3 other) => x == other.x && y == other.y && z == other.z;
+		public override bool Equals(object other) => other is Vector3 v && Equals(v);
+		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
+		public override string ToString() => ToString(null, null);
+		public string ToString(string format) => ToString(format, null);
+		public string ToString(string format, IFormatProvider formatProvider) => "(" + Mathf.Fmt(x, format, formatProvider) + ", " + Mathf.Fmt(y, format, formatProvider) + ", " + Mathf.Fmt(z, format, formatProvider) + ")";
+	}
+
+	public struct Vector4 : IEquatable<Vector4>, IFormattable
+	{
+		public const float kEpsilon = 0.00001f;
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+		public Vector4(float x, float y, float z) { this.x = x; this.y = y; this.z = z; w = 0f; }
+		public Vector4(float x, float y) { this.x = x; this.y = y; z = 0f; w = 0f; }
+
+		public float this[int index]
+		{
+			get => index switch { 0 => x, 1 => y, 2 => z, 3 => w, _ => throw new IndexOutOfRangeException("Invalid Vector4 index!") };
+			set
+			{
+				switch (index)
+				{
+					case 0: x = value; break;
+					case 1: y = value; break;
+					case 2: z = value; break;
+					case 3: w = value; break;
+					default: throw new IndexOutOfRangeException("Invalid Vector4 index!");
+				}
+			}
+		}
+
+		public static Vector4 zero => new Vector4(0f, 0f, 0f, 0f);
+		public static Vector4 one => new Vector4(1f, 1f, 1f, 1f);
+		public static Vector4 positiveInfinity => new Vector4(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
+		public static Vector4 negativeInfinity => new Vector4(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity);
+
+		public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
+		public float magnitude => MathF.Sqrt(Dot(this, this));
+		public float sqrMagnitude => Dot(this, this);
+		public Vector4 normalized => Normalize(this);
+		public void Normalize() { this = Normalize(this); }
+		public void Scale(Vector4 scale) { x *= scale.x; y *= scale.y; z *= scale.z; w *= scale.w; }
+
+		public static Vector4 Normalize(Vector4 a)
+		{
+			float m = a.magnitude;
+			return m > kEpsilon ? a / m : zero;
+		}
+		public static float Magnitude(Vector4 a) => a.magnitude;
+		public static float SqrMagnitude(Vector4 a) => a.sqrMagnitude;
+		public static float Dot(Vector4 a, Vector4 b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+		public static float Distance(Vector4 a, Vector4 b) => (a - b).magnitude;
+		public static Vector4 Lerp(Vector4 a, Vector4 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
+		public static Vector4 LerpUnclamped(Vector4 a, Vector4 b, float t) => new Vector4(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t);
+		public static Vector4 MoveTowards(Vector4 current, Vector4 target, float maxDistanceDelta)
+		{
+			Vector4 d = target - current;
+			float sq = d.sqrMagnitude;
+			if (sq == 0f || (maxDistanceDelta >= 0f && sq <= maxDistanceDelta * maxDistanceDelta)) return target;
+			return current + d / MathF.Sqrt(sq) * maxDistanceDelta;
+		}
+		public static Vector4 Scale(Vector4 a, Vector4 b) => new Vector4(a.x * b.x, a.y * b.y, a.z * b.z, a.w * b.w);
+		public static Vector4 Project(Vector4 a, Vector4 b) => b * (Dot(a, b) / Dot(b, b));
+		public static Vector4 Min(Vector4 a, Vector4 b) => new Vector4(MathF.Min(a.x, b.x), MathF.Min(a.y, b.y), MathF.Min(a.z, b.z), MathF.Min(a.w, b.w));
+		public static Vector4 Max(Vector4 a, Vector4 b) => new Vector4(MathF.Max(a.x, b.x), MathF.Max(a.y, b.y), MathF.Max(a.z, b.z), MathF.Max(a.w, b.w));
+
+		public static Vector4 operator +(Vector4 a, Vector4 b) => new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);
+		public static Vector4 operator -(Vector4 a, Vector4 b) => new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);
+		public static Vector4 operator -(Vector4 a) => new Vector4(-a.x, -a.y, -a.z, -a.w);
+		public static Vector4 operator *(Vector4 a, float d) => new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
+		public static Vector4 operator *(float d, Vector4 a) => new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
+		public static Vector4 operator /(Vector4 a, float d) => new Vector4(a.x / d, a.y / d, a.z / d, a.w / d);
+		public static bool operator ==(Vector4 a, Vector4 b) => (a - b).sqrMagnitude < kEpsilon * kEpsilon;
+		public static bool operator !=(Vector4 a, Vector4 b) => !(a == b);
+		public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0f);
+		public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
+		public static implicit operator Vector4(Vector2 v) => new Vector4(v.x, v.y, 0f, 0f);
+		public static implicit operator Vector2(Vector4 v) => new Vector2(v.x, v.y);
+
+		public bool Equals(Vector4 other) => x == other.x && y == other.y && z == other.z && w == other.w;
+		public override bool Equals(object other) => other is Vector4 v && Equals(v);
+		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
+		public override string ToString() => ToString(null, null);
+		public string ToString(string format) => ToString(format, null);
+		public string ToString(string format, IFormatProvider formatProvider) => "(" + Mathf.Fmt(x, format, formatProvider) + ", " + Mathf.Fmt(y, format, formatProvider) + ", " + Mathf.Fmt(z, format, formatProvider) + ", " + Mathf.Fmt(w, format, formatProvider) + ")";
+	}
+
+	public struct Quaternion : IEquatable<Quaternion>, IFormattable
+	{
+		public const float kEpsilon = 0.000001f;
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+
+		public float this[int index]
+		{
+			get => index switch { 0 => x, 1 => y, 2 => z, 3 => w, _ => throw new IndexOutOfRangeException("Invalid Quaternion index!") };
+			set
+			{
+				switch (index)
+				{
+					case 0: x = value; break;
+					case 1: y = value; break;
+					case 2: z = value; break;
+					case 3: w = value; break;
+					default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
+				}
+			}
+		}
+
+		public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
+		public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
+
+		public static Quaternion operator *(Quaternion l, Quaternion r) => new Quaternion(
+			l.w * r.x + l.x * r.w + l.y * r.z - l.z * r.y,
+			l.w * r.y + l.y * r.w + l.z * r.x - l.x * r.z,
+			l.w * r.z + l.z * r.w + l.x * r.y - l.y * r.x,
+			l.w * r.w - l.x * r.x - l.y * r.y - l.z * r.z);
+		public static Vector3 operator *(Quaternion q, Vector3 v)
+		{
+			float tx = 2f * (q.y * v.z - q.z * v.y);
+			float ty = 2f * (q.z * v.x - q.x * v.z);
+			float tz = 2f * (q.x * v.y - q.y * v.x);
+			return new Vector3(v.x + q.w * tx + (q.y * tz - q.z * ty), v.y + q.w * ty + (q.z * tx - q.x * tz), v.z + q.w * tz + (q.x * ty - q.y * tx));
+		}
+		public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 1f - kEpsilon;
+		public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
+
+		public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+		public static float Angle(Quaternion a, Quaternion b)
+		{
+			float d = MathF.Min(MathF.Abs(Dot(a, b)), 1f);
+			return d > 1f - kEpsilon ? 0f : MathF.Acos(d) * 2f * Mathf.Rad2Deg;
+		}
+		public static Quaternion Normalize(Quaternion q)
+		{
+			float m = MathF.Sqrt(Dot(q, q));
+			if (m < Mathf.Epsilon) return identity;
+			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
+		}
+		public void Normalize() { this = Normalize(this); }
+		public Quaternion normalized => Normalize(this);
+		public static Quaternion Inverse(Quaternion q)
+		{
+			float n = Dot(q, q);
+			if (n < Mathf.Epsilon) return identity;
+			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
+		}
+
+		public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
+		public static Quaternion Euler(float x, float y, float z)
+		{
+			float hx = x * Mathf.Deg2Rad * 0.5f, hy = y * Mathf.Deg2Rad * 0.5f, hz = z * Mathf.Deg2Rad * 0.5f;
+			var qx = new Quaternion(MathF.Sin(hx), 0f, 0f, MathF.Cos(hx));
+			var qy = new Quaternion(0f, MathF.Sin(hy), 0f, MathF.Cos(hy));
+			var qz = new Quaternion(0f, 0f, MathF.Sin(hz), MathF.Cos(hz));
+			return qy * qx * qz;
+		}
+		public Vector3 eulerAngles
+		{
+			get
+			{
+				double qx = x, qy = y, qz = z, qw = w;
+				double n = Math.Sqrt(qx * qx + qy * qy + qz * qz + qw * qw);
+				if (n < 1e-20) return Vector3.zero;
+				qx /= n; qy /= n; qz /= n; qw /= n;
+				double m00 = 1 - 2 * (qy * qy + qz * qz), m02 = 2 * (qx * qz + qw * qy);
+				double m10 = 2 * (qx * qy + qw * qz), m11 = 1 - 2 * (qx * qx + qz * qz), m12 = 2 * (qy * qz - qw * qx);
+				double m20 = 2 * (qx * qz - qw * qy), m22 = 1 - 2 * (qx * qx + qy * qy);
+				double cx = Math.Sqrt(m10 * m10 + m11 * m11);
+				double ex = Math.Atan2(-m12, cx), ey, ez;
+				if (cx > 1e-9)
+				{
+					ey = Math.Atan2(m02, m22);
+					ez = Math.Atan2(m10, m11);
+				}
+				else
+				{
+					ey = Math.Atan2(-m20, m00);
+					ez = 0;
+				}
+				return new Vector3(WrapDegrees(ex), WrapDegrees(ey), WrapDegrees(ez));
+			}
+			set { this = Euler(value); }
+		}
+		static float WrapDegrees(double radians)
+		{
+			double d = radians * (180.0 / Math.PI) % 360.0;
+			if (d < 0) d += 360.0;
+			float f = (float)d;
+			return f >= 360f ? 0f : f;
+		}
+
+		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		{
+			float m = axis.magnitude;
+			if (m < 1e-6f) return identity;
+			float h = angle * Mathf.Deg2Rad * 0.5f, s = MathF.Sin(h) / m;
+			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, MathF.Cos(h));
+		}
+		public void ToAngleAxis(out float angle, out Vector3 axis)
+		{
+			Quaternion q = Normalize(this);
+			float s = MathF.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z);
+			angle = 2f * MathF.Atan2(s, q.w) * Mathf.Rad2Deg;
+			axis = s > 1e-6f ? new Vector3(q.x / s, q.y / s, q.z / s) : Vector3.right;
+		}
+
+		public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
+		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+		{
+			float fm = forward.magnitude;
+			if (fm < Vector3.kEpsilon) return identity;
+			Vector3 f = forward / fm;
+			Vector3 r = Vector3.Cross(upwards, f);
+			float rm = r.magnitude;
+			if (rm <= 1e-6f * upwards.magnitude) return FromToRotation(Vector3.forward, f);
+			r /= rm;
+			Vector3 u = Vector3.Cross(f, r);
+			return FromRotationMatrix(r.x, u.x, f.x, r.y, u.y, f.y, r.z, u.z, f.z);
+		}
+		public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
+		public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
+		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
+		{
+			float fm = fromDirection.magnitude, tm = toDirection.magnitude;
+			if (fm < Vector3.kEpsilon || tm < Vector3.kEpsilon) return identity;
+			Vector3 f = fromDirection / fm, t = toDirection / tm;
+			float d = Vector3.Dot(f, t);
+			if (d < -0.999999f)
+			{
+				Vector3 axis = Vector3.AnyPerpendicular(f);
+				return new Quaternion(axis.x, axis.y, axis.z, 0f);
+			}
+			Vector3 c = Vector3.Cross(f, t);
+			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
+		}
+		public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection) { this = FromToRotation(fromDirection, toDirection); }
+		internal static Quaternion FromRotationMatrix(float m00, float m01, float m02, float m10, float m11, float m12, float m20, float m21, float m22)
+		{
+			float tr = m00 + m11 + m22;
+			Quaternion q;
+			if (tr > 0f)
+			{
+				float s = MathF.Sqrt(tr + 1f) * 2f;
+				q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
+			}
+			else if (m00 > m11 && m00 > m22)
+			{
+				float s = MathF.Sqrt(1f + m00 - m11 - m22) * 2f;
+				q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
+			}
+			else if (m11 > m22)
+			{
+				float s = MathF.Sqrt(1f + m11 - m00 - m22) * 2f;
+				q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
+			}
+			else
+			{
+				float s = MathF.Sqrt(1f + m22 - m00 - m11) * 2f;
+				q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
+			}
+			return Normalize(q);
+		}
+
+		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
+		public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
+		{
+			if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
+		}
+		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
+		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
+		{
+			float d = Dot(a, b);
+			if (d < 0f)
+			{
+				d = -d;
+				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+			}
+			float ka, kb;
+			if (d > 0.9995f)
+			{
+				ka = 1f - t;
+				kb = t;
+			}
+			else
+			{
+				float th = MathF.Acos(d), s = MathF.Sin(th);
+				ka = MathF.Sin((1f - t) * th) / s;
+				kb = MathF.Sin(t * th) / s;
+			}
+			return Normalize(new Quaternion(ka * a.x + kb * b.x, ka * a.y + kb * b.y, ka * a.z + kb * b.z, ka * a.w + kb * b.w));
+		}
+		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
+		{
+			float angle = Angle(from, to);
+			if (angle == 0f) return to;
+			return SlerpUnclamped(from, to, MathF.Min(1f, maxDegreesDelta / angle));
+		}
+
+		public bool Equals(Quaternion other) => x == other.x && y == other.y && z == other.z && w == other.w;
+		public override bool Equals(object other) => other is Quaternion q && Equals(q);
+		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
+		public override string ToString() => ToString(null, null);
+		public string ToString(string format) => ToString(format, null);
+		public string ToString(string format, IFormatProvider formatProvider) => "(" + Mathf.Fmt(x, format, formatProvider) + ", " + Mathf.Fmt(y, format, formatProvider) + ", " + Mathf.Fmt(z, format, formatProvider) + ", " + Mathf.Fmt(w, format, formatProvider) + ")";
+	}
+
+	public struct Matrix4x4 : IEquatable<Matrix4x4>, IFormattable
+	{
+		public float m00, m10, m20, m30;
+		public float m01, m11, m21, m31;
+		public float m02, m12, m22, m32;
+		public float m03, m13, m23, m33;
+
+		public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
+		{
+			m00 = column0.x; m10 = column0.y; m20 = column0.z; m30 = column0.w;
+			m01 = column1.x; m11 = column1.y; m21 = column1.z; m31 = column1.w;
+			m02 = column2.x; m12 = column2.y; m22 = column2.z; m32 = column2.w;
+			m03 = column3.x; m13 = column3.y; m23 = column3.z; m33 = column3.w;
+		}
+
+		public float this[int row, int column]
+		{
+			get => this[row + column * 4];
+			set => this[row + column * 4] = value;
+		}
+		public float this[int index]
+		{
+			get
+			{
+				if ((uint)index >= 16u) throw new IndexOutOfRangeException("Invalid matrix index!");
+				return MemoryMarshal.CreateSpan(ref m00, 16)[index];
+			}
+			set
+			{
+				if ((uint)index >= 16u) throw new IndexOutOfRangeException("Invalid matrix index!");
+				MemoryMarshal.CreateSpan(ref m00, 16)[index] = value;
+			}
+		}
+
+		public static Matrix4x4 zero => new Matrix4x4();
+		public static Matrix4x4 identity => new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f };
+
+		public Vector4 GetColumn(int index) => new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
+		public Vector4 GetRow(int index) => new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
+		public void SetColumn(int index, Vector4 column) { this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w; }
+		public void SetRow(int index, Vector4 row) { this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w; }
+		public Vector3 GetPosition() => new Vector3(m03, m13, m23);
+
+		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
+		{
+			var r = new Matrix4x4();
+			for (int i = 0; i < 4; i++)
+			{
+				for (int j = 0; j < 4; j++)
+					r[i, j] = a[i, 0] * b[0, j] + a[i, 1] * b[1, j] + a[i, 2] * b[2, j] + a[i, 3] * b[3, j];
+			}
+			return r;
+		}
+		public static Vector4 operator *(Matrix4x4 m, Vector4 v) => new Vector4(
+			m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
+			m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
+			m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
+			m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
+		public static bool operator ==(Matrix4x4 a, Matrix4x4 b) => a.GetColumn(0) == b.GetColumn(0) && a.GetColumn(1) == b.GetColumn(1) && a.GetColumn(2) == b.GetColumn(2) && a.GetColumn(3) == b.GetColumn(3);
+		public static bool operator !=(Matrix4x4 a, Matrix4x4 b) => !(a == b);
+
+		public Vector3 MultiplyPoint(Vector3 p)
+		{
+			float rx = m00 * p.x + m01 * p.y + m02 * p.z + m03;
+			float ry = m10 * p.x + m11 * p.y + m12 * p.z + m13;
+			float rz = m20 * p.x + m21 * p.y + m22 * p.z + m23;
+			float rw = 1f / (m30 * p.x + m31 * p.y + m32 * p.z + m33);
+			return new Vector3(rx * rw, ry * rw, rz * rw);
+		}
+		public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
+		public Vector3 MultiplyVector(Vector3 v) => new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
+
+		public static Matrix4x4 Translate(Vector3 v)
+		{
+			Matrix4x4 m = identity;
+			m.m03 = v.x; m.m13 = v.y; m.m23 = v.z;
+			return m;
+		}
+		public static Matrix4x4 Scale(Vector3 v) => new Matrix4x4 { m00 = v.x, m11 = v.y, m22 = v.z, m33 = 1f };
+		public static Matrix4x4 Rotate(Quaternion q)
+		{
+			float x = q.x * 2f, y = q.y * 2f, z = q.z * 2f;
+			float xx = q.x * x, yy = q.y * y, zz = q.z * z, xy = q.x * y, xz = q.x * z, yz = q.y * z, wx = q.w * x, wy = q.w * y, wz = q.w * z;
+			Matrix4x4 m;
+			m.m00 = 1f - (yy + zz); m.m10 = xy + wz; m.m20 = xz - wy; m.m30 = 0f;
+			m.m01 = xy - wz; m.m11 = 1f - (xx + zz); m.m21 = yz + wx; m.m31 = 0f;
+			m.m02 = xz + wy; m.m12 = yz - wx; m.m22 = 1f - (xx + yy); m.m32 = 0f;
+			m.m03 = 0f; m.m13 = 0f; m.m23 = 0f; m.m33 = 1f;
+			return m;
+		}
+		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+		{
+			Matrix4x4 m = Rotate(q);
+			m.m00 *= s.x; m.m10 *= s.x; m.m20 *= s.x;
+			m.m01 *= s.y; m.m11 *= s.y; m.m21 *= s.y;
+			m.m02 *= s.z; m.m12 *= s.z; m.m22 *= s.z;
+			m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
+			return m;
+		}
+		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
+
+		public Quaternion rotation
+		{
+			get
+			{
+				Vector3 s = lossyScale;
+				if (s.x == 0f || s.y == 0f || s.z == 0f) return Quaternion.identity;
+				return Quaternion.FromRotationMatrix(m00 / s.x, m01 / s.y, m02 / s.z, m10 / s.x, m11 / s.y, m12 / s.z, m20 / s.x, m21 / s.y, m22 / s.z);
+			}
+		}
+		public Vector3 lossyScale => new Vector3(new Vector3(m00, m10, m20).magnitude, new Vector3(m01, m11, m21).magnitude, new Vector3(m02, m12, m22).magnitude);
+		public bool isIdentity => Equals(identity);
+		public float determinant => Determinant(this);
+		public Matrix4x4 inverse => Inverse(this);
+		public Matrix4x4 transpose => Transpose(this);
+
+		public static float Determinant(Matrix4x4 m)
+		{
+			double s0 = (double)m.m00 * m.m11 - (double)m.m10 * m.m01, s1 = (double)m.m00 * m.m12 - (double)m.m10 * m.m02, s2 = (double)m.m00 * m.m13 - (double)m.m10 * m.m03;
+			double s3 = (double)m.m01 * m.m12 - (double)m.m11 * m.m02, s4 = (double)m.m01 * m.m13 - (double)m.m11 * m.m03, s5 = (double)m.m02 * m.m13 - (double)m.m12 * m.m03;
+			double c5 = (double)m.m22 * m.m33 - (double)m.m32 * m.m23, c4 = (double)m.m21 * m.m33 - (double)m.m31 * m.m23, c3 = (double)m.m21 * m.m32 - (double)m.m31 * m.m22;
+			double c2 = (double)m.m20 * m.m33 - (double)m.m30 * m.m23, c1 = (double)m.m20 * m.m32 - (double)m.m30 * m.m22, c0 = (double)m.m20 * m.m31 - (double)m.m30 * m.m21;
+			return (float)(s0 * c5 - s1 * c4 + s2 * c3 + s3 * c2 - s4 * c1 + s5 * c0);
+		}
+		public static Matrix4x4 Transpose(Matrix4x4 m)
+		{
+			var r = new Matrix4x4();
+			for (int i = 0; i < 4; i++)
+			{
+				for (int j = 0; j < 4; j++) r[i, j] = m[j, i];
+			}
+			return r;
+		}
+		public static Matrix4x4 Inverse(Matrix4x4 m)
+		{
+			Span<double> a = stackalloc double[32];
+			for (int r = 0; r < 4; r++)
+			{
+				for (int c = 0; c < 4; c++)
+				{
+					a[r * 8 + c] = m[r, c];
+					a[r * 8 + 4 + c] = r == c ? 1.0 : 0.0;
+				}
+			}
+			for (int c = 0; c < 4; c++)
+			{
+				int p = c;
+				for (int r = c + 1; r < 4; r++) if (Math.Abs(a[r * 8 + c]) > Math.Abs(a[p * 8 + c])) p = r;
+				if (a[p * 8 + c] == 0.0) return zero;
+				if (p != c) for (int k = 0; k < 8; k++) (a[p * 8 + k], a[c * 8 + k]) = (a[c * 8 + k], a[p * 8 + k]);
+				double inv = 1.0 / a[c * 8 + c];
+				for (int k = 0; k < 8; k++) a[c * 8 + k] *= inv;
+				for (int r = 0; r < 4; r++)
+				{
+					double f = a[r * 8 + c];
+					if (r == c || f == 0.0) continue;
+					for (int k = 0; k < 8; k++) a[r * 8 + k] -= f * a[c * 8 + k];
+				}
+			}
+			var res = new Matrix4x4();
+			for (int r = 0; r < 4; r++)
+			{
+				for (int c = 0; c < 4; c++) res[r, c] = (float)a[r * 8 + 4 + c];
+			}
+			return res;
+		}
+
+		public bool Equals(Matrix4x4 other) => GetColumn(0).Equals(other.GetColumn(0)) && GetColumn(1).Equals(other.GetColumn(1)) && GetColumn(2).Equals(other.GetColumn(2)) && GetColumn(3).Equals(other.GetColumn(3));
+		public override bool Equals(object other) => other is Matrix4x4 m && Equals(m);
+		public override int GetHashCode() => GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1);
+		public override string ToString() => ToString(null, null);
+		public string ToString(string format) => ToString(format, null);
+		public string ToString(string format, IFormatProvider formatProvider)
+		{
+			if (string.IsNullOrEmpty(format)) format = "F5";
+			var sb = new System.Text.StringBuilder();
+			for (int r = 0; r < 4; r++)
+				sb.Append(Mathf.Fmt(this[r, 0], format, formatProvider)).Append('\t').Append(Mathf.Fmt(this[r, 1], format, formatProvider)).Append('\t').Append(Mathf.Fmt(this[r, 2], format, formatProvider)).Append('\t').Append(Mathf.Fmt(this[r, 3], format, formatProvider)).Append('\n');
+			return sb.ToString();
+		}
+	}
+
+	public struct Color : IEquatable<Color>, IFormattable
+	{
+		public float r;
+		public float g;
+		public float b;
+		public float a;
+
+		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+		public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; a = 1f; }
+
+		public static Color white => new Color(1f, 1f, 1f, 1f);
+		public static Color black => new Color(0f, 0f, 0f, 1f);
+		public static Color red => new Color(1f, 0f, 0f, 1f);
+		public static Color green => new Color(0f, 1f, 0f, 1f);
+		public static Color blue => new Color(0f, 0f, 1f, 1f);
+		public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
+		public static Color cyan => new Color(0f, 1f, 1f, 1f);
+		public static Color magenta => new Color(1f, 0f, 1f, 1f);
+		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
+		public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
+		public static Color clear => new Color(0f, 0f, 0f, 0f);
+
+		public float this[int index]
+		{
+			get => index switch { 0 => r, 1 => g, 2 => b, 3 => a, _ => throw new IndexOutOfRangeException("Invalid Color index(" + index + ")!") };
+			set
+			{
+				switch (index)
+				{
+					case 0: r = value; break;
+					case 1: g = value; break;
+					case 2: b = value; break;
+					case 3: a = value; break;
+					default: throw new IndexOutOfRangeException("Invalid Color index(" + index + ")!");
+				}
+			}
+		}
+		public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
+		public float maxColorComponent => MathF.Max(MathF.Max(r, g), b);
+
+		public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
+		public static Color LerpUnclamped(Color a, Color b, float t) => new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+
+		public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
+		public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
+		public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
+		public static Color operator *(Color a, float b) => new Color(a.r * b, a.g * b, a.b * b, a.a * b);
+		public static Color operator *(float b, Color a) => new Color(a.r * b, a.g * b, a.b * b, a.a * b);
+		public static Color operator /(Color a, float b) => new Color(a.r / b, a.g / b, a.b / b, a.a / b);
+		public static bool operator ==(Color lhs, Color rhs) => (Vector4)lhs == (Vector4)rhs;
+		public static bool operator !=(Color lhs, Color rhs) => !(lhs == rhs);
+		public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
+		public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
+
+		public static void RGBToHSV(Color rgbColor, out float H, out float S, out float V)
+		{
+			float max = MathF.Max(rgbColor.r, MathF.Max(rgbColor.g, rgbColor.b));
+			float min = MathF.Min(rgbColor.r, MathF.Min(rgbColor.g, rgbColor.b));
+			float delta = max - min;
+			V = max;
+			S = max > 0f ? delta / max : 0f;
+			if (delta <= 0f)
+			{
+				H = 0f;
+				return;
+			}
+			float h;
+			if (rgbColor.b > rgbColor.r && rgbColor.b > rgbColor.g) h = 4f + (rgbColor.r - rgbColor.g) / delta;
+			else if (rgbColor.g > rgbColor.r) h = 2f + (rgbColor.b - rgbColor.r) / delta;
+			else h = (rgbColor.g - rgbColor.b) / delta;
+			H = h / 6f;
+			if (H < 0f) H += 1f;
+		}
+		public static Color HSVToRGB(float H, float S, float V) => HSVToRGB(H, S, V, true);
+		public static Color HSVToRGB(float H, float S, float V, bool hdr)
+		{
+			Color c = new Color(V, V, V, 1f);
+			if (S != 0f && V != 0f)
+			{
+				float h = H * 6f;
+				float fi = MathF.Floor(h), f = h - fi;
+				float p = V * (1f - S), q = V * (1f - S * f), t = V * (1f - S * (1f - f));
+				switch ((((int)fi % 6) + 6) % 6)
+				{
+					case 0: c.r = V; c.g = t; c.b = p; break;
+					case 1: c.r = q; c.g = V; c.b = p; break;
+					case 2: c.r = p; c.g = V; c.b = t; break;
+					case 3: c.r = p; c.g = q; c.b = V; break;
+					case 4: c.r = t; c.g = p; c.b = V; break;
+					default: c.r = V; c.g = p; c.b = q; break;
+				}
+			}
+			if (!hdr)
+			{
+				c.r = Mathf.Clamp01(c.r); c.g = Mathf.Clamp01(c.g); c.b = Mathf.Clamp01(c.b);
+			}
+			return c;
+		}
+
+		public bool Equals(Color other) => r == other.r && g == other.g && b == other.b && a == other.a;
+		public override bool Equals(object other) => other is Color c && Equals(c);
+		public override int GetHashCode() => ((Vector4)this).GetHashCode();
+		public override string ToString() => ToString(null, null);
+		public string ToString(string format) => ToString(format, null);
+		public string ToString(string format, IFormatProvider formatProvider)
+		{
+			if (string.IsNullOrEmpty(format)) format = "F3";
+			return "RGBA(" + Mathf.Fmt(r, format, formatProvider) + ", " + Mathf.Fmt(g, format, formatProvider) + ", " + Mathf.Fmt(b, format, formatProvider) + ", " + Mathf.Fmt(a, format, formatProvider) + ")";
+		}
+	}
+
+	public struct Color32 : IFormattable
+	{
+		public byte r;
+		public byte g;
+		public byte b;
+		public byte a;
+
+		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+
+		public byte this[int index]
+		{
+			get => index switch { 0 => r, 1 => g, 2 => b, 3 => a, _ => throw new IndexOutOfRangeException("Invalid Color32 index(" + index + ")!") };
+			set
+			{
+				switch (index)
+				{
+					case 0: r = value; break;
+					case 1: g = value; break;
+					case 2: b = value; break;
+					case 3: a = value; break;
+					default: throw new IndexOutOfRangeException("Invalid Color32 index(" + index + ")!");
+				}
+			}
+		}
+
+		static byte ToByte(float f) => (byte)MathF.Round(Mathf.Clamp01(f) * 255f);
+		public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
+		public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+		public static Color32 Lerp(Color32 a, Color32 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
+		public static Color32 LerpUnclamped(Color32 a, Color32 b, float t) => new Color32((byte)(a.r + (b.r - a.r) * t), (byte)(a.g + (b.g - a.g) * t), (byte)(a.b + (b.b - a.b) * t), (byte)(a.a + (b.a - a.a) * t));
+
+		public override string ToString() => ToString(null, null);
+		public string ToString(string format) => ToString(format, null);
+		public string ToString(string format, IFormatProvider formatProvider)
+		{
+			formatProvider ??= CultureInfo.InvariantCulture.NumberFormat;
+			return "RGBA(" + r.ToString(format, formatProvider) + ", " + g.ToString(format, formatProvider) + ", " + b.ToString(format, formatProvider) + ", " + a.ToString(format, formatProvider) + ")";
+		}
+	}
+
+	public struct Rect : IEquatable<Rect>, IFormattable
+	{
+		float m_XMin, m_YMin, m_Width, m_Height;
+
+		public Rect(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
+		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
+		public Rect(Rect source) : this(source.m_XMin, source.m_YMin, source.m_Width, source.m_Height) { }
+
+		public static Rect zero => new Rect(0f, 0f, 0f, 0f);
+		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
+		public void Set(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
+
+		public float x { get => m_XMin; set => m_XMin = value; }
+		public float y { get => m_YMin; set => m_YMin = value; }
+		public float width { get => m_Width; set => m_Width = value; }
+		public float height { get => m_Height; set => m_Height = value; }
+		public Vector2 position
+		{
+			get => new Vector2(m_XMin, m_YMin);
+			set { m_XMin = value.x; m_YMin = value.y; }
+		}
+		public Vector2 size
+		{
+			get => new Vector2(m_Width, m_Height);
+			set { m_Width = value.x; m_Height = value.y; }
+		}
+		public Vector2 center
+		{
+			get => new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f);
+			set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; }
+		}
+		public Vector2 min
+		{
+			get => new Vector2(xMin, yMin);
+			set { xMin = value.x; yMin = value.y; }
+		}
+		public Vector2 max
+		{
+			get => new Vector2(xMax, yMax);
+			set { xMax = value.x; yMax = value.y; }
+		}
+		public float xMin
+		{
+			get => m_XMin;
+			set { float oldMax = xMax; m_XMin = value; m_Width = oldMax - m_XMin; }
+		}
+		public float yMin
+		{
+			get => m_YMin;
+			set { float oldMax = yMax; m_YMin = value; m_Height = oldMax - m_YMin; }
+		}
+		public float xMax { get => m_Width + m_XMin; set => m_Width = value - m_XMin; }
+		public float yMax { get => m_Height + m_YMin; set => m_Height = value - m_YMin; }
+
+		public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+		public bool Contains(Vector3 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+		public bool Contains(Vector3 point, bool allowInverse)
+		{
+			if (!allowInverse) return Contains(point);
+			bool xOk = (width < 0f && point.x <= xMin && point.x > xMax) || (width >= 0f && point.x >= xMin && point.x < xMax);
+			bool yOk = (height < 0f && point.y <= yMin && point.y > yMax) || (height >= 0f && point.y >= yMin && point.y < yMax);
+			return xOk && yOk;
+		}
+		public bool Overlaps(Rect other) => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
+		public bool Overlaps(Rect other, bool allowInverse)
+		{
+			Rect self = this;
+			if (allowInverse)
+			{
+				self = OrderMinMax(self);
+				other = OrderMinMax(other);
+			}
+			return self.Overlaps(other);
+		}
+		static Rect OrderMinMax(Rect r)
+		{
+			if (r.xMin > r.xMax) { float t = r.xMin; r.xMin = r.xMax; r.xMax = t; }
+			if (r.yMin > r.yMax) { float t = r.yMin; r.yMin = r.yMax; r.yMax = t; }
+			return r;
+		}
+		public static Vector2 NormalizedToPoint(Rect rectangle, Vector2 normalizedRectCoordinates) => new Vector2(Mathf.Lerp(rectangle.x, rectangle.xMax, normalizedRectCoordinates.x), Mathf.Lerp(rectangle.y, rectangle.yMax, normalizedRectCoordinates.y));
+		public static Vector2 PointToNormalized(Rect rectangle, Vector2 point) => new Vector2(Mathf.InverseLerp(rectangle.x, rectangle.xMax, point.x), Mathf.InverseLerp(rectangle.y, rectangle.yMax, point.y));
+
+		public static bool operator ==(Rect a, Rect b) => a.Equals(b);
+		public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
+		public bool Equals(Rect other) => m_XMin == other.m_XMin && m_YMin == other.m_YMin && m_Width == other.m_Width && m_Height == other.m_Height;
+		public override bool Equals(object other) => other is Rect r && Equals(r);
+		public override int GetHashCode() => m_XMin.GetHashCode() ^ (m_Width.GetHashCode() << 2) ^ (m_YMin.GetHashCode() >> 2) ^ (m_Height.GetHashCode() >> 1);
+		public override string ToString() => ToString(null, null);
+		public string ToString(string format) => ToString(format, null);
+		public string ToString(string format, IFormatProvider formatProvider)
+		{
+			if (string.IsNullOrEmpty(format)) format = "F2";
+			return "(x:" + Mathf.Fmt(x, format, formatProvider) + ", y:" + Mathf.Fmt(y, format, formatProvider) + ", width:" + Mathf.Fmt(width, format, formatProvider) + ", height:" + Mathf.Fmt(height, format, formatProvider) + ")";
+		}
+	}
+
+	public struct Bounds : IEquatable<Bounds>, IFormattable
+	{
+		Vector3 m_Center, m_Extents;
+
+		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
+
+		public Vector3 center { get => m_Center; set => m_Center = value; }
+		public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
+		public Vector3 extents { get => m_Extents; set => m_Extents = value; }
+		public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
+		public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
+
+		public void SetMinMax(Vector3 min, Vector3 max)
+		{
+			m_Extents = (max - min) * 0.5f;
+			m_Center = min + m_Extents;
+		}
+		public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
+		public void Encapsulate(Bounds bounds)
+		{
+			Encapsulate(bounds.center - bounds.extents);
+			Encapsulate(bounds.center + bounds.extents);
+		}
+		public void Expand(float amount)
+		{
+			amount *= 0.5f;
+			m_Extents += new Vector3(amount, amount, amount);
+		}
+		public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
+		public bool Intersects(Bounds bounds)
+		{
+			Vector3 mn = min, mx = max, bmn = bounds.min, bmx = bounds.max;
+			return mn.x <= bmx.x && mx.x >= bmn.x && mn.y <= bmx.y && mx.y >= bmn.y && mn.z <= bmx.z && mx.z >= bmn.z;
+		}
+		public bool Contains(Vector3 point)
+		{
+			Vector3 mn = min, mx = max;
+			return point.x >= mn.x && point.x <= mx.x && point.y >= mn.y && point.y <= mx.y && point.z >= mn.z && point.z <= mx.z;
+		}
+		public Vector3 ClosestPoint(Vector3 point) => Vector3.Min(Vector3.Max(point, min), max);
+		public float SqrDistance(Vector3 point) => (ClosestPoint(point) - point).sqrMagnitude;
+		public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
+		public bool IntersectRay(Ray ray, out float distance)
+		{
+			Vector3 mn = min, mx = max, o = ray.origin, d = ray.direction;
+			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+			distance = 0f;
+			for (int i = 0; i < 3; i++)
+			{
+				if (MathF.Abs(d[i]) < 1e-12f)
+				{
+					if (o[i] < mn[i] || o[i] > mx[i]) return false;
+					continue;
+				}
+				float t1 = (mn[i] - o[i]) / d[i], t2 = (mx[i] - o[i]) / d[i];
+				if (t1 > t2) (t1, t2) = (t2, t1);
+				if (t1 > tmin) tmin = t1;
+				if (t2 < tmax) tmax = t2;
+				if (tmin > tmax) return false;
+			}
+			if (tmax < 0f) return false;
+			distance = float.IsNegativeInfinity(tmin) ? 0f : tmin;
+			return true;
+		}
+
+		public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
+		public static bool operator !=(Bounds a, Bounds b) => !(a == b);
+		public bool Equals(Bounds other) => m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents);
+		public override bool Equals(object other) => other is Bounds b && Equals(b);
+		public override int GetHashCode() => m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2);
+		public override string ToString() => ToString(null, null);
+		public string ToString(string format) => ToString(format, null);
+		public string ToString(string format, IFormatProvider formatProvider)
+		{
+			if (string.IsNullOrEmpty(format)) format = "F2";
+			return "Center: " + m_Center.ToString(format, formatProvider) + ", Extents: " + m_Extents.ToString(format, formatProvider);
+		}
+	}
+
+	public struct Ray : IFormattable
+	{
+		Vector3 m_Origin, m_Direction;
+
+		public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
+
+		public Vector3 origin { get => m_Origin; set => m_Origin = value; }
+		public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
+		public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
+
+		public override string ToString() => ToString(null, null);
+		public string ToString(string format) => ToString(format, null);
+		public string ToString(string format, IFormatProvider formatProvider)
+		{
+			if (string.IsNullOrEmpty(format)) format = "F2";
+			return "Origin: " + m_Origin.ToString(format, formatProvider) + ", Dir: " + m_Direction.ToString(format, formatProvider);
+		}
+	}
+
+	public struct Plane : IFormattable
+	{
+		Vector3 m_Normal;
+		float m_Distance;
+
+		public Plane(Vector3 inNormal, Vector3 inPoint)
+		{
+			m_Normal = Vector3.Normalize(inNormal);
+			m_Distance = -Vector3.Dot(m_Normal, inPoint);
+		}
+		public Plane(Vector3 inNormal, float d)
+		{
+			m_Normal = Vector3.Normalize(inNormal);
+			m_Distance = d;
+		}
+		public Plane(Vector3 a, Vector3 b, Vector3 c)
+		{
+			m_Normal = Vector3.Normalize(Vector3.Cross(b - a, c - a));
+			m_Distance = -Vector3.Dot(m_Normal, a);
+		}
+
+		public Vector3 normal { get => m_Normal; set => m_Normal = value; }
+		public float distance { get => m_Distance; set => m_Distance = value; }
+		public Plane flipped => new Plane(-m_Normal, -m_Distance);
+
+		public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint) { this = new Plane(inNormal, inPoint); }
+		public void Set3Points(Vector3 a, Vector3 b, Vector3 c) { this = new Plane(a, b, c); }
+		public void Flip() { m_Normal = -m_Normal; m_Distance = -m_Distance; }
+		public void Translate(Vector3 translation) { m_Distance += Vector3.Dot(m_Normal, translation); }
+		public static Plane Translate(Plane plane, Vector3 translation) => new Plane(plane.m_Normal, plane.m_Distance + Vector3.Dot(plane.m_Normal, translation));
+		public Vector3 ClosestPointOnPlane(Vector3 point) => point - m_Normal * GetDistanceToPoint(point);
+		public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance;
+		public bool GetSide(Vector3 point) => GetDistanceToPoint(point) > 0f;
+		public bool SameSide(Vector3 inPt0, Vector3 inPt1)
+		{
+			float d0 = GetDistanceToPoint(inPt0), d1 = GetDistanceToPoint(inPt1);
+			return (d0 > 0f && d1 > 0f) || (d0 <= 0f && d1 <= 0f);
+		}
+		public bool Raycast(Ray ray, out float enter)
+		{
+			float vdot = Vector3.Dot(ray.direction, m_Normal);
+			float ndot = -Vector3.Dot(ray.origin, m_Normal) - m_Distance;
+			if (Mathf.Approximately(vdot, 0f))
+			{
+				enter = 0f;
+				return false;
+			}
+			enter = ndot / vdot;
+			return enter > 0f;
+		}
+
+		public override string ToString() => ToString(null, null);
+		public string ToString(string format) => ToString(format, null);
+		public string ToString(string format, IFormatProvider formatProvider)
+		{
+			if (string.IsNullOrEmpty(format)) format = "F2";
+			return "(normal:" + m_Normal.ToString(format, formatProvider) + ", distance:" + Mathf.Fmt(m_Distance, format, formatProvider) + ")";
+		}
+	}
+
+	public static class Random
+	{
+		static System.Random rng = new System.Random(12345);
+
+		public static void InitState(int seed) { rng = new System.Random(seed); }
+		public static float value => rng.Next(0x1000001) * (1f / 0x1000000);
+		public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * value;
+		public static int Range(int minInclusive, int maxExclusive)
+		{
+			if (minInclusive < maxExclusive) return (int)(minInclusive + rng.NextInt64((long)maxExclusive - minInclusive));
+			if (minInclusive > maxExclusive) return (int)(minInclusive - rng.NextInt64((long)minInclusive - maxExclusive));
+			return minInclusive;
+		}
+		public static Vector3 insideUnitSphere
+		{
+			get
+			{
+				Vector3 v;
+				do v = new Vector3(value * 2f - 1f, value * 2f - 1f, value * 2f - 1f);
+				while (v.sqrMagnitude > 1f);
+				return v;
+			}
+		}
+		public static Vector2 insideUnitCircle
+		{
+			get
+			{
+				Vector2 v;
+				do v = new Vector2(value * 2f - 1f, value * 2f - 1f);
+				while (v.sqrMagnitude > 1f);
+				return v;
+			}
+		}
+		public static Vector3 onUnitSphere
+		{
+			get
+			{
+				Vector3 v;
+				float sq;
+				do
+				{
+					v = new Vector3(value * 2f - 1f, value * 2f - 1f, value * 2f - 1f);
+					sq = v.sqrMagnitude;
+				}
+				while (sq > 1f || sq < 1e-4f);
+				return v / MathF.Sqrt(sq);
+			}
+		}
+		public static Quaternion rotation
+		{
+			get
+			{
+				float u1 = value, u2 = value * 2f * MathF.PI, u3 = value * 2f * MathF.PI;
+				float s1 = MathF.Sqrt(1f - u1), s2 = MathF.Sqrt(u1);
+				return new Quaternion(s1 * MathF.Sin(u2), s1 * MathF.Cos(u2), s2 * MathF.Sin(u3), s2 * MathF.Cos(u3));
+			}
+		}
+		public static Quaternion rotationUniform => rotation;
+		public static Color ColorHSV() => ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
+		public static Color ColorHSV(float hueMin, float hueMax) => ColorHSV(hueMin, hueMax, 0f, 1f, 0f, 1f, 1f, 1f);
+		public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax) => ColorHSV(hueMin, hueMax, saturationMin, saturationMax, 0f, 1f, 1f, 1f);
+		public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax) => ColorHSV(hueMin, hueMax, saturationMin, saturationMax, valueMin, valueMax, 1f, 1f);
+		public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax, float alphaMin, float alphaMax)
+		{
+			float h = Mathf.Lerp(hueMin, hueMax, value), s = Mathf.Lerp(saturationMin, saturationMax, value), v = Mathf.Lerp(valueMin, valueMax, value);
+			Color c = Color.HSVToRGB(h, s, v, true);
+			c.a = Mathf.Lerp(alphaMin, alphaMax, value);
+			return c;
+		}
+	}
+}
