@@ -2,6 +2,7 @@
 // frames and takes typed commands, one a line on standard input.
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -11,11 +12,17 @@ public static class Program
 {
 	public static void Main()
 	{
+		Run(Console.In);
+	}
+
+	/// <summary>Starts the game in IntroScene and runs the typed commands read from input.</summary>
+	public static void Run(TextReader input)
+	{
 		Scenes.Register();
 		Engine.LoadNow("IntroScene");
 		Engine.Frame();
 		string line;
-		while (!Application.quitRequested && (line = Console.ReadLine()) != null)
+		while (!Application.quitRequested && (line = input.ReadLine()) != null)
 		{
 			string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0 || words[0].StartsWith("#"))

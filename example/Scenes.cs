@@ -4,20 +4,31 @@ using UnityEngine;
 
 public static partial class Scenes
 {
+	static bool registered;
+
 	public static void Register()
 	{
+		if (registered)
+			return;
+		registered = true;
 		Engine.BuildOrder.AddRange(new[] { "IntroScene", "MenuScene", "LoadingScene", "GreenFields", "Hawaii", "SandDunes", "RedRock3" });
 		Engine.Scenes["IntroScene"] = IntroScene;
 		Engine.Scenes["MenuScene"] = MenuScene;
+		RegisterLoading();
+		RegisterMaps();
+		RegisterCars();
+		RegisterDebug();
 	}
+
+	static partial void RegisterLoading();
+	static partial void RegisterMaps();
+	static partial void RegisterCars();
+	static partial void RegisterDebug();
+	static partial void MenuGarageAndShop(MenuLogic menu);
+	static partial void MenuCareer(MenuLogic menu);
 
 	static void IntroScene()
 	{
 		new GameObject("Intro").AddComponent<IntroSceneScript>();
-	}
-
-	static void MenuScene()
-	{
-		new GameObject("Menu");
 	}
 }
