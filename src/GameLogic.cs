@@ -1580,6 +1580,7 @@ public class GameLogic : MonoBehaviour
 						paint = carByID.paints.Length - 1;
 					}
 				}
+				textureChanger.ChangeTexture(carByID.paints[paint]);
 			}
 		}
 		else
@@ -1642,6 +1643,7 @@ public class GameLogic : MonoBehaviour
 						}
 					}
 				}
+				opponentTextureChanger.ChangeTexture(vehicleInfo.paints[paint]);
 			}
 		}
 		for (int m = 0; m < vehicles.Count; m++)
@@ -1657,6 +1659,7 @@ public class GameLogic : MonoBehaviour
 		this.playerVehicle.name = vehicles.Count.ToString();
 		this.playerVehicle.GetComponent<Driver>().identifier = PlayerProfile.Instance.playerName;
 		TextureChanger playerTextureChanger = this.playerVehicle.GetComponentInChildren<TextureChanger>();
+		playerTextureChanger.ChangeTexture(playerVehicle.paints[index]);
 		vehicles.Add(this.playerVehicle);
 		this.playerVehicle.GetComponent<Driver>().SetBoS(PlayerProfile.Instance.BrakeOnSteer * 0.66f);
 		this.playerVehicle.transform.Find("CarCamera").gameObject.SetActive(true);
@@ -2795,7 +2798,7 @@ public class GameLogic : MonoBehaviour
 		if (Application.internetReachability != NetworkReachability.NotReachable)
 		{
 			RALVENIXAnalyticsHelper.LogEvent("Get IAP All Cars + No Ads", "Source", "End Screen");
-			InAppManager.Instance.PurchaseProduct(string.Empty, false, delegate(PurchaseResponse r)
+			InAppManager.Instance.PurchaseProduct(RALVENIXAdHelper.UnlockEverythingIAP, false, delegate(PurchaseResponse r)
 			{
 				RALVENIXHelper.HideWaitMessage();
 				ComboPurchaseHandler(r);
@@ -2840,7 +2843,7 @@ public class GameLogic : MonoBehaviour
 		if (Application.internetReachability != NetworkReachability.NotReachable)
 		{
 			RALVENIXAnalyticsHelper.LogEvent("Get IAP Remove Ads", "Source", "End Screen");
-			InAppManager.Instance.PurchaseProduct(string.Empty, false, delegate(PurchaseResponse r)
+			InAppManager.Instance.PurchaseProduct(RALVENIXAdHelper.RemoveAdsIAP, false, delegate(PurchaseResponse r)
 			{
 				RALVENIXHelper.HideWaitMessage();
 				RemoveAdsHandler(r);
