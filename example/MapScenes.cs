@@ -14,10 +14,10 @@ public static partial class Scenes
 	{
 		foreach (string map in new[] { "GreenFields", "Hawaii", "SandDunes", "RedRock3" })
 			Engine.Scenes[map] = MapScene;
-		Resources.Assets["Gate"] = () => Engine.Asset(Trigger<Gate>("Gate", null, new Vector3(40f, 8f, 4f), 0f)).gameObject;
+		Resources.Assets["Gate"] = () => Engine.Asset(Trigger<Gate>("Gate", null, new Vector3(Size, 8f, 4f), 0f)).gameObject;
 		Resources.Assets["Collectible"] = () =>
 		{
-			Collectible item = Trigger<Collectible>("Collectible", null, new Vector3(6f, 4f, 6f), 0f);
+			Collectible item = Trigger<Collectible>("Collectible", null, new Vector3(Size, 4f, 6f), 0f);
 			item.token = new GameObject("Token");
 			item.token.transform.SetParent(item.transform, false);
 			return Engine.Asset(item).gameObject;
@@ -56,9 +56,9 @@ public static partial class Scenes
 			Mode(terrain, "Race/" + track, new[] { 260f, 420f, 110f }, 0f, 500f);
 			Mode(terrain, "ABRace/" + track, new[] { 220f, 280f, 340f }, 190f, 350f);
 		}
-		float[] stops = new float[20];
+		float[] stops = new float[30];
 		for (int k = 0; k < stops.Length; k++)
-			stops[k] = 10f + 24f * k;
+			stops[k] = 10f + 16f * k;
 		Mode(terrain, "Jam", stops, 0f, 0f);
 		Mode(terrain, "Collector", stops, 0f, 0f);
 		Mode(terrain, "Freeride", stops, 0f, 0f);
@@ -76,7 +76,7 @@ public static partial class Scenes
 			Child(spawns, i.ToString()).transform.position = new Vector3(Lane, 1f, 200f - 6f * i);
 		GameObject checkpoints = Child(mode, "Checkpoints");
 		for (int k = 0; k < stops.Length; k++)
-			Trigger<CheckPoint>(k.ToString(), checkpoints, new Vector3(40f, 8f, 4f), 0f).transform.position = new Vector3(Lane - 1f + 0.1f * k, 1f, stops[k]);
+			Trigger<CheckPoint>(k.ToString(), checkpoints, new Vector3(Size, 8f, 4f), 0f).transform.position = new Vector3(Lane - 1f + 0.1f * k, 1f, stops[k]);
 		Child(mode, "Objects");
 		if (splineTo > splineFrom)
 		{

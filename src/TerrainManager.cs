@@ -49,9 +49,19 @@ public class TerrainManager : MonoBehaviour
 			}
 		}
 		data.SetHeights(0, 0, heights);
-		playerArea = Terrain.CreateTerrainGameObject(data);
-		playerArea.name = "PlayerArea";
-		playerArea.transform.position = new Vector3(-0.5f * data.size.x, reference.transform.position.y, -0.5f * data.size.z);
+		for (int z = -1; z <= 1; z++)
+		{
+			for (int x = -1; x <= 1; x++)
+			{
+				GameObject tile = Terrain.CreateTerrainGameObject(data);
+				tile.transform.position = new Vector3((x - 0.5f) * data.size.x, reference.transform.position.y, (z - 0.5f) * data.size.z);
+				if (x == 0 && z == 0)
+				{
+					playerArea = tile;
+					playerArea.name = "PlayerArea";
+				}
+			}
+		}
 		terrain = playerArea.GetComponent<Terrain>();
 		reference.GetComponent<Terrain>().enabled = false;
 		Collider referenceCollider = reference.GetComponent<Collider>();
