@@ -58,12 +58,12 @@ public enum InputAuto
 public enum GameMode
 {
 	Undefined = -1,
-	Race,
-	Knockout,
-	ABRace,
+	Freeride,
 	Jam,
 	Collector,
-	Freeride
+	Race,
+	Knockout,
+	ABRace
 }
 
 public enum GameType

@@ -223,7 +223,7 @@ public class RALVENIXQuickRaceSelection : MonoBehaviour {
     {
       GameSettings.Instance.checkpointAmmount = r.length;
     }
-    GameSettings.Instance.mapPath = map;
+    GameSettings.Instance.mapPath = GameSettings.Instance.AllMaps.First(m => m.Name == map).Id;
     GameSettings.Instance.GameType = GameType.QUickRace;
     GameSettings.Instance.lastEvent = GameSettings.LastEvent.QuickRace;
     UnityEngine.SceneManagement.SceneManager.LoadScene("LoadingScene");

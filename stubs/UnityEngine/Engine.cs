@@ -131,6 +131,7 @@ namespace UnityEngine
 		static string pendingScene;
 		static AsyncOperation pendingOperation;
 		static int pendingFrame;
+		static bool pendingAdditive;
 		static bool inFrame;
 		internal static string sceneName = "";
 
@@ -227,6 +228,7 @@ namespace UnityEngine
 			{
 				mb.awoken = true;
 				Send(mb, "Awake", null);
+				runs = Runs(mb);
 			}
 			if (runs && mb._enabled && !mb.onEnabled && !mb.destroyed)
 			{
@@ -548,12 +550,13 @@ namespace UnityEngine
 					RefreshActive(go);
 		}
 
-		internal static void LoadScene(string name, AsyncOperation op)
+		internal static void LoadScene(string name, AsyncOperation op, bool additive = false)
 		{
 			if (!Scenes.ContainsKey(name))
 				throw new ArgumentException("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
 			pendingScene = name;
 			pendingOperation = op;
+			pendingAdditive = additive;
 			pendingFrame = Time.frameCount + (inFrame ? 0 : 1);
 		}
 
@@ -568,15 +571,22 @@ namespace UnityEngine
 		{
 			string name = pendingScene;
 			AsyncOperation op = pendingOperation;
+			bool additive = pendingAdditive;
 			pendingScene = null;
 			pendingOperation = null;
-			foreach (GameObject go in SceneObjects().Where(g => g.transform.parent == null && !g.persistent).ToArray())
-				DestroyNow(go);
-			sceneName = name;
-			Time.timeSinceLevelLoadStart = Time.time;
+			pendingAdditive = false;
+			if (!additive)
+			{
+				foreach (GameObject go in SceneObjects().Where(g => g.transform.parent == null && !g.persistent).ToArray())
+					DestroyNow(go);
+				sceneName = name;
+				Time.timeSinceLevelLoadStart = Time.time;
+			}
 			Build(Scenes[name]);
 			if (op != null)
 				op.isDone = true;
+			if (additive)
+				return;
 			SceneManagement.SceneManager.Loaded(name);
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (Runs(mb) && Has(mb, "OnLevelWasLoaded"))

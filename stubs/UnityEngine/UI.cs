@@ -343,7 +343,7 @@ namespace UnityEngine.SceneManagement
 		public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode = LoadSceneMode.Single)
 		{
 			AsyncOperation op = new AsyncOperation();
-			Engine.LoadScene(name, op);
+			Engine.LoadScene(name, op, mode == LoadSceneMode.Additive);
 			return op;
 		}
 
