@@ -29,9 +29,13 @@ public static partial class Scenes
 
 		Career career = new GameObject("CareerPanel").AddComponent<Career>();
 		career.LengthIcon = new Image[3];
+		career.NextButton = CareerLabel(career.transform, "Next", "NEXT");
+		career.UnlockButton = CareerLabel(career.transform, "Unlock", "UNLOCK");
 		career.gameObject.SetActive(false);
 
 		QuickRace setup = new GameObject("QuickRaceSetup").AddComponent<QuickRace>();
+		setup.Next = CareerLabel(setup.transform, "Next", "NEXT").AddComponent<Button>();
+		setup.Unlock = CareerLabel(setup.transform, "Unlock", "UNLOCK").AddComponent<Button>();
 		setup.GameModeImages = new GameObject[7];
 		setup.LengthImages = new GameObject[3];
 		setup.OpponentImages = new GameObject[3];
@@ -43,7 +47,7 @@ public static partial class Scenes
 
 	static CareerSettings.sCareerEvent CareerEvent(string name, GameMode mode, CareerSettings.eMaps map, int difficulty, int length, string unlock)
 	{
-		CareerSettings.sCareerEvent e = new CareerSettings.sCareerEvent { _EventName = name, _EventDesc = map + " " + mode, _GameMode = mode, _Map = map, _Difficulty = difficulty, _Laps = length, _CheckPointAmmount = length };
+		CareerSettings.sCareerEvent e = new CareerSettings.sCareerEvent { _EventName = name, _EventDesc = map + " " + mode, _EventBadge = "Badges/" + map, _GameMode = mode, _Map = map, _Difficulty = difficulty, _Laps = length, _CheckPointAmmount = length };
 		e._Opponents = new[] { new OpponentPlayer { Vehicle = 0, AIDifficulty = difficulty * 3 }, new OpponentPlayer { Vehicle = 2, AIDifficulty = difficulty * 3 }, new OpponentPlayer { Vehicle = 4, AIDifficulty = difficulty * 3 } };
 		e._Unlocks = unlock == null ? new string[0] : new[] { unlock };
 		return e;

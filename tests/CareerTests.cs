@@ -1,0 +1,162 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using System.Text.Json;
+using Xunit;
+
+public class CareerTests
+{
+	const string ToMenu = "tap IntroSceneScript.GotoMenuScene\nframes 5\nwait 0.5\n";
+
+	static string Prefs(string json)
+	{
+		string prefs = Host.NewPrefs();
+		File.WriteAllText(prefs, json);
+		return prefs;
+	}
+
+	static int Count(string text, string part)
+	{
+		return Regex.Matches(text, Regex.Escape(part)).Count;
+	}
+
+	[Fact]
+	public void CareerGridShowsStarsAndLocksAndStartRaceSetsTheEventAndOpensTheGarage()
+	{
+		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu CareerMenu\nshow\ntap CareerRaceButton.StartRace\nshow\ntap MenuLogic.OnStartGame\nwait 1\nshow",
+			Prefs("{\"CareerStageUnlocked\":\"1\",\"careerRewards\":\"3,0\"}"));
+		Assert.Contains("CareerMenuRace1/Rank: 1st place", output);
+		Assert.Equal(1, Count(output, "CareerMenuRace1/Stars/Star3: *"));
+		Assert.DoesNotContain("CareerMenuRace2/LockIcon", output);
+		Assert.Contains("CareerMenuRace3/LockIcon: LOCKED", output);
+		Assert.Contains("CareerMenuRace4/LockIcon: LOCKED", output);
+		Assert.Equal(1, Count(output, "CareerMenuRace1/Num: 1"));
+		Assert.Contains("scene: LoadingScene", output);
+		Assert.Contains("Track: GREENLAND", output);
+		Assert.Contains("Mode: TRACK RACE", output);
+		Assert.Contains("Opponents: 3", output);
+		Assert.Contains("Laps: 2", output);
+	}
+
+	[Fact]
+	public void CareerPanelBrowsesEventsTakesTheEntryFeeAndRefundsItOnBack()
+	{
+		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu CareerPanel\nshow\ntap Career.OnCareerEventChange 1\nshow\ntap Career.OnCareerEventChange -1\ntap Career.OnNext Menu\nshow\ntap MenuLogic.OnBackMenu\nshow",
+			Prefs("{\"Coins\":5000}"));
+		string[] shows = output.Split("scene: ");
+		Assert.Contains("TopLabel: GREEN START", shows[1]);
+		Assert.Contains("EventPrize: $1000", shows[1]);
+		Assert.Contains("CareerPanel/Next: NEXT", shows[1]);
+		Assert.Contains("TopLabel: ISLAND KNOCKOUT", shows[2]);
+		Assert.Contains("CareerPanel/Unlock: UNLOCK", shows[2]);
+		Assert.Contains("coins: 4000", shows[3]);
+		Assert.DoesNotContain("CareerPanel", shows[3]);
+		Assert.Contains("coins: 5000", shows[4]);
+		Assert.Contains("TopLabel: GREEN START", shows[4]);
+	}
+
+	[Fact]
+	public void EntryFeeIsNotTakenWithoutEnoughCoinsAndIsRefundedOnce()
+	{
+		string poor = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu CareerPanel\ntap Career.OnNext Menu\nshow", Prefs("{\"Coins\":500}"));
+		Assert.Contains("coins: 500", poor);
+		Assert.Contains("TopLabel: GREEN START", poor);
+
+		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu CareerPanel\ntap Career.OnNext Menu\ntap MenuLogic.OnBackMenu\ntap MenuLogic.OnBackMenu\ntap MenuLogic.OnShowMenu CareerPanel\nshow", Prefs("{\"Coins\":1500}"));
+		Assert.Contains("coins: 1500", output);
+		Assert.Contains("TopLabel: GREEN START", output);
+	}
+
+	[Fact]
+	public void LeagueRaceSetsTheRaceAndFreeDriveGoesToItsMap()
+	{
+		string league = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu QuickRaceMenu\ntap RALVENIXQuickRaceSelection.SelectBL\nshow\ntap CareerRaceButton.StartRace\ntap MenuLogic.OnStartGame\nwait 1\nshow",
+			Prefs("{\"RALVENIX_BLProgress\":1}"));
+		Assert.Contains("BLRaces/BLRacesRace2/Num: 2", league);
+		Assert.DoesNotContain("MLRaces", league);
+		Assert.Contains("Track: GREENLAND", league);
+		Assert.Contains("Mode: TRACK RACE", league);
+		Assert.Contains("Reward1st: 1000", league);
+		Assert.Contains("Reward2nd: 600", league);
+
+		string free = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu FreeDriveMenu\ntap RALVENIXQuickRaceSelection.OnGameModeFreeRide Hawaii\ntap MenuLogic.OnStartGame\nwait 1\nshow\ntap Loading.OnHowToPlayOk\nwait 1\nshow");
+		Assert.Contains("Loading/MenuLoad: LOADING", free);
+		Assert.DoesNotContain("Loading/GameLoad", free);
+		Assert.Matches("scene: Hawaii|Scene 'Hawaii' couldn't be loaded", free);
+	}
+
+	[Fact]
+	public void QuickRaceSetUpArrowsSetMapModeDifficultyLengthAndOpponents()
+	{
+		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu QuickRaceSetup\ntap QuickRace.OnChangeMap 1\ntap QuickRace.OnGameModeChange 1\ntap QuickRace.OnGameModeChange 1\ntap QuickRace.OnDifficultyChange 1\ntap QuickRace.OnLengthChange 1\ntap QuickRace.OnOpponentsChange -1\nshow\ntap QuickRace.OnSelect\ntap MenuLogic.OnStartGame\nwait 1\nshow",
+			Prefs("{\"unlockedContent\":\"Vehicles/Beetle 1,GreenFields,Hawaii,RedRock3,SandDunes\"}"));
+		Assert.Contains("QuickRaceSetup/TopLabel: Red canyons", output);
+		Assert.Contains("QuickRaceSetup/Normal: NORMAL", output);
+		Assert.DoesNotContain("QuickRaceSetup/Easy", output);
+		Assert.Contains("OpponentText: opponents.2 OPPONENTS", output);
+		Assert.Contains("QuickRaceSetup/Next: NEXT", output);
+		Assert.Contains("Track: TAKLIMAKAN", output);
+		Assert.Contains("Mode: TRACK RACE", output);
+		Assert.Contains("Opponents: 2", output);
+		Assert.Contains("Laps: 2", output);
+	}
+
+	[Fact]
+	public void LockedMapIsNotChosen()
+	{
+		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu QuickRaceSetup\ntap QuickRace.OnChangeMap -1\ntap QuickRace.OnChangeMap 1\nshow\ntap QuickRace.OnSelect\ntap MenuLogic.OnStartGame\nwait 1\nshow");
+		Assert.Contains("QuickRaceSetup/TopLabel: Hot sands", output);
+		Assert.Contains("QuickRaceSetup/Unlock: UNLOCK", output);
+		Assert.DoesNotContain("QuickRaceSetup/Next: NEXT", output);
+		Assert.Contains("Track: GREENLAND", output);
+	}
+
+	[Fact]
+	public void LoadingScreenShowsTheRaceAndRewardsThenLoadsTheMap()
+	{
+		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu QuickRaceMenu\ntap RALVENIXQuickRaceSelection.SelectML\ntap CareerRaceButton.StartRace\ntap MenuLogic.OnStartGame\nwait 1\nshow\ntap Loading.OnNextClicked\nwait 1\nshow",
+			Prefs("{\"RALVENIX_BLProgress\":1,\"INTRODUCED_Jam\":1}"));
+		Assert.Contains("Track: GREENLAND", output);
+		Assert.Contains("Mode: GATE HUNTER", output);
+		Assert.Contains("Opponents: 3", output);
+		Assert.Contains("LapsLabel: Target", output);
+		Assert.Contains("Laps: 5", output);
+		Assert.Contains("Reward1st: 2000", output);
+		Assert.Contains("Reward2nd: 1200", output);
+		Assert.Contains("Reward3rd: 400", output);
+		Assert.DoesNotContain("IntroPopup", output);
+		Assert.Matches("scene: GreenFields|Scene 'GreenFields' couldn't be loaded", output);
+	}
+
+	[Fact]
+	public void FirstTimeModeIntroShowsOnce()
+	{
+		string prefs = Prefs("{}");
+		string race = ToMenu + "tap MenuLogic.OnShowMenu CareerMenu\ntap CareerRaceButton.StartRace\ntap MenuLogic.OnStartGame\nwait 1\ntap Loading.OnNextClicked\nshow\ntap Loading.IntroPopupLetsRace\ntap Loading.OnHowToPlayOk\nwait 1\nshow";
+		string first = Host.Run(race, prefs);
+		Assert.Contains("IntroPopup/Title: TRACK RACE", first);
+		Assert.Contains("IntroPopup/Desc: RACE TO THE FINISH LINE", first);
+		Assert.Matches("scene: GreenFields|Scene 'GreenFields' couldn't be loaded", first);
+		Assert.Equal(1, JsonDocument.Parse(File.ReadAllText(prefs)).RootElement.GetProperty("INTRODUCED_Race").GetInt32());
+
+		string second = Host.Run(race, prefs);
+		Assert.DoesNotContain("IntroPopup", second);
+		Assert.Matches("scene: GreenFields|Scene 'GreenFields' couldn't be loaded", second);
+	}
+
+	[Fact]
+	public void OfflineGracePlaysRunOutAfterThreeEventsButGracedOnesStillStart()
+	{
+		string prefs = Prefs("{\"RALVENIX_BLProgress\":1}");
+		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu CareerMenu\ntap CareerRaceButton.StartRace\n"
+			+ "tap MenuLogic.OnShowMenu QuickRaceMenu\ntap RALVENIXQuickRaceSelection.SelectBL\ntap CareerRaceButton.StartRace\n"
+			+ "tap MenuLogic.OnShowMenu QuickRaceMenu\ntap RALVENIXQuickRaceSelection.SelectML\ntap CareerRaceButton.StartRace\n"
+			+ "tap MenuLogic.OnShowMenu QuickRaceMenu\ntap RALVENIXQuickRaceSelection.SelectPL\ntap CareerRaceButton.StartRace\nshow\nanswer OK\n"
+			+ "tap RALVENIXQuickRaceSelection.SelectBL\ntap CareerRaceButton.StartRace\nshow", prefs);
+		Assert.Equal(1, Count(output, "alert: No Internet Connection"));
+		string[] shows = output.Split("scene: ");
+		Assert.Contains("PLRaces/PLRacesRace1/Num: 1", shows[1]);
+		Assert.DoesNotContain("Races/", shows[2]);
+		string graced = JsonDocument.Parse(File.ReadAllText(prefs)).RootElement.GetProperty("RALVENIX_GRACEPLAYS").GetString();
+		Assert.StartsWith("career-0\nqr-beginnerleague-0\nqr-mediumleague-0\n\n", graced);
+	}
+}
