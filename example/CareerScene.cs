@@ -29,19 +29,19 @@ public static partial class Scenes
 
 		Career career = new GameObject("CareerPanel").AddComponent<Career>();
 		career.LengthIcon = new Image[3];
-		career.NextButton = CareerLabel(career.transform, "Next", "NEXT");
-		career.UnlockButton = CareerLabel(career.transform, "Unlock", "UNLOCK");
+		career.NextButton = CareerLabel(career.transform, "career.next", "NEXT");
+		career.UnlockButton = CareerLabel(career.transform, "career.unlock", "UNLOCK");
 		career.gameObject.SetActive(false);
 
 		QuickRace setup = new GameObject("QuickRaceSetup").AddComponent<QuickRace>();
-		setup.Next = CareerLabel(setup.transform, "Next", "NEXT").AddComponent<Button>();
-		setup.Unlock = CareerLabel(setup.transform, "Unlock", "UNLOCK").AddComponent<Button>();
+		setup.Next = CareerLabel(setup.transform, "career.next", "NEXT").AddComponent<Button>();
+		setup.Unlock = CareerLabel(setup.transform, "career.unlock", "UNLOCK").AddComponent<Button>();
 		setup.GameModeImages = new GameObject[7];
 		setup.LengthImages = new GameObject[3];
 		setup.OpponentImages = new GameObject[3];
 		setup.LengthButtons = new GameObject[2];
 		setup.OpponentButtons = new GameObject[2];
-		setup.DifficultyImages = new[] { CareerLabel(setup.transform, "Easy", "EASY"), CareerLabel(setup.transform, "Normal", "NORMAL"), CareerLabel(setup.transform, "Challenging", "CHALLENGING") };
+		setup.DifficultyImages = new[] { CareerLabel(setup.transform, "difficulty.EASY", "EASY"), CareerLabel(setup.transform, "difficulty.NORMAL", "NORMAL"), CareerLabel(setup.transform, "difficulty.CHALLENGING", "CHALLENGING") };
 		setup.gameObject.SetActive(false);
 	}
 
@@ -68,8 +68,8 @@ public static partial class Scenes
 		leagues.MenuObject = menu.GarageMenu;
 		leagues.mediumLeagueButton = CareerLabel(leagues.transform, "MediumLeague", null).AddComponent<Button>();
 		leagues.proLeagueButton = CareerLabel(leagues.transform, "ProLeague", null).AddComponent<Button>();
-		CareerLabel(leagues.mediumLeagueButton.transform, "Locked", "LOCKED");
-		CareerLabel(leagues.proLeagueButton.transform, "Locked", "LOCKED");
+		CareerLabel(leagues.mediumLeagueButton.transform, "Locked", null);
+		CareerLabel(leagues.proLeagueButton.transform, "Locked", null);
 		leagues.raceSelection = new GameObject("Races");
 		leagues.raceSelection.transform.SetParent(leagues.transform);
 		leagues.BLRaces = CareerLeagueRaces(leagues.raceSelection.transform, "BLRaces", bl.Length, RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.BeginnerLeague);
@@ -94,12 +94,12 @@ public static partial class Scenes
 		CareerRaceButton button = go.AddComponent<CareerRaceButton>();
 		button.raceType = type;
 		button.league = league;
-		button.raceNum = CareerLabel(go.transform, "Num", number.ToString()).GetComponent<Text>();
-		button.raceRank = CareerLabel(go.transform, "Rank", "").GetComponent<Text>();
-		button.lockicon = CareerLabel(go.transform, "LockIcon", "LOCKED");
+		button.raceNum = CareerLabel(go.transform, "num.value", number.ToString()).GetComponent<Text>();
+		button.raceRank = CareerLabel(go.transform, "rank.value", "").GetComponent<Text>();
+		button.lockicon = CareerLabel(go.transform, "career.locked", "LOCKED");
 		GameObject stars = CareerLabel(go.transform, "Stars", null);
 		stars.SetActive(false);
-		button.stars = new[] { CareerLabel(stars.transform, "Star1", "*"), CareerLabel(stars.transform, "Star2", "*"), CareerLabel(stars.transform, "Star3", "*") };
+		button.stars = new[] { CareerLabel(stars.transform, "star1.value", "*"), CareerLabel(stars.transform, "star2.value", "*"), CareerLabel(stars.transform, "star3.value", "*") };
 	}
 
 	static GameObject CareerLabel(Transform parent, string name, string text)

@@ -24,12 +24,12 @@ public class CareerTests
 	{
 		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu CareerMenu\nshow\ntap CareerRaceButton.StartRace\nshow\ntap MenuLogic.OnStartGame\nwait 1\nshow",
 			Prefs("{\"CareerStageUnlocked\":\"1\",\"careerRewards\":\"3,0\"}"));
-		Assert.Contains("CareerMenuRace1/Rank: 1st place", output);
-		Assert.Equal(1, Count(output, "CareerMenuRace1/Stars/Star3: *"));
-		Assert.DoesNotContain("CareerMenuRace2/LockIcon", output);
-		Assert.Contains("CareerMenuRace3/LockIcon: LOCKED", output);
-		Assert.Contains("CareerMenuRace4/LockIcon: LOCKED", output);
-		Assert.Equal(1, Count(output, "CareerMenuRace1/Num: 1"));
+		Assert.Contains("CareerMenuRace1/rank.value: 1st place", output);
+		Assert.Equal(1, Count(output, "CareerMenuRace1/Stars/star3.value: *"));
+		Assert.DoesNotContain("CareerMenuRace2/career.locked", output);
+		Assert.Contains("CareerMenuRace3/career.locked: LOCKED", output);
+		Assert.Contains("CareerMenuRace4/career.locked: LOCKED", output);
+		Assert.Equal(1, Count(output, "CareerMenuRace1/num.value: 1"));
 		Assert.Contains("scene: LoadingScene", output);
 		Assert.Contains("Track: GREENLAND", output);
 		Assert.Contains("Mode: TRACK RACE", output);
@@ -45,9 +45,9 @@ public class CareerTests
 		string[] shows = output.Split("scene: ");
 		Assert.Contains("TopLabel: GREEN START", shows[1]);
 		Assert.Contains("EventPrize: $1000", shows[1]);
-		Assert.Contains("CareerPanel/Next: NEXT", shows[1]);
+		Assert.Contains("CareerPanel/career.next: NEXT", shows[1]);
 		Assert.Contains("TopLabel: ISLAND KNOCKOUT", shows[2]);
-		Assert.Contains("CareerPanel/Unlock: UNLOCK", shows[2]);
+		Assert.Contains("CareerPanel/career.unlock: UNLOCK", shows[2]);
 		Assert.Contains("coins: 4000", shows[3]);
 		Assert.DoesNotContain("CareerPanel", shows[3]);
 		Assert.Contains("coins: 5000", shows[4]);
@@ -71,7 +71,7 @@ public class CareerTests
 	{
 		string league = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu QuickRaceMenu\ntap RALVENIXQuickRaceSelection.SelectBL\nshow\ntap CareerRaceButton.StartRace\ntap MenuLogic.OnStartGame\nwait 1\nshow",
 			Prefs("{\"RALVENIX_BLProgress\":1}"));
-		Assert.Contains("BLRaces/BLRacesRace2/Num: 2", league);
+		Assert.Contains("BLRaces/BLRacesRace2/num.value: 2", league);
 		Assert.DoesNotContain("MLRaces", league);
 		Assert.Contains("Track: GREENLAND", league);
 		Assert.Contains("Mode: TRACK RACE", league);
@@ -90,10 +90,10 @@ public class CareerTests
 		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu QuickRaceSetup\ntap QuickRace.OnChangeMap 1\ntap QuickRace.OnGameModeChange 1\ntap QuickRace.OnGameModeChange 1\ntap QuickRace.OnDifficultyChange 1\ntap QuickRace.OnLengthChange 1\ntap QuickRace.OnOpponentsChange -1\nshow\ntap QuickRace.OnSelect\ntap MenuLogic.OnStartGame\nwait 1\nshow",
 			Prefs("{\"unlockedContent\":\"Vehicles/Beetle 1,GreenFields,Hawaii,RedRock3,SandDunes\"}"));
 		Assert.Contains("QuickRaceSetup/TopLabel: Red canyons", output);
-		Assert.Contains("QuickRaceSetup/Normal: NORMAL", output);
-		Assert.DoesNotContain("QuickRaceSetup/Easy", output);
+		Assert.Contains("QuickRaceSetup/difficulty.NORMAL: NORMAL", output);
+		Assert.DoesNotContain("QuickRaceSetup/difficulty.EASY", output);
 		Assert.Contains("OpponentText: opponents.2 OPPONENTS", output);
-		Assert.Contains("QuickRaceSetup/Next: NEXT", output);
+		Assert.Contains("QuickRaceSetup/career.next: NEXT", output);
 		Assert.Contains("Track: TAKLIMAKAN", output);
 		Assert.Contains("Mode: TRACK RACE", output);
 		Assert.Contains("Opponents: 2", output);
@@ -105,8 +105,8 @@ public class CareerTests
 	{
 		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu QuickRaceSetup\ntap QuickRace.OnChangeMap -1\ntap QuickRace.OnChangeMap 1\nshow\ntap QuickRace.OnSelect\ntap MenuLogic.OnStartGame\nwait 1\nshow");
 		Assert.Contains("QuickRaceSetup/TopLabel: Hot sands", output);
-		Assert.Contains("QuickRaceSetup/Unlock: UNLOCK", output);
-		Assert.DoesNotContain("QuickRaceSetup/Next: NEXT", output);
+		Assert.Contains("QuickRaceSetup/career.unlock: UNLOCK", output);
+		Assert.DoesNotContain("QuickRaceSetup/career.next: NEXT", output);
 		Assert.Contains("Track: GREENLAND", output);
 	}
 
@@ -154,8 +154,8 @@ public class CareerTests
 			+ "tap RALVENIXQuickRaceSelection.SelectBL\ntap CareerRaceButton.StartRace\nshow", prefs);
 		Assert.Equal(1, Count(output, "alert: No Internet Connection"));
 		string[] shows = output.Split("scene: ");
-		Assert.Contains("PLRaces/PLRacesRace1/Num: 1", shows[1]);
-		Assert.DoesNotContain("Races/", shows[2]);
+		Assert.Contains("PLRaces/PLRacesRace1/num.value: 1", shows[1]);
+		Assert.DoesNotContain("QuickRaceMenu/Races", shows[2]);
 		string graced = JsonDocument.Parse(File.ReadAllText(prefs)).RootElement.GetProperty("RALVENIX_GRACEPLAYS").GetString();
 		Assert.StartsWith("career-0\nqr-beginnerleague-0\nqr-mediumleague-0\n\n", graced);
 	}
