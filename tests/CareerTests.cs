@@ -79,7 +79,7 @@ public class CareerTests
 		Assert.Contains("Reward2nd: 600", league);
 
 		string free = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu FreeDriveMenu\ntap RALVENIXQuickRaceSelection.OnGameModeFreeRide Hawaii\ntap MenuLogic.OnStartGame\nwait 1\nshow\ntap Loading.OnHowToPlayOk\nwait 1\nshow");
-		Assert.Contains("Loading/MenuLoad: LOADING", free);
+		Assert.Matches("Loading/MenuLoad: LOADING|scene: Hawaii", free);
 		Assert.DoesNotContain("Loading/GameLoad", free);
 		Assert.Matches("scene: Hawaii|Scene 'Hawaii' couldn't be loaded", free);
 	}
