@@ -1,10 +1,12 @@
 // The host: what the Unity player would do. It loads the scenes of the table in Scenes, runs
 // frames and takes typed commands, one a line on standard input.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -72,8 +74,27 @@ public static class Program
 				Prime31.EtceteraAndroid.Answer(arg);
 				Engine.Frame();
 				break;
+			case "click":
+				Click(arg);
+				Engine.Frame();
+				break;
+			case "gui":
+				GUI.Press(arg);
+				Engine.Frame();
+				break;
+			case "load":
+				Engine.LoadNow(arg);
+				Engine.Frame();
+				break;
+			case "notify":
+				Prime31.GoogleCloudMessagingManager.Deliver(JsonSerializer.Deserialize<Dictionary<string, object>>(arg));
+				Engine.Frame();
+				break;
 			case "show":
-				Show();
+				if (arg == null)
+					Show();
+				else
+					Show(arg);
 				break;
 			case "quit":
 				return false;
@@ -108,6 +129,19 @@ public static class Program
 		method.Invoke(target, args);
 	}
 
+	static void Click(string arg)
+	{
+		string[] parts = arg.Split(' ');
+		string name = parts.Length == 3 ? parts[0] : arg;
+		GameObject go = Engine.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+		if (go == null)
+			throw new ArgumentException("no active object " + name);
+		Vector2 at = parts.Length == 3 ? new Vector2(float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture)) : (Vector2)go.transform.position;
+		UnityEngine.EventSystems.PointerEventData data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = at, pointerPress = go };
+		foreach (UnityEngine.EventSystems.IPointerClickHandler handler in go.GetComponents<Component>().OfType<UnityEngine.EventSystems.IPointerClickHandler>())
+			handler.OnPointerClick(data);
+	}
+
 	static object Convert(string value, Type type)
 	{
 		if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
@@ -126,8 +160,48 @@ public static class Program
 	{
 		Console.WriteLine("scene: " + Engine.ActiveScene);
 		Console.WriteLine("coins: " + PlayerProfile.Instance.Coins);
+		Console.WriteLine("banner: " + (RALVENIXAdHelper.BannerVisible ? "shown" : "hidden"));
 		foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
 			Console.WriteLine("text: " + Path(text.transform) + ": " + text.text.Replace("\n", " "));
+		foreach (GUIText text in UnityEngine.Object.FindObjectsOfType<GUIText>())
+			Console.WriteLine("text: " + Path(text.transform) + ": " + text.text);
+	}
+
+	static void Show(string name)
+	{
+		foreach (GameObject go in Engine.AllObjects().Where(g => g.name == name))
+		{
+			Console.WriteLine("object: " + Path(go.transform) + (go.activeInHierarchy ? " active" : " inactive") + " position " + go.transform.position + " scale " + go.transform.localScale);
+			foreach (Component c in go.GetComponents<Component>().Where(c => !(c is Transform)))
+			{
+				Console.WriteLine("  " + c.GetType().Name + ((c as Behaviour)?.enabled ?? (c as Renderer)?.enabled ?? true ? " enabled" : " disabled"));
+				foreach (MemberInfo m in c.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+				{
+					object value = null;
+					try
+					{
+						if (m is FieldInfo f)
+							value = f.GetValue(c);
+						else if (m is PropertyInfo p && p.CanRead && p.GetIndexParameters().Length == 0)
+							value = p.GetValue(c);
+					}
+					catch (TargetInvocationException)
+					{
+					}
+					if (value is UnityEngine.Object || value is Array || value is string || value is ValueType)
+						Console.WriteLine("    " + c.GetType().Name + "." + m.Name + ": " + Format(value));
+				}
+			}
+		}
+	}
+
+	static string Format(object value)
+	{
+		if (value is UnityEngine.Object o)
+			return o.name;
+		if (value is Array a)
+			return "[" + string.Join(" ", a.Cast<object>().Select(x => x == null ? "null" : Format(x))) + "]";
+		return System.Convert.ToString(value, CultureInfo.InvariantCulture);
 	}
 
 	static string Path(Transform t)

@@ -30,5 +30,6 @@ public static partial class Scenes
 	static void IntroScene()
 	{
 		new GameObject("Intro").AddComponent<IntroSceneScript>();
+		new GameObject("PushNotifications").AddComponent<PushNotificationService>();
 	}
 }

@@ -8,6 +8,10 @@ public class LinkButton : MonoBehaviour
 
 	public void OnClick()
 	{
-		Application.OpenURL(URL);
+		RALVENIXAnalyticsHelper.LogEvent("YoYo Click", "YoYo " + num);
+		if (Application.platform == RuntimePlatform.Android)
+			Application.OpenURL(ANDROID_URL);
+		else
+			Application.OpenURL(URL);
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using Prime31;
@@ -8,7 +9,7 @@ public class PushNotificationService : MonoBehaviour
 {
     string regURL;
 
-    const string host = "androidpns.example/android_devices/add";
+    static readonly string host = (Environment.GetEnvironmentVariable("PUSH_SERVER") ?? "http://localhost") + "/android_devices/add";
     const ushort pnsID = 122;
     const string pnsEnvironment = "production";
 
@@ -40,7 +41,7 @@ public class PushNotificationService : MonoBehaviour
 
     IEnumerator RegDeviceForPush()
     {
-        WWW w = new WWW(host);
+        WWW w = new WWW(host + regURL);
         yield return w;
 
         if (!string.IsNullOrEmpty(w.error))

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
@@ -10,7 +11,8 @@ public static class Host
 		return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
 	}
 
-	public static string Run(string commands, string prefs = null)
+	/// <summary>With log, the debug output (standard error) follows the output; env adds environment settings; until holds the input open until it is done.</summary>
+	public static string Run(string commands, string prefs = null, bool log = false, Dictionary<string, string> env = null, System.Threading.Tasks.Task until = null)
 	{
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll"))
 		{
@@ -20,15 +22,24 @@ public static class Host
 			UseShellExecute = false,
 		};
 		start.Environment["PLAYERPREFS_FILE"] = prefs ?? NewPrefs();
+		foreach (KeyValuePair<string, string> e in env ?? new Dictionary<string, string>())
+			start.Environment[e.Key] = e.Value;
+		System.Text.StringBuilder errors = new System.Text.StringBuilder();
 		using (Process p = Process.Start(start))
 		{
-			p.ErrorDataReceived += (s, e) => { };
+			p.ErrorDataReceived += (s, e) => { lock (errors) errors.AppendLine(e.Data); };
 			p.BeginErrorReadLine();
 			p.StandardInput.Write(commands.Replace("\r", "") + "\n");
+			p.StandardInput.Flush();
+			until?.Wait(10000);
 			p.StandardInput.Close();
 			string output = p.StandardOutput.ReadToEnd();
 			if (!p.WaitForExit(120000))
 				p.Kill();
+			p.WaitForExit();
+			if (log)
+				lock (errors)
+					return output + errors;
 			return output;
 		}
 	}
