@@ -70,7 +70,7 @@ public static partial class Scenes
 		new GameObject("Spinner", typeof(Image), typeof(CycleSprite)).GetComponent<CycleSprite>().sprites = new[] { new Sprite { name = "Tire" }, new Sprite { name = "Wheel" }, new Sprite { name = "Flag" } };
 		new GameObject("Fps", typeof(GUIText), typeof(ShowFps));
 		new GameObject("Device", typeof(DeviceSize));
-		new GameObject("Logo", typeof(iPadScaleDown)).GetComponent<iPadScaleDown>().scale16_9 = 0.95f;
+		new GameObject("Logo", typeof(iPadScaleDown)).GetComponent<iPadScaleDown>().scale16_9 = 0.8f;
 		new GameObject("Notch", typeof(RectTransform), typeof(iPhoneXAdjustment));
 		new GameObject("Backdrop", typeof(SpriteRenderer), typeof(SpriteResizer)).GetComponent<SpriteRenderer>().sprite = new Sprite();
 		new GameObject("Strip", typeof(SpriteRenderer), typeof(WidthResize)).GetComponent<SpriteRenderer>().sprite = new Sprite();

@@ -1,0 +1,136 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+
+public class ExtrasTests
+{
+	const string Ext = "UnityEngine.UI.Extensions.";
+
+	static int Count(string text, string part)
+	{
+		return Regex.Matches(text, Regex.Escape(part)).Count;
+	}
+
+	static async Task<string> ReceiveRequest(TcpListener listener)
+	{
+		using (TcpClient client = await listener.AcceptTcpClientAsync())
+		using (NetworkStream stream = client.GetStream())
+		{
+			StringBuilder request = new StringBuilder();
+			byte[] buffer = new byte[4096];
+			while (!request.ToString().Contains("\r\n\r\n"))
+			{
+				int n = await stream.ReadAsync(buffer, 0, buffer.Length);
+				if (n == 0)
+					break;
+				request.Append(Encoding.ASCII.GetString(buffer, 0, n));
+			}
+			byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 2\r\nConnection: close\r\n\r\nok");
+			await stream.WriteAsync(reply, 0, reply.Length);
+			return request.ToString();
+		}
+	}
+
+	[Fact]
+	public void PushRegistersWithTheConfiguredServerAndOpensANotificationUrlOnce()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		try
+		{
+			Task<string> request = ReceiveRequest(listener);
+			string server = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+			string output = Host.Run("notify {\"badge\":1,\"message\":\"New cars\",\"open_url\":\"https://games.example/news\"}\n" +
+				"notify {\"badge\":2,\"message\":\"More\",\"open_url\":\"https://games.example/more\"}\nshow", env: new Dictionary<string, string> { ["PUSH_SERVER"] = server }, until: request);
+			Assert.True(request.Wait(1000), "no registration request");
+			Assert.Matches(@"^GET /android_devices/add\?registration_id=APA91\w+&app_id=122&app_version=1\.1&apns_env=production ", request.Result);
+			Assert.Equal(1, Count(output, "open url:"));
+			Assert.Contains("open url: https://games.example/news", output);
+		}
+		finally
+		{
+			listener.Stop();
+		}
+	}
+
+	[Fact]
+	public void BannerHandlersHideTheBannerOnTheirScreenAndAskForItWhenLeaving()
+	{
+		string output = Host.Run("load DebugMenu\nframes 3\nshow\nload SceneScripts\nshow", log: true);
+		Assert.Equal(2, Count(output, "banner: hidden"));
+		Assert.Equal(1, Count(output, "ads: show banner"));
+	}
+
+	[Fact]
+	public void DebugMainMenuBuildsAButtonPerMapAndLoadsItWithTheChosenSettings()
+	{
+		string output = Host.Run("load DebugMenu\ntap DebugMainMenu.OnMoarPlayer\ntap DebugMainMenu.SwitchControl 4\ntap DebugMainMenu.SwitchGameMode 0\nshow\nshow sel\nclick GreenFields\nshow");
+		foreach (string map in new[] { "GreenFields/Label: GreenLand", "Hawaii/Label: Sahara Desert", "RedRock3/Label: Taklimakan", "SandDunes/Label: IceLand" })
+			Assert.Contains("text: DebugMenu/" + map, output);
+		Assert.Contains("text: DebugMenu/Drivers: Drivers: 5", output);
+		Assert.Contains("object: DebugMenu/Keyboard/sel active", output);
+		Assert.Contains("object: DebugMenu/TouchAll/sel inactive", output);
+		Assert.Contains("object: DebugMenu/Race/sel active", output);
+		Assert.Contains("object: DebugMenu/Jam/sel inactive", output);
+		Assert.Matches("scene: GreenFields|Scene 'GreenFields' couldn't be loaded", output);
+	}
+
+	[Fact]
+	public void TrackSelectorButtonsLoadTracksAndShowOneRaceGroupAtATime()
+	{
+		string output = Host.Run("load DebugMenu\ngui race1False\nshow Grating1\ngui race2False\nshow Grating1\nshow Grating2\ngui Hawaii\nshow", log: true);
+		Assert.Matches(@"Grating1 active[^\n]*\n  MeshRenderer enabled[\s\S]*Grating1 active[^\n]*\n  MeshRenderer disabled[\s\S]*Grating2 active[^\n]*\n  MeshRenderer enabled", output);
+		Assert.Matches("scene: Hawaii|Scene 'Hawaii' couldn't be loaded", output);
+	}
+
+	[Fact]
+	public void SmallSceneScriptsResizeCountFramesAndKeepTheirClouds()
+	{
+		string output = Host.Run("load SceneScripts\nwait 20\nshow\nshow Cloud(Clone)\nshow Backdrop\nshow Strip\nshow Logo\nload DebugMenu\nshow Keeper", log: true);
+		Assert.Equal(6, Count(output, "object: Cloud(Clone) active"));
+		Assert.Contains("object: Backdrop active position (0.0, 0.0, 0.0) scale (1777.8, 1000.0, 1.0)", output);
+		Assert.Contains("object: Strip active position (0.0, 0.0, 0.0) scale (1777.8, 1.0, 1.0)", output);
+		Assert.Contains("object: Logo active position (0.0, 0.0, 0.0) scale (0.8, 0.8, 0.8)", output);
+		Assert.Contains("text: Fps: 16.7ms 60.00FPS", output);
+		Assert.Contains("Aspect Ratio: ASPECT_427_240", output);
+		Assert.Contains("object: Keeper active", output);
+		Assert.DoesNotContain("exception:", output);
+	}
+
+	[Fact]
+	public void PagesYoyoLinkAndCaptureWorkFromTheirButtons()
+	{
+		string capture = Path.Combine(Directory.GetCurrentDirectory(), @"C:\Users\DevUser\Desktop\RenderTexture\1.jpg");
+		File.Delete(capture);
+		string output = Host.Run("load SceneScripts\ntap Paginate.NextPage\nshow\ntap Paginate.NextPage\nshow nextButton\nshow prevButton\ntap " + Ext + "ScrollSnap.NextScreen\nshow P1\ntap LinkButton.OnClick\nkey C");
+		Assert.Contains("text: Pager/Content/Page2/Title: Page2", output);
+		Assert.DoesNotContain("Page1/Title", output);
+		Assert.Contains("object: Pager/nextButton inactive", output);
+		Assert.Contains("object: Pager/prevButton active", output);
+		Assert.Contains("object: Pager/Dot2/P1 active", output);
+		Assert.Contains("object: Pager/Dot1/P1 inactive", output);
+		Assert.Contains("open url: market://details?id=yoyo.example", output);
+		Assert.True(File.Exists(capture));
+		File.Delete(capture);
+	}
+
+	[Fact]
+	public void UIExtensionsExamplesDriveTheirControls()
+	{
+		string e = "tap " + Ext + "Examples.";
+		string output = Host.Run("load UIExtensions\n" + e + "OptionsMenu.OnMagicButtonPressed\nshow\nshow Options\ntap " + Ext + "AwesomeMenu.OnBackPressed\nshow Options\n" +
+			"click Dot3\nshow Snap\n" + e + "TestAddingPoints.AddNewPoint\nshow Line\n" + e + "TestAddingPoints.ClearPoints\nshow Line\n" +
+			e + "UpdateRadialValue.UpdateSliderValue\nshow Radial\n" + e + "UpdateRadialValue.UpdateSliderAndle\nshow Radial\nclick Links -130 0\nclick Links 100 0", log: true);
+		Assert.Contains("text: AwesomeMenu/Title: This menu is 50.00 % awesome", output);
+		Assert.Matches(@"object: Options inactive[\s\S]*object: Options active", output);
+		Assert.Contains("HorizontalScrollSnap.CurrentPage: 2", output);
+		Assert.Matches(@"UILineRenderer.Points: \[\(3.0, 4.0\)\][\s\S]*UILineRenderer.Points: \[\]", output);
+		Assert.Matches(@"RadialSlider.Value: 0.25\n    RadialSlider.Angle: 90\n[\s\S]*RadialSlider.Angle: 0\n", output);
+		Assert.Equal(1, Count(output, "Click on the site"));
+	}
+}
