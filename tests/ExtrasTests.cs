@@ -91,11 +91,12 @@ public class ExtrasTests
 	[Fact]
 	public void SmallSceneScriptsResizeCountFramesAndKeepTheirClouds()
 	{
-		string output = Host.Run("load SceneScripts\nwait 20\nshow\nshow Cloud(Clone)\nshow Backdrop\nshow Strip\nshow Logo\nload DebugMenu\nshow Keeper", log: true);
+		string output = Host.Run("load SceneScripts\nwait 20\nshow\nshow Cloud(Clone)\nshow Backdrop\nshow Strip\nshow Logo\nshow Spinner\nload DebugMenu\nshow Keeper", log: true);
 		Assert.Equal(6, Count(output, "object: Cloud(Clone) active"));
 		Assert.Contains("object: Backdrop active position (0.0, 0.0, 0.0) scale (1777.8, 1000.0, 1.0)", output);
 		Assert.Contains("object: Strip active position (0.0, 0.0, 0.0) scale (1777.8, 1.0, 1.0)", output);
 		Assert.Contains("object: Logo active position (0.0, 0.0, 0.0) scale (0.8, 0.8, 0.8)", output);
+		Assert.Matches(@"Image.sprite: (Tire|Wheel|Flag)\n", output);
 		Assert.Contains("text: Fps: 16.7ms 60.00FPS", output);
 		Assert.Contains("Aspect Ratio: ASPECT_427_240", output);
 		Assert.Contains("object: Keeper active", output);
