@@ -37,7 +37,7 @@ public class ExtrasTests
 	}
 
 	[Fact]
-	public void PushRegistersWithTheConfiguredServerAndOpensANotificationUrlOnce()
+	public async Task PushRegistersWithTheConfiguredServerAndOpensANotificationUrlOnce()
 	{
 		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 		listener.Start();
@@ -47,8 +47,8 @@ public class ExtrasTests
 			string server = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
 			string output = Host.Run("notify {\"badge\":1,\"message\":\"New cars\",\"open_url\":\"https://games.example/news\"}\n" +
 				"notify {\"badge\":2,\"message\":\"More\",\"open_url\":\"https://games.example/more\"}\nshow", env: new Dictionary<string, string> { ["PUSH_SERVER"] = server }, until: request);
-			Assert.True(request.Wait(1000), "no registration request");
-			Assert.Matches(@"^GET /android_devices/add\?registration_id=APA91\w+&app_id=122&app_version=1\.1&apns_env=production ", request.Result);
+			Assert.True(request.IsCompleted, "no registration request");
+			Assert.Matches(@"^GET /android_devices/add\?registration_id=APA91\w+&app_id=122&app_version=1\.1&apns_env=production ", await request);
 			Assert.Equal(1, Count(output, "open url:"));
 			Assert.Contains("open url: https://games.example/news", output);
 		}
