@@ -69,7 +69,7 @@ public class ExtrasTests
 	[Fact]
 	public void DebugMainMenuBuildsAButtonPerMapAndLoadsItWithTheChosenSettings()
 	{
-		string output = Host.Run("load DebugMenu\ntap DebugMainMenu.OnMoarPlayer\ntap DebugMainMenu.SwitchControl 4\ntap DebugMainMenu.SwitchGameMode 0\nshow\nshow sel\nclick GreenFields\nshow");
+		string output = Host.Run("load DebugMenu\ntap DebugMainMenu.OnMoarPlayer\ntap DebugMainMenu.SwitchControl 4\ntap DebugMainMenu.SwitchGameMode 3\nshow\nshow sel\nclick GreenFields\nshow");
 		foreach (string map in new[] { "GreenFields/Label: GreenLand", "Hawaii/Label: Sahara Desert", "RedRock3/Label: Taklimakan", "SandDunes/Label: IceLand" })
 			Assert.Contains("text: DebugMenu/" + map, output);
 		Assert.Contains("text: DebugMenu/Drivers: Drivers: 5", output);
