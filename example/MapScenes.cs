@@ -7,7 +7,7 @@ public static partial class Scenes
 {
 	// The flat 500 m reference terrain of every map (the play area wraps around at its edges):
 	// all modes run on one lane along +z at x = 250, so driving straight ahead passes every
-	// checkpoint, gate and pickup. Spawn points stand in a column behind the start.
+	// checkpoint, gate and pickup. Spawn points stand in a column behind the start, the last (the player's) in front.
 	const float Size = 500f, Lane = 250f;
 
 	static partial void RegisterMaps()
@@ -73,7 +73,7 @@ public static partial class Scenes
 			mode = mode.transform.Find(part) ? mode.transform.Find(part).gameObject : Child(mode, part);
 		GameObject spawns = Child(Child(mode, "SpawnPoints"), "0");
 		for (int i = 0; i < 6; i++)
-			Child(spawns, i.ToString()).transform.position = new Vector3(Lane, 1f, 200f - 6f * i);
+			Child(spawns, i.ToString()).transform.position = new Vector3(Lane, 1f, 170f + 6f * i);
 		GameObject checkpoints = Child(mode, "Checkpoints");
 		for (int k = 0; k < stops.Length; k++)
 			Trigger<CheckPoint>(k.ToString(), checkpoints, new Vector3(Size, 8f, 4f), 0f).transform.position = new Vector3(Lane - 1f + 0.1f * k, 1f, stops[k]);
