@@ -163,7 +163,7 @@ public static partial class Scenes
 		logic.YoYoPanel.SetActive(false);
 		logic.GUIArrowTarget = Child(hud, "GUIArrowTarget", typeof(SpriteRenderer));
 		logic.WrongCheckpoint = Ui<Image>(hud, "WrongCheckpoint");
-		Ui<Text>(logic.WrongCheckpoint.gameObject, "Label").text = "WRONG CHECKPOINT";
+		Ui<Text>(logic.WrongCheckpoint.gameObject, "ig.wrongcheckpoint");
 		logic.IngameMessage = Ui<Image>(hud, "IngameMessage");
 		logic.IngameMessageText = Ui<Text>(logic.IngameMessage.gameObject, "Label");
 		PausePanel pause = Ui<PausePanel>(hud, "PausePanel");
@@ -174,7 +174,7 @@ public static partial class Scenes
 		pause.sfxSlider.onValueChanged.AddListener(v => pause.OnSoundVolume(true));
 		pause.MusicSlider.onValueChanged.AddListener(v => pause.OnMusicVolume(true));
 		pause.steeringBrake.onValueChanged.AddListener(v => pause.OnBrakeAssist(true));
-		Ui<Text>(pause.gameObject, "Title").text = "PAUSED";
+		Ui<Text>(pause.gameObject, "ig.pause.title");
 		pause.gameObject.SetActive(false);
 		GameObject start = Child(Child(new GameObject("StartCamera", typeof(Animator)), "CamRotCenter"), "Camera").transform.root.gameObject;
 		logic.StartCamera = Engine.Asset(start);
