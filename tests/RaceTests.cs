@@ -176,7 +176,7 @@ public class RaceTests
 	{
 		string prefs = Prefs(3);
 		string league = "tap MenuLogic.OnShowMenu QuickRaceMenu\ntap RALVENIXQuickRaceSelection.SelectBL\ntap CareerRaceButton.StartRace\n";
-		string output = Host.Run(Menu + league + Load + Gas + "wait 65\nshow\n" + End + "tap GameLogic.OnNextLevel\nwait 1\ntap Loading.OnNextClicked\nwait 1\n" + Gas + "wait 6\nshow\nwait 14\nshow\n" + End, prefs, log: true);
+		string output = Host.Run(Menu + league + Load + Gas + "wait 65\nshow\n" + End + "tap GameLogic.OnNextLevel\nwait 1\ntap Loading.OnNextClicked\nwait 1\n" + Gas + "wait 9\nshow\nwait 11\nshow\n" + End, prefs, log: true);
 		Assert.DoesNotContain("exception:", output);
 		string[] shows = output.Split("scene: ");
 		Assert.Contains("Results/Reward: 1000", shows[1]);
