@@ -356,7 +356,7 @@ public class CarControl : MonoBehaviour
             }
         }
 
-        if (isPlayer && GameLogic.Instance != null && ImpactSound[0].isValid())
+        if (isPlayer && GameLogic.Instance != null && !ImpactSound[0].isValid())
         {
             for (int i = 0; i < imactSoundCount; i++)
             {

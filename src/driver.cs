@@ -83,6 +83,7 @@ public class Driver : MonoBehaviour {
 
     protected virtual void Awake() {
         CarController = gameObject.GetComponent<CarControl>();
+        waterLayerNum = LayerMask.NameToLayer("Water");
         
         if (GameLogic.Instance != null) {
             GameLogic.Instance.GameStateChangedHandler += new GameStateChangedHandler(OnGameStateChanged);
