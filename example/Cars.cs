@@ -48,6 +48,7 @@ public static partial class Scenes
 		Powertrain powertrain = car.AddComponent<Powertrain>();
 		powertrain.gearRatios = new[] { -4f, 0f, 5f, 3.2f, 2.3f, 1.7f, 1.3f };
 		CarControl control = car.AddComponent<CarControl>();
+		control.FMOD_event = "event:/CarSounds/Engine";
 		car.AddComponent<CarParticleControl>();
 		control.gamelogicCollider = control.lokharito = box;
 		control.chassisColliders = new Collider[] { box };
@@ -118,7 +119,7 @@ public static partial class Scenes
 		GameObject spline = new GameObject("Spline");
 		spline.AddComponent<CurvySpline>().Closed = true;
 		for (int i = 0; i < 8; i++)
-			Child(spline, "CP" + i, Quaternion.Euler(0f, i * 45f, 0f) * new Vector3(0f, 0f, 80f) + new Vector3(-80f, 0f, 0f));
+			Child(spline, "CP" + i, Quaternion.Euler(0f, i * -45f, 0f) * new Vector3(80f, 0f, 0f) + new Vector3(-80f, 0f, 0f));
 		InputManager input = new GameObject("InputManager").AddComponent<InputManager>();
 		input.StandardScreen = Controls(input, "StandardScreen");
 		input.WideScreen = Controls(input, "WideScreen");

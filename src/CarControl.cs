@@ -334,7 +334,7 @@ public class CarControl : MonoBehaviour
 
         if (isPlayer && GameLogic.Instance != null && !GroundSound.isValid())
         {
-            GroundSound = SoundManager.Instance.GetEvent(FMOD_event);
+            GroundSound = SoundManager.Instance.GetEvent(GameLogic.Instance.GroundSoundEvent);
         }
 
         if (GroundSound.isValid())

@@ -52,7 +52,7 @@ public enum InputAuto
 {
 	Auto,
 	Semi,
-	Custom
+	Custom = Semi
 }
 
 public enum GameMode

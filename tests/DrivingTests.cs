@@ -1,0 +1,83 @@
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class DrivingTests
+{
+	class Car
+	{
+		public float Kmh, Steer, X, Y, Z;
+		public int Gear;
+	}
+
+	static Car[] Cars(string output)
+	{
+		return Regex.Matches(output, @"car: 0: (\S+) km/h, gear (\d+), rpm \S+, steer (\S+), at (\S+) (\S+) (\S+)").Select(m => new Car
+		{
+			Kmh = F(m.Groups[1].Value),
+			Gear = int.Parse(m.Groups[2].Value),
+			Steer = F(m.Groups[3].Value),
+			X = F(m.Groups[4].Value),
+			Y = F(m.Groups[5].Value),
+			Z = F(m.Groups[6].Value),
+		}).ToArray();
+	}
+
+	static float[][] Cameras(string output)
+	{
+		return Regex.Matches(output, @"camera: at (\S+) (\S+) (\S+)").Select(m => new[] { F(m.Groups[1].Value), F(m.Groups[2].Value), F(m.Groups[3].Value) }).ToArray();
+	}
+
+	static float F(string s)
+	{
+		return float.Parse(s, CultureInfo.InvariantCulture);
+	}
+
+	[Fact]
+	public void TouchControlsDriveSteerBrakeAndShiftOnTheSuspension()
+	{
+		string output = Host.Run("load DriveTest\nwait 1\nshow\ntap InputManager.OnGas\nwait 4\nshow\ntap InputManager.OnRight\nwait 1\nshow\n"
+			+ "tap InputManager.OnRightRelease\ntap InputManager.OnGasRelease\ntap InputManager.OnBreak\nwait 2\nshow\nwait 3\nshow");
+		Car[] cars = Cars(output);
+		Assert.Equal(5, cars.Length);
+		Assert.True(cars[0].Kmh < 2 && cars[0].Gear == 1 && cars[0].Y > -0.2f && cars[0].Y < 0.2f, output);
+		Assert.True(cars[1].Kmh > 40 && cars[1].Gear >= 3 && cars[1].Z > 20 && cars[1].Y > -0.2f && cars[1].Y < 0.2f, output);
+		Assert.True(cars[2].Steer == 1f && cars[2].X > 1, output);
+		Assert.True(cars[3].Kmh < cars[2].Kmh && cars[3].Steer == 0f, output);
+		Assert.Equal(0, cars[4].Gear);
+	}
+
+	[Fact]
+	public void KeyboardSchemeGivesThrottleAndFullLockSteering()
+	{
+		string prefs = Host.NewPrefs();
+		File.WriteAllText(prefs, "{\"InputType\":4}");
+		Car[] cars = Cars(Host.Run("load DriveTest\nhold UpArrow\nwait 3\nshow\nhold LeftArrow\nwait 1\nshow\nrelease LeftArrow\nrelease UpArrow\nhold DownArrow\nwait 1\nshow", prefs));
+		Assert.True(cars[0].Kmh > 30 && cars[0].Steer == 0f);
+		Assert.True(cars[1].Steer == -1f && cars[1].X < -1);
+		Assert.True(cars[2].Kmh < cars[1].Kmh);
+	}
+
+	[Fact]
+	public void AutoGasDrivesWithoutTheGasButtonAndOpposedSteerCancels()
+	{
+		Car[] cars = Cars(Host.Run("load DriveTest\ntap InputManager.OnClickAuto\ntap InputManager.OnLeft\ntap InputManager.OnRight\nwait 3\nshow\ntap InputManager.OnRightRelease\nwait 1\nshow\ntap InputManager.OnLeftRelease\ntap InputManager.OnClickAuto\nwait 8\nshow"));
+		Assert.True(cars[0].Kmh > 30 && cars[0].Steer == 0f && cars[0].Gear >= 2);
+		Assert.Equal(-1f, cars[1].Steer);
+		Assert.True(cars[2].Kmh < 3 && cars[2].Gear == 1);
+	}
+
+	[Fact]
+	public void CameraFollowsInChaseHoodAndRoofViews()
+	{
+		string output = Host.Run("load DriveTest\ntap InputManager.OnGas\nwait 3\nshow\ntap CarCamera.set_Type Hood\nshow\ntap CarCamera.set_Type Roof\nshow\ntap CarCamera.set_Type Chase\nwait 2\nshow");
+		Car[] cars = Cars(output);
+		float[][] cams = Cameras(output);
+		Assert.True(cams[0][2] < cars[0].Z - 2 && cams[0][1] > 1.5f, output);
+		Assert.True(cams[1][2] > cars[1].Z && cams[1][1] > 1f && cams[1][1] < 2f, output);
+		Assert.True(cams[2][2] < cars[2].Z && cams[2][1] > 2.2f, output);
+		Assert.True(cams[3][2] < cars[3].Z - 2, output);
+	}
+}
