@@ -5,15 +5,15 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-	// id, mass, torque multiplier, wheel radius, ride height
-	static readonly (string id, float mass, float torque, float radius, float height)[] cars =
+	// id, mass, torque multiplier, wheel radius
+	static readonly (string id, float mass, float torque, float radius)[] cars =
 	{
-		("Vehicles/Beetle 1", 900f, 1f, 0.35f, 0f),
-		("Vehicles/Custom Beetle", 900f, 1.25f, 0.35f, 0f),
-		("Vehicles/Pickup", 1400f, 1.5f, 0.42f, 0.1f),
-		("Vehicles/Custom Pickup", 1500f, 1.7f, 0.5f, 0.25f),
-		("Vehicles/Buggy", 700f, 1.1f, 0.4f, 0.05f),
-		("Vehicles/Monster Truck", 2200f, 2.8f, 0.7f, 0.6f),
+		("Vehicles/Beetle 1", 900f, 1f, 0.35f),
+		("Vehicles/Custom Beetle", 900f, 1.25f, 0.35f),
+		("Vehicles/Pickup", 1400f, 1.5f, 0.42f),
+		("Vehicles/Custom Pickup", 1500f, 1.7f, 0.5f),
+		("Vehicles/Buggy", 700f, 1.1f, 0.4f),
+		("Vehicles/Monster Truck", 2200f, 2.8f, 0.7f),
 	};
 
 	static partial void RegisterCars()
@@ -39,7 +39,7 @@ public static partial class Scenes
 		Rigidbody body = car.AddComponent<Rigidbody>();
 		body.mass = c.mass;
 		BoxCollider box = car.AddComponent<BoxCollider>();
-		box.center = new Vector3(0f, c.radius + c.height + 0.55f, 0f);
+		box.center = new Vector3(0f, c.radius + 0.55f, 0f);
 		box.size = new Vector3(1.7f, 0.9f, 3.8f);
 		TorqueCurve curve = car.AddComponent<TorqueCurve>();
 		curve.torques = new[] { Pair(1000f, 250f), Pair(3000f, 320f), Pair(4500f, 350f), Pair(6000f, 310f), Pair(8000f, 200f) };
@@ -52,14 +52,14 @@ public static partial class Scenes
 		car.AddComponent<CarParticleControl>();
 		control.gamelogicCollider = control.lokharito = box;
 		control.chassisColliders = new Collider[] { box };
-		control.centerOfMass = Child(car, "CenterOfMass", new Vector3(0f, c.radius + c.height + 0.2f, -0.15f)).transform;
-		control.Top = Child(car, "Top", new Vector3(0f, c.radius + c.height + 1.2f, 0f)).transform;
+		control.centerOfMass = Child(car, "CenterOfMass", new Vector3(0f, c.radius + 0.2f, -0.15f)).transform;
+		control.Top = Child(car, "Top", new Vector3(0f, c.radius + 1.2f, 0f)).transform;
 		string[] names = { "FL", "FR", "RL", "RR" };
 		control.Wheels = new Transform[4];
 		WheelPhysics[] wheels = new WheelPhysics[4];
 		for (int i = 0; i < 4; i++)
 		{
-			GameObject wheel = Child(car, names[i], new Vector3(i % 2 == 0 ? -0.8f : 0.8f, c.radius + c.height + 0.1f, i < 2 ? 1.3f : -1.3f));
+			GameObject wheel = Child(car, names[i], new Vector3(i % 2 == 0 ? -0.8f : 0.8f, c.radius + 0.1f, i < 2 ? 1.3f : -1.3f));
 			Child(wheel, "Tire", Vector3.zero);
 			wheels[i] = Child(wheel, names[i] + "Physics", Vector3.zero).AddComponent<WheelPhysics>();
 			wheels[i].radius = c.radius;
@@ -78,10 +78,11 @@ public static partial class Scenes
 		control.armRRGraphics = Arm(car, "ArmRR");
 		GameObject camera = Child(car, "CarCamera", Vector3.zero);
 		camera.AddComponent<CarCamera>();
-		Child(camera, "hoodcam", new Vector3(0f, c.radius + c.height + 1.1f, 0.6f));
-		Child(camera, "roofcam", new Vector3(0f, c.radius + c.height + 2.2f, -0.5f));
+		Child(camera, "hoodcam", new Vector3(0f, c.radius + 1.1f, 0.6f));
+		Child(camera, "roofcam", new Vector3(0f, c.radius + 2.2f, -0.5f));
 		camera.SetActive(false);
 		Child(car, "TextureChanger", Vector3.zero).AddComponent<TextureChanger>();
+		Child(car, "Sound", Vector3.zero).AddComponent<SoundControl>().gameObject.AddComponent<EngineSound>();
 		return car;
 	}
 
