@@ -133,7 +133,7 @@ public static class Program
 		foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
 			Console.WriteLine("text: " + Path(text.transform) + ": " + text.text.Replace("\n", " "));
 		foreach (CarControl car in UnityEngine.Object.FindObjectsOfType<CarControl>())
-			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "car: {0}: {1:0} km/h, gear {2}, rpm {3:0}, steer {4:0.00}, at {5:0.0} {6:0.0} {7:0.0}", car.name, car.GetSpeedKMPH(), car.powertrain.gear, car.powertrain.rpm, car.ActualSteerRatio, car.transform.position.x, car.transform.position.y, car.transform.position.z));
+			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "car: {0}: {1:0} km/h, gear {2}, rpm {3:0}, steer {4:0.00}, at {5:0.0} {6:0.0} {7:0.0}", car.name, car.GetSpeedKMPH(), car.powertrain.gear, car.powertrain.rpm, car.ActualSteerRatio, car.transform.position.x, car.transform.position.y, car.transform.position.z) + (car.GetComponent<DriverAI>() ? string.Format(CultureInfo.InvariantCulture, ", level {0:0.00}", car.GetComponent<DriverAI>().currentLevel) : ""));
 		if (Camera.main != null)
 			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "camera: at {0:0.0} {1:0.0} {2:0.0}", Camera.main.transform.position.x, Camera.main.transform.position.y, Camera.main.transform.position.z));
 	}
