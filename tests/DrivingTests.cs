@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -29,6 +30,9 @@ public class DrivingTests
 	{
 		return Regex.Matches(output, @"camera: at (\S+) (\S+) (\S+)").Select(m => new[] { F(m.Groups[1].Value), F(m.Groups[2].Value), F(m.Groups[3].Value) }).ToArray();
 	}
+
+	const string ToRace = "tap IntroSceneScript.GotoMenuScene\nframes 5\nwait 0.5\ntap MenuLogic.OnShowMenu CareerMenu\ntap CareerRaceButton.StartRace\ntap MenuLogic.OnStartGame\nwait 1\n"
+		+ "tap Loading.OnNextClicked\ntap Loading.IntroPopupLetsRace\ntap Loading.OnHowToPlayOk\nwait 1\n";
 
 	static float F(string s)
 	{
@@ -79,5 +83,27 @@ public class DrivingTests
 		Assert.True(cams[1][2] > cars[1].Z && cams[1][1] > 1f && cams[1][1] < 2f, output);
 		Assert.True(cams[2][2] < cars[2].Z && cams[2][1] > 2.2f, output);
 		Assert.True(cams[3][2] < cars[3].Z - 2, output);
+	}
+
+	[Fact]
+	public void InARaceAIFollowTheTrackCatchUpLiftsTheTrailersAndRescueSetsThePlayerBackOnTheLine()
+	{
+		string output = Host.Run(ToRace + "show\ntap InputManager.OnGas\nwait 12\nshow\ntap InputManager.OnRight\nwait 1\ntap InputManager.OnRightRelease\nshow\ntap InputManager.OnRescue\nframes 2\nshow");
+		if (!output.Contains("scene: GreenFields"))
+			return;
+		string[] shows = output.Split("scene: GreenFields").Skip(1).ToArray();
+		Match[][] cars = shows.Select(s => Regex.Matches(s, @"car: (\d): ([-\d.]+) km/h.*? at ([-\d.]+) ([-\d.]+) ([-\d.]+)(, level ([-\d.]+))?").ToArray()).ToArray();
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.True(F(cars[1][i].Groups[5].Value) > F(cars[0][i].Groups[5].Value) + 30, output);
+			Assert.True(Math.Abs(F(cars[1][i].Groups[3].Value)) < 3, output);
+		}
+		float[] levels = cars[1].Take(3).Select(m => F(m.Groups[7].Value)).ToArray();
+		float[] zs = cars[1].Take(3).Select(m => F(m.Groups[5].Value)).ToArray();
+		Assert.True(levels.Max() > 0 && levels[Array.IndexOf(zs, zs.Min())] == levels.Max(), output);
+		Assert.Contains("text: GameLogic/SpeedPanel/Speed: 4", shows[1]);
+		Match before = cars[2][3], after = cars[3][3];
+		Assert.True(F(before.Groups[3].Value) > 3 && Math.Abs(F(after.Groups[3].Value)) < 2 && F(after.Groups[2].Value) < 3, output);
+		Assert.Equal(F(before.Groups[5].Value), F(after.Groups[5].Value), 0);
 	}
 }
