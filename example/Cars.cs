@@ -81,7 +81,7 @@ public static partial class Scenes
 		Child(camera, "hoodcam", new Vector3(0f, c.radius + 1.1f, 0.6f));
 		Child(camera, "roofcam", new Vector3(0f, c.radius + 2.2f, -0.5f));
 		camera.SetActive(false);
-		Child(car, "TextureChanger", Vector3.zero).AddComponent<TextureChanger>();
+		Child(car, "Body", box.center).AddComponent<MeshRenderer>().gameObject.AddComponent<TextureChanger>();
 		Child(car, "Sound", Vector3.zero).AddComponent<SoundControl>().gameObject.AddComponent<EngineSound>();
 		return car;
 	}
