@@ -113,8 +113,9 @@ public static partial class Scenes
 		GameObject main = new GameObject("Main Camera");
 		main.tag = "MainCamera";
 		main.AddComponent<Camera>();
-		new GameObject("Terrain").AddComponent<BoxCollider>().size = new Vector3(1000f, 1f, 1000f);
-		GameObject.Find("Terrain").transform.position = new Vector3(0f, -0.5f, 0f);
+		BoxCollider floor = new GameObject("Terrain").AddComponent<BoxCollider>();
+		floor.center = new Vector3(0f, -0.5f, 0f);
+		floor.size = new Vector3(1000f, 1f, 1000f);
 		new GameObject("soundmanager").AddComponent<SoundManager>();
 		TerrainManager.Instance = new GameObject("TerrainManager").AddComponent<TerrainManager>();
 		GameObject spline = new GameObject("Spline");
