@@ -1,0 +1,109 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class DrivingTests
+{
+	class Car
+	{
+		public float Kmh, Steer, X, Y, Z;
+		public int Gear;
+	}
+
+	static Car[] Cars(string output)
+	{
+		return Regex.Matches(output, @"car: 0: (\S+) km/h, gear (\d+), rpm \S+, steer (\S+), at (\S+) (\S+) (\S+)").Select(m => new Car
+		{
+			Kmh = F(m.Groups[1].Value),
+			Gear = int.Parse(m.Groups[2].Value),
+			Steer = F(m.Groups[3].Value),
+			X = F(m.Groups[4].Value),
+			Y = F(m.Groups[5].Value),
+			Z = F(m.Groups[6].Value),
+		}).ToArray();
+	}
+
+	static float[][] Cameras(string output)
+	{
+		return Regex.Matches(output, @"camera: at (\S+) (\S+) (\S+)").Select(m => new[] { F(m.Groups[1].Value), F(m.Groups[2].Value), F(m.Groups[3].Value) }).ToArray();
+	}
+
+	const string ToRace = "tap IntroSceneScript.GotoMenuScene\nframes 5\nwait 0.5\ntap MenuLogic.OnShowMenu CareerMenu\ntap CareerRaceButton.StartRace\ntap MenuLogic.OnStartGame\nwait 1\n"
+		+ "tap Loading.OnNextClicked\ntap Loading.IntroPopupLetsRace\ntap Loading.OnHowToPlayOk\nwait 1\n";
+
+	static float F(string s)
+	{
+		return float.Parse(s, CultureInfo.InvariantCulture);
+	}
+
+	[Fact]
+	public void TouchControlsDriveSteerBrakeAndShiftOnTheSuspension()
+	{
+		string output = Host.Run("load DriveTest\nwait 1\nshow\ntap InputManager.OnGas\nwait 4\nshow\ntap InputManager.OnRight\nwait 1\nshow\n"
+			+ "tap InputManager.OnRightRelease\ntap InputManager.OnGasRelease\ntap InputManager.OnBreak\nwait 2\nshow\nwait 3\nshow");
+		Car[] cars = Cars(output);
+		Assert.Equal(5, cars.Length);
+		Assert.True(cars[0].Kmh < 2 && cars[0].Gear == 1 && cars[0].Y > -0.2f && cars[0].Y < 0.2f, output);
+		Assert.True(cars[1].Kmh > 40 && cars[1].Gear >= 3 && cars[1].Z > 20 && cars[1].Y > -0.2f && cars[1].Y < 0.2f, output);
+		Assert.True(cars[2].Steer == 1f && cars[2].X > 1, output);
+		Assert.True(cars[3].Kmh < cars[2].Kmh && cars[3].Steer == 0f, output);
+		Assert.Equal(0, cars[4].Gear);
+	}
+
+	[Fact]
+	public void KeyboardSchemeGivesThrottleAndFullLockSteering()
+	{
+		string prefs = Host.NewPrefs();
+		File.WriteAllText(prefs, "{\"InputType\":4}");
+		Car[] cars = Cars(Host.Run("load DriveTest\nhold UpArrow\nwait 3\nshow\nhold LeftArrow\nwait 1\nshow\nrelease LeftArrow\nrelease UpArrow\nhold DownArrow\nwait 1\nshow", prefs));
+		Assert.True(cars[0].Kmh > 30 && cars[0].Steer == 0f);
+		Assert.True(cars[1].Steer == -1f && cars[1].X < -1);
+		Assert.True(cars[2].Kmh < cars[1].Kmh);
+	}
+
+	[Fact]
+	public void AutoGasDrivesWithoutTheGasButtonAndOpposedSteerCancels()
+	{
+		Car[] cars = Cars(Host.Run("load DriveTest\ntap InputManager.OnClickAuto\ntap InputManager.OnLeft\ntap InputManager.OnRight\nwait 3\nshow\ntap InputManager.OnRightRelease\nwait 1\nshow\ntap InputManager.OnLeftRelease\ntap InputManager.OnClickAuto\nwait 8\nshow"));
+		Assert.True(cars[0].Kmh > 30 && cars[0].Steer == 0f && cars[0].Gear >= 2);
+		Assert.Equal(-1f, cars[1].Steer);
+		Assert.True(cars[2].Kmh < 3 && cars[2].Gear == 1);
+	}
+
+	[Fact]
+	public void CameraFollowsInChaseHoodAndRoofViews()
+	{
+		string output = Host.Run("load DriveTest\ntap InputManager.OnGas\nwait 3\nshow\ntap CarCamera.set_Type Hood\nshow\ntap CarCamera.set_Type Roof\nshow\ntap CarCamera.set_Type Chase\nwait 2\nshow");
+		Car[] cars = Cars(output);
+		float[][] cams = Cameras(output);
+		Assert.True(cams[0][2] < cars[0].Z - 2 && cams[0][1] > 1.5f, output);
+		Assert.True(cams[1][2] > cars[1].Z && cams[1][1] > 1f && cams[1][1] < 2f, output);
+		Assert.True(cams[2][2] < cars[2].Z && cams[2][1] > 2.2f, output);
+		Assert.True(cams[3][2] < cars[3].Z - 2, output);
+	}
+
+	[Fact]
+	public void InARaceAIFollowTheTrackCatchUpLiftsTheTrailersAndRescueSetsThePlayerBackOnTheLine()
+	{
+		string output = Host.Run(ToRace + "show\ntap InputManager.OnGas\nwait 12\nshow\ntap InputManager.OnRight\nwait 1\ntap InputManager.OnRightRelease\nshow\ntap InputManager.OnRescue\nframes 2\nshow");
+		if (!output.Contains("scene: GreenFields"))
+			return;
+		string[] shows = output.Split("scene: GreenFields").Skip(1).ToArray();
+		Match[][] cars = shows.Select(s => Regex.Matches(s, @"car: (\d): ([-\d.]+) km/h.*? at ([-\d.]+) ([-\d.]+) ([-\d.]+)(, level ([-\d.]+))?").ToArray()).ToArray();
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.True(F(cars[1][i].Groups[5].Value) > F(cars[0][i].Groups[5].Value) + 30, output);
+			Assert.True(Math.Abs(F(cars[1][i].Groups[3].Value)) < 3, output);
+		}
+		float[] levels = cars[1].Take(3).Select(m => F(m.Groups[7].Value)).ToArray();
+		float[] zs = cars[1].Take(3).Select(m => F(m.Groups[5].Value)).ToArray();
+		Assert.True(levels.Max() > 0 && levels[Array.IndexOf(zs, zs.Min())] == levels.Max(), output);
+		Assert.Contains("text: GameLogic/SpeedPanel/Speed: 4", shows[1]);
+		Match before = cars[2][3], after = cars[3][3];
+		Assert.True(F(before.Groups[3].Value) > 3 && Math.Abs(F(after.Groups[3].Value)) < 2 && F(after.Groups[2].Value) < 3, output);
+		Assert.Equal(F(before.Groups[5].Value), F(after.Groups[5].Value), 0);
+	}
+}
