@@ -1,4 +1,4 @@
-// Stand-in for the FMOD Studio API and its Unity integration (FMOD, FMOD.Studio, FMODUnity): event instances keep their path, parameters, volume, 3D attributes and play state; no sound.
+// Stand-in for the FMOD Studio API and its Unity integration (FMOD, FMOD.Studio, FMODUnity): event instances keep their path, parameters, volume, 3D attributes and play state; each started event is printed; no sound.
 using System;
 using System.Collections.Generic;
 using System.Linq;
