@@ -1,4 +1,4 @@
-// Stand-in for the FMOD Studio API and its Unity integration (FMOD, FMOD.Studio, FMODUnity): event instances keep their path, parameters, volume, 3D attributes and play state; each started event is printed; no sound.
+// Stand-in for the FMOD Studio API and its Unity integration (FMOD, FMOD.Studio, FMODUnity): event instances keep their path, parameters, volume, 3D attributes and play state; each started event is logged to the debug output; no sound.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -159,7 +159,7 @@ namespace FMOD.Studio
 			if (e == null)
 				return RESULT.ERR_INVALID_HANDLE;
 			e.state = PLAYBACK_STATE.PLAYING;
-			Console.WriteLine("fmod: start " + e.path + string.Concat(e.parameters.Select(p => " " + p.Key + "=" + Handles.Get<ParameterState>(p.Value).value.ToString(System.Globalization.CultureInfo.InvariantCulture))));
+			Debug.Log("fmod: start " + e.path + string.Concat(e.parameters.Select(p => " " + p.Key + "=" + Handles.Get<ParameterState>(p.Value).value.ToString(System.Globalization.CultureInfo.InvariantCulture))));
 			return RESULT.OK;
 		}
 
