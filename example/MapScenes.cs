@@ -5,19 +5,19 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-	// The flat 500 m reference terrain of every map (the play area wraps around at its edges):
-	// all modes run on one lane along +z at x = 250, so driving straight ahead passes every
-	// checkpoint, gate and pickup. Spawn points stand in a column behind the start, the last (the player's) in front.
+	// The flat 500 m reference terrain every map is built on (the play area wraps around at its
+	// edges): each mode's checkpoints, gates and pickups lie along +z and span the map's width, so
+	// driving ahead passes them all. Spawn points stand in a column, the last (the player's) in front.
 	const float Size = 500f, Lane = 250f;
 
 	static partial void RegisterMaps()
 	{
 		foreach (string map in new[] { "GreenFields", "Hawaii", "SandDunes", "RedRock3" })
 			Engine.Scenes[map] = MapScene;
-		Resources.Assets["Gate"] = () => Engine.Asset(Trigger<Gate>("Gate", null, new Vector3(Size, 8f, 4f), 0f)).gameObject;
+		Resources.Assets["Gate"] = () => Engine.Asset(Trigger<Gate>("Gate", null, new Vector3(Size, 8f, 4f))).gameObject;
 		Resources.Assets["Collectible"] = () =>
 		{
-			Collectible item = Trigger<Collectible>("Collectible", null, new Vector3(Size, 4f, 6f), 0f);
+			Collectible item = Trigger<Collectible>("Collectible", null, new Vector3(Size, 4f, 6f));
 			item.token = new GameObject("Token");
 			item.token.transform.SetParent(item.transform, false);
 			return Engine.Asset(item).gameObject;
@@ -76,7 +76,7 @@ public static partial class Scenes
 			Child(spawns, i.ToString()).transform.position = new Vector3(Lane, 1f, 170f + 6f * i);
 		GameObject checkpoints = Child(mode, "Checkpoints");
 		for (int k = 0; k < stops.Length; k++)
-			Trigger<CheckPoint>(k.ToString(), checkpoints, new Vector3(Size, 8f, 4f), 0f).transform.position = new Vector3(Lane - 1f + 0.1f * k, 1f, stops[k]);
+			Trigger<CheckPoint>(k.ToString(), checkpoints, new Vector3(Size, 8f, 4f)).transform.position = new Vector3(Lane - 1f + 0.1f * k, 1f, stops[k]);
 		Child(mode, "Objects");
 		if (splineTo > splineFrom)
 		{
@@ -87,12 +87,12 @@ public static partial class Scenes
 		}
 	}
 
-	static T Trigger<T>(string name, GameObject parent, Vector3 size, float y) where T : Component
+	static T Trigger<T>(string name, GameObject parent, Vector3 size) where T : Component
 	{
 		GameObject go = parent == null ? new GameObject(name) : Child(parent, name);
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.size = size;
-		box.center = new Vector3(0f, y + size.y * 0.5f, 0f);
+		box.center = new Vector3(0f, size.y * 0.5f, 0f);
 		box.isTrigger = true;
 		return go.AddComponent<T>();
 	}
