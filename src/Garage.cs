@@ -89,7 +89,7 @@ public class Garage : MonoBehaviour
 
         if (InAppManager.Instance.Skus != null && idx != 0)
         {
-            string pricestr = RALVENIXHelper.GetStorePrice(InAppManager.Instance.Skus, (idx + 1).ToString());
+            string pricestr = RALVENIXHelper.GetStorePrice(InAppManager.Instance.Skus, Shop.IAPCarTag + (idx + 1));
         }
 
         if (forcereload)
@@ -214,7 +214,7 @@ public class Garage : MonoBehaviour
         }
 
         RALVENIXAnalyticsHelper.LogEvent(string.Format("Get Car {0}-{1}", selected_car + 1, GameSettings.Instance.AllVehicle[selected_car].Name), "Source", "Garage");
-        InAppManager.Instance.PurchaseProduct((selected_car + 1).ToString(), false, (r) => {
+        InAppManager.Instance.PurchaseProduct(Shop.IAPCarTag + (selected_car + 1), false, (r) => {
             RALVENIXHelper.HideWaitMessage();
             CarPurchaseHandler(r);
         });

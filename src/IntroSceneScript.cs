@@ -34,6 +34,7 @@ public class IntroSceneScript : MonoBehaviour {
 			{
 				PlayerPrefs.SetString("FIRST_LAUNCHED_ON", DateTime.UtcNow.Ticks.ToString());
 			}
+			InAppManager.Instance.Init(ref Shop.SkusAndroid);
 		}
 
 		RALVENIXAdHelper.HideBanner();

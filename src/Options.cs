@@ -21,7 +21,7 @@ public class Options : MonoBehaviour
     public Slider MusicSlider;
     public Slider VoiceSlider;
 
-    Image BASliderButtonTextParent;
+    public Image BASliderButtonTextParent;
 
     public Sprite AutoWheel;
     public Sprite AutoTilt;
@@ -268,15 +268,15 @@ public class Options : MonoBehaviour
 
         if (PlayerProfile.Instance.IsThisAuto(InputType.TouchAll))
         {
-            PlayerProfile.Instance.InputType = InputType.TouchAll;
+            PlayerProfile.Instance.InputAutoType = InputAuto.Semi;
         }
         else if (PlayerProfile.Instance.IsThisAuto(InputType.GyroTouchGas))
         {
-            PlayerProfile.Instance.InputType = InputType.GyroTouchGas;
+            PlayerProfile.Instance.InputAutoType = InputAuto.Semi;
         }
-        else if (!PlayerProfile.Instance.IsThisAuto(InputType.WheelTouchGas))
+        else if (PlayerProfile.Instance.IsThisAuto(InputType.WheelTouchGas))
         {
-            PlayerProfile.Instance.InputType = InputType.WheelTouchGas;
+            PlayerProfile.Instance.InputAutoType = InputAuto.Semi;
         }
 
         UpdateControlScheme();

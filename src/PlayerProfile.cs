@@ -433,6 +433,7 @@ public class PlayerProfile
 		P31Prefs.setInt("MetricSystem", MetricSystem == false ? 0 : 1);
 		P31Prefs.setString("Locale", Locale);
         P31Prefs.setInt("InputType", (int)InputType);
+		PlayerPrefs.SetInt("auto_1", InputAutoType == InputAuto.Auto ? 1 : 0);
 		P31Prefs.setInt("BrakeOnSteer", BrakeOnSteer);
 		P31Prefs.setInt("PlayerVehicleIndex", PlayerVehicleIndex);
 		P31Prefs.setFloat("SFXVolume", SFXVolume);

@@ -24,7 +24,7 @@ public class Shop : MonoBehaviour {
 	public Button raButton;
 
 	public const string IAPCarTag = "proca";
-	public static string[] SkusAndroid = new string[] {"pro1", "pro2", "pro3", "", "", "proca2","proca3","proca4","proca5","proca6"};
+	public static string[] SkusAndroid = new string[] {"coinpack1", "coinpack2", "coinpack3", RALVENIXAdHelper.RemoveAdsIAP, RALVENIXAdHelper.UnlockEverythingIAP, "proca2","proca3","proca4","proca5","proca6"};
 	
 	public GameObject[] storeItems;
 	public GameObject storeItemsPanel;
@@ -47,11 +47,11 @@ public class Shop : MonoBehaviour {
 		
 		List<GoogleSkuInfo> prices = InAppManager.Instance.Skus;
 		if (prices != null) {
-			coinPack1DollarCost.text  = RALVENIXHelper.GetStorePrice (prices, "pro1");		
-			coinPack2DollarCost.text = RALVENIXHelper.GetStorePrice (prices, "pro2");		
-			coinPack3DollarCost.text = RALVENIXHelper.GetStorePrice (prices, "pro3");		
-			removeAdsDollarCost.text = RALVENIXHelper.GetStorePrice (prices, string.Empty);
-			comboDollarCost.text = RALVENIXHelper.GetStorePrice (prices, string.Empty);
+			coinPack1DollarCost.text  = RALVENIXHelper.GetStorePrice (prices, "coinpack1");		
+			coinPack2DollarCost.text = RALVENIXHelper.GetStorePrice (prices, "coinpack2");		
+			coinPack3DollarCost.text = RALVENIXHelper.GetStorePrice (prices, "coinpack3");		
+			removeAdsDollarCost.text = RALVENIXHelper.GetStorePrice (prices, RALVENIXAdHelper.RemoveAdsIAP);
+			comboDollarCost.text = RALVENIXHelper.GetStorePrice (prices, RALVENIXAdHelper.UnlockEverythingIAP);
 		} else
 			CurrencyPanel.gameObject.SetActive (false);
 		
@@ -204,7 +204,7 @@ public class Shop : MonoBehaviour {
 		{
 			RALVENIXAnalyticsHelper.LogEvent ("Get IAP Remove Ads", "Source", "Store");
 			
-			InAppManager.Instance.PurchaseProduct(string.Empty, false, (r2) => {
+			InAppManager.Instance.PurchaseProduct(RALVENIXAdHelper.RemoveAdsIAP, false, (r2) => {
 				
 				RALVENIXHelper.HideWaitMessage ();
 				
@@ -251,7 +251,7 @@ public class Shop : MonoBehaviour {
 		{
 			RALVENIXAnalyticsHelper.LogEvent ("Get IAP All Cars + No Ads", "Source", "Store");
 			
-			InAppManager.Instance.PurchaseProduct(string.Empty, false, r =>  {
+			InAppManager.Instance.PurchaseProduct(RALVENIXAdHelper.UnlockEverythingIAP, false, r =>  {
 				RALVENIXHelper.HideWaitMessage();
 				ComboPurchaseHandler (r);
 			});	

@@ -1,5 +1,5 @@
-// Stand-in for Prime31's Google in-app billing plug-in (GoogleIAB): the store answers unpaid; prices
-// come from a local table; only tests (PaidForTests) get purchases through.
+// Stand-in for Prime31's Google in-app billing plug-in (GoogleIAB): the store answers unpaid (every
+// purchase fails); prices come from a local table; only tests (PaidForTests) get purchases through.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -41,9 +41,9 @@ namespace Prime31
 
 		static readonly (string id, string title, float dollars)[] priceTable =
 		{
-			("pro1", "Coin Pack 1", 0.99f),
-			("pro2", "Coin Pack 2", 2.99f),
-			("pro3", "Coin Pack 3", 4.99f),
+			("coinpack1", "Coin Pack 1", 0.99f),
+			("coinpack2", "Coin Pack 2", 2.99f),
+			("coinpack3", "Coin Pack 3", 4.99f),
 			("proca2", "Car 2", 0.99f),
 			("proca3", "Car 3", 1.99f),
 			("proca4", "Car 4", 1.99f),
@@ -91,7 +91,7 @@ namespace Prime31
 			Debug.Log("billing: purchase " + sku);
 			if (!PaidForTests)
 			{
-				GoogleIABManager.purchaseFailed("User cancelled.", -1005);
+				GoogleIABManager.purchaseFailed("Payment declined: the purchase was not paid.", 6);
 				return;
 			}
 			if (owned.Any(p => p.productId == sku))

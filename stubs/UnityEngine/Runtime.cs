@@ -215,10 +215,12 @@ namespace UnityEngine
 		/// <summary>Set when the game asks to quit; the host then ends.</summary>
 		public static bool quitRequested;
 		public static event Action<string> urlOpened;
+		/// <summary>Set only by tests that reach the billing stand-in; this machine has no network.</summary>
+		public static bool ReachableForTests;
 
 		public static NetworkReachability internetReachability
 		{
-			get { return NetworkReachability.NotReachable; }
+			get { return ReachableForTests ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
 		}
 
 		public static RuntimePlatform platform
