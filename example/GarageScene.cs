@@ -37,10 +37,10 @@ public static partial class Scenes
 		menu.GarageMenu = new GameObject("Garage");
 		menu.GarageMenu.SetActive(false);
 		Garage garage = menu.GarageMenu.AddComponent<Garage>();
-		garage.Coins = Label(menu.GarageMenu, "Coins");
+		garage.Coins = Label(menu.GarageMenu, "coins.value");
 		garage.Coins.gameObject.AddComponent<Animator>();
 		garage.Unlock = Child(menu.GarageMenu, "Unlock").AddComponent<Button>();
-		Label(garage.Unlock.gameObject, "Label", "UNLOCK");
+		Label(garage.Unlock.gameObject, "garage.unlock", "UNLOCK");
 		menu.GarageMenu.AddComponent<CarView>();
 		Child(menu.GarageMenu, "PaintButton").AddComponent<PaintButton>();
 
@@ -49,14 +49,14 @@ public static partial class Scenes
 		Shop shop = menu.shopMenu.AddComponent<Shop>();
 		shop.storeItemsPanel = Child(menu.shopMenu, "storeItemsPanel");
 		shop.storeItems = new[] { "coinpack1", "coinpack2", "coinpack3", "removeads", "combo" }.Select(n => Child(menu.shopMenu, "storeItem_" + n)).ToArray();
-		shop.coinPack1Value = Label(shop.storeItems[0], "Value");
-		shop.coinPack2Value = Label(shop.storeItems[1], "Value");
-		shop.coinPack3Value = Label(shop.storeItems[2], "Value");
-		shop.coinPack1DollarCost = Label(shop.storeItems[0], "Price");
-		shop.coinPack2DollarCost = Label(shop.storeItems[1], "Price");
-		shop.coinPack3DollarCost = Label(shop.storeItems[2], "Price");
-		shop.removeAdsDollarCost = Label(shop.storeItems[3], "Price");
-		shop.comboDollarCost = Label(shop.storeItems[4], "Price");
+		shop.coinPack1Value = Label(shop.storeItems[0], "amount.value");
+		shop.coinPack2Value = Label(shop.storeItems[1], "amount.value");
+		shop.coinPack3Value = Label(shop.storeItems[2], "amount.value");
+		shop.coinPack1DollarCost = Label(shop.storeItems[0], "price.value");
+		shop.coinPack2DollarCost = Label(shop.storeItems[1], "price.value");
+		shop.coinPack3DollarCost = Label(shop.storeItems[2], "price.value");
+		shop.removeAdsDollarCost = Label(shop.storeItems[3], "price.value");
+		shop.comboDollarCost = Label(shop.storeItems[4], "price.value");
 
 		menu.OptionsMenu = new GameObject("Options");
 		Options options = menu.OptionsMenu.AddComponent<Options>();
@@ -70,8 +70,8 @@ public static partial class Scenes
 		options.tilt = Child(menu.OptionsMenu, "Tilt").AddComponent<Image>();
 		options.wheel = Child(menu.OptionsMenu, "Wheel").AddComponent<Image>();
 		foreach (Image scheme in new[] { options.arrow, options.tilt, options.wheel })
-			Label(scheme.gameObject, "1", scheme.name.ToUpper());
-		options.MphObject = Label(menu.OptionsMenu, "Units", "MPH").gameObject;
-		options.KmhObject = Label(menu.OptionsMenu, "Units", "KM/H").gameObject;
+			Label(Child(scheme.gameObject, "1"), "options." + scheme.name.ToLower(), scheme.name.ToUpper());
+		options.MphObject = Label(menu.OptionsMenu, "options.mph", "MPH").gameObject;
+		options.KmhObject = Label(menu.OptionsMenu, "options.kmh", "KM/H").gameObject;
 	}
 }

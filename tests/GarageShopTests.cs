@@ -30,15 +30,15 @@ public class GarageShopTests
 			+ "tap Shop.GetFreeCoins\ntap MenuLogic.OnBackMenu\ntap Garage.OnBuyCar\ntap Garage.OnBuyPaintJob 1\ntap Garage.BuyCarWithRealMoney\nanswer OK\nshow", prefs);
 		string[] shows = output.Split("scene: ");
 		Assert.Contains("Garage/TopLabel: BEETLE", shows[1]);
-		Assert.DoesNotContain("Unlock/Label", shows[1]);
+		Assert.DoesNotContain("Unlock/garage.unlock", shows[1]);
 		Assert.Contains("Garage/TopLabel: CUSTOM BEETLE", shows[2]);
 		Assert.Contains("Garage/LockText: 5000", shows[2]);
-		Assert.Contains("Garage/Unlock/Label: UNLOCK", shows[2]);
+		Assert.Contains("Garage/Unlock/garage.unlock: UNLOCK", shows[2]);
 		Assert.Contains("OOPS, YOU DO NOT HAVE ENOUGH COINS TO UNLOCK THIS CAR.", shows[3]);
-		Assert.Contains("storeItem_coinpack1/Value: 5000 COINS", shows[4]);
+		Assert.Contains("storeItem_coinpack1/amount.value: 5000 COINS", shows[4]);
 		Assert.Contains("alert: No Internet connection", shows[4]);
 		Assert.Contains("coins: 500", shows[5]);
-		Assert.DoesNotContain("Unlock/Label", shows[5]);
+		Assert.DoesNotContain("Unlock/garage.unlock", shows[5]);
 		JsonElement saved = Saved(prefs);
 		Assert.Equal(500, saved.GetProperty("Coins").GetInt32());
 		Assert.Contains("Vehicles/Custom Beetle,Vehicles/Custom Beetle/paint_thumb02", saved.GetProperty("unlockedContent").GetString());
@@ -49,10 +49,10 @@ public class GarageShopTests
 	{
 		string prefs = Prefs(new Dictionary<string, object> { ["StoreOrderJSON"] = "{\"combo\": 1, \"coinpack1\": 2}" });
 		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu Shop\nshow\ntap Shop.OnBuyPack 0\nanswer OK\ntap Shop.OnBuyRemoveAds\nanswer OK\ntap Shop.OnBuyCombo\nanswer OK\nshow", prefs);
-		Assert.Contains("Shop/storeItemsPanel/storeItem_coinpack1/Price: USD $0.99", output);
-		Assert.Contains("Shop/storeItemsPanel/storeItem_combo/Price: USD $9.99", output);
-		Assert.Contains("text: storeItem_removeads/Price: USD $0.99", output);
-		Assert.Contains("text: storeItem_coinpack3/Value: 75000 COINS", output);
+		Assert.Contains("Shop/storeItemsPanel/storeItem_coinpack1/price.value: USD $0.99", output);
+		Assert.Contains("Shop/storeItemsPanel/storeItem_combo/price.value: USD $9.99", output);
+		Assert.Contains("text: storeItem_removeads/price.value: USD $0.99", output);
+		Assert.Contains("text: storeItem_coinpack3/amount.value: 75000 COINS", output);
 		Assert.Equal(3, output.Split("alert: No Internet connection").Length - 1);
 		Assert.Contains("coins: 0", output.Split("scene: ")[2]);
 		Assert.Equal(1, Saved(prefs).GetProperty("ShowADS").GetInt32());
@@ -64,8 +64,8 @@ public class GarageShopTests
 		string prefs = Prefs(new Dictionary<string, object> { ["BrakeOnSteer"] = 0, ["FlipControls"] = 1 });
 		string toOptions = ToMenu + "tap MenuLogic.OnShowMenu Options\n";
 		string first = Host.Run(toOptions + "tap UnityEngine.UI.Slider.set_value 0.3\ntap Options.Tilt\ntap Options.AutoGas\ntap Options.OnKMH\ntap Options.OnBack\nshow", prefs);
-		Assert.Contains("Options/Tilt/1: TILT", first);
-		Assert.Contains("Options/Units: KM/H", first);
+		Assert.Contains("Options/Tilt/1/options.tilt: TILT", first);
+		Assert.Contains("Options/options.kmh: KM/H", first);
 		JsonElement saved = Saved(prefs);
 		Assert.Equal(0.3f, saved.GetProperty("SFXVolume").GetSingle());
 		Assert.Equal(2, saved.GetProperty("InputType").GetInt32());
@@ -91,9 +91,9 @@ public class GarageShopTests
 		string[] shows = second.Split("scene: ");
 		Assert.Contains("coins: 1000", shows[1]);
 		Assert.Contains("Garage/TopLabel: CUSTOM BEETLE", shows[1]);
-		Assert.DoesNotContain("Unlock/Label", shows[1]);
-		Assert.Contains("Options/Wheel/1: WHEEL", shows[2]);
-		Assert.Contains("Options/Units: KM/H", shows[2]);
+		Assert.DoesNotContain("Unlock/garage.unlock", shows[1]);
+		Assert.Contains("Options/Wheel/1/options.wheel: WHEEL", shows[2]);
+		Assert.Contains("Options/options.kmh: KM/H", shows[2]);
 		JsonElement saved = Saved(prefs);
 		Assert.Equal("3,2", saved.GetProperty("careerRewards").GetString());
 		Assert.Equal("3,1,0,0,0,0,0,0", saved.GetProperty("QR_BL_STARS").GetString());
@@ -117,9 +117,9 @@ public class GarageShopTests
 	{
 		string prefs = Prefs(new Dictionary<string, object> { ["ComboPurchased"] = 1 });
 		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu Shop\nshow", prefs);
-		Assert.Contains("storeItem_removeads/Price: Purchased", output);
-		Assert.Contains("storeItem_combo/Price: Purchased", output);
-		Assert.Contains("storeItem_coinpack2/Price: USD $2.99", output);
+		Assert.Contains("storeItem_removeads/price.value: Purchased", output);
+		Assert.Contains("storeItem_combo/price.value: Purchased", output);
+		Assert.Contains("storeItem_coinpack2/price.value: USD $2.99", output);
 	}
 
 	/// <summary>The one in-process test: billing set to paid among the tests only.</summary>
@@ -151,11 +151,11 @@ public class GarageShopTests
 		Assert.Contains("coins: 0", unpaid.ToString());
 		string[] shows = paid.ToString().Split("scene: ");
 		Assert.Contains("Garage/TopLabel: CUSTOM BEETLE", shows[1]);
-		Assert.DoesNotContain("Unlock/Label", shows[1]);
+		Assert.DoesNotContain("Unlock/garage.unlock", shows[1]);
 		Assert.Contains("coins: 5000", shows[2]);
-		Assert.Contains("storeItem_removeads/Price: Purchased", shows[2]);
-		Assert.Contains("storeItem_combo/Price: USD $9.99", shows[2]);
-		Assert.Contains("storeItem_combo/Price: Purchased", shows[3]);
+		Assert.Contains("storeItem_removeads/price.value: Purchased", shows[2]);
+		Assert.Contains("storeItem_combo/price.value: USD $9.99", shows[2]);
+		Assert.Contains("storeItem_combo/price.value: Purchased", shows[3]);
 		JsonElement saved = Saved(prefs);
 		Assert.Equal(5000, saved.GetProperty("Coins").GetInt32());
 		Assert.Equal(0, saved.GetProperty("ShowADS").GetInt32());
