@@ -52,18 +52,18 @@ public enum InputAuto
 {
 	Auto,
 	Semi,
-	Custom
+	Custom = Semi
 }
 
 public enum GameMode
 {
 	Undefined = -1,
-	Race,
-	Knockout,
-	ABRace,
+	Freeride,
 	Jam,
 	Collector,
-	Freeride
+	Race,
+	Knockout,
+	ABRace
 }
 
 public enum GameType
