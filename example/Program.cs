@@ -128,6 +128,8 @@ public static class Program
 		Console.WriteLine("coins: " + PlayerProfile.Instance.Coins);
 		foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
 			Console.WriteLine("text: " + Path(text.transform) + ": " + text.text.Replace("\n", " "));
+		foreach (ScrollRect scroll in UnityEngine.Object.FindObjectsOfType<ScrollRect>())
+			Console.WriteLine("scroll: " + Path(scroll.transform) + ": " + scroll.verticalNormalizedPosition.ToString("0.00", CultureInfo.InvariantCulture));
 	}
 
 	static string Path(Transform t)

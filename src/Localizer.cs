@@ -39,6 +39,7 @@ public class Localizer : MonoBehaviour
         {
             if(!labels[i].name.Contains("value"))
             {
+                labels[i].text = Locale.Get(labels[i].name);
             }
         }
 

@@ -1,7 +1,7 @@
 // Stand-in for the publisher's SDK (interstitials, rate and more-games links) and its sign-in and
 // achievements service: each request is recorded and printed; nothing is shown or opened.
+using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 public class CytarenSdk
 {
@@ -21,7 +21,7 @@ public class CytarenSdk
 	void Record(string what)
 	{
 		Requests.Add(what);
-		Debug.Log("publisher: " + what);
+		Console.WriteLine("publisher: " + what);
 	}
 
 	public void ShowInterstitial()
@@ -63,6 +63,6 @@ public class SocialHelper
 	public void ShowAchievementsUI()
 	{
 		Requests.Add("show achievements");
-		Debug.Log("social: show achievements");
+		Console.WriteLine("social: show achievements");
 	}
 }
