@@ -1,0 +1,149 @@
+using System;
+using System.IO;
+using System.Text.Json;
+using Xunit;
+
+public class MenuTests
+{
+	const string ToMenu = "tap IntroSceneScript.GotoMenuScene\nframes 30\n";
+
+	static string Prefs(string json)
+	{
+		string prefs = Host.NewPrefs();
+		File.WriteAllText(prefs, json);
+		return prefs;
+	}
+
+	static JsonElement Saved(string prefs)
+	{
+		return JsonDocument.Parse(File.ReadAllText(prefs)).RootElement;
+	}
+
+	static string[] Shows(string output)
+	{
+		return output.Split("scene: ", StringSplitOptions.RemoveEmptyEntries);
+	}
+
+	[Fact]
+	public void MenuStackBackEscapeGdprQuickRaceLockAndBackToIntro()
+	{
+		string[] s = Shows(Host.Run(ToMenu + "show\ntap MenuLogic.OnShowMenu CreditsMenu\nkey Escape\nshow\ntap MenuLogic.OnBackMenu\nshow\n"
+			+ "tap MenuLogic.CloseGDPR\nwait 0.6\ntap MenuLogic.OnShowMenu CreditsMenu\nkey Escape\nshow\n"
+			+ "tap MenuLogic.OnShowMenu QuickRaceMenu\nkey Escape\nshow\ntap MenuLogic.QRUnlockPopupOK\nshow\nkey Escape\nshow"));
+		Assert.Contains("MenuScene", s[0]);
+		Assert.Contains("MAIN MENU", s[0]);
+		Assert.Contains("CREDITS", s[1]);
+		Assert.DoesNotContain("MAIN MENU", s[1]);
+		Assert.Contains("MAIN MENU", s[2]);
+		Assert.DoesNotContain("CREDITS", s[2]);
+		Assert.Contains("MAIN MENU", s[3]);
+		Assert.Contains("MenuScene", s[4]);
+		Assert.Contains("qr.value: YOU NEED TO WIN 15 RACES IN CAREER MODE TO UNLOCK QUICK RACE!!", s[4]);
+		Assert.DoesNotContain("YOU NEED TO WIN", s[5]);
+		Assert.Contains("MAIN MENU", s[5]);
+		Assert.StartsWith("IntroScene", s[6]);
+	}
+
+	[Theory]
+	[InlineData("14", "0", false)]
+	[InlineData("15", "3", true)]
+	[InlineData("0", "1", true)]
+	public void QuickRaceOpensFromEnoughCareerStagesOrAPlayedLeague(string stage, string blStage, bool opens)
+	{
+		string prefs = Prefs("{\"GDPR_SHOWN\": 1, \"CareerStageUnlocked\": \"" + stage + "\", \"RALVENIX_BLProgress\": " + blStage + "}");
+		string s = Shows(Host.Run(ToMenu + "tap MenuLogic.OnShowMenu QuickRaceMenu\nshow", prefs))[0];
+		Assert.Equal(opens, !s.Contains("YOU NEED TO WIN"));
+		Assert.Equal(opens, !s.Contains("MAIN MENU"));
+	}
+
+	[Fact]
+	public void HeaderShowsProfileCoinsOpensShopAndReachesPublisher()
+	{
+		string prefs = Prefs("{\"GDPR_SHOWN\": 1, \"Coins\": 1234}");
+		string output = Host.Run(ToMenu + "show\ntap Header.RateUs\ntap Header.OPenMoregame\ntap Header.OnSocialButton\ntap Header.OnShop\nshow", prefs);
+		string[] s = Shows(output);
+		Assert.Contains("Header/coins.value: 1234", s[0]);
+		Assert.Contains("publisher: rate app", output);
+		Assert.Contains("publisher: open more games", output);
+		Assert.Contains("social: show achievements", output);
+		Assert.DoesNotContain("MAIN MENU", s[1]);
+	}
+
+	[Fact]
+	public void DailyRewardClaimAddsTheDaysCoinsOnceADayAndSaves()
+	{
+		string prefs = Host.NewPrefs();
+		string[] s = Shows(Host.Run(ToMenu + "tap MenuLogic.OnClickDaily\nshow\ntap EscapeKeyGate.OnClaim\ntap EscapeKeyGate.OnClaim\nshow", prefs));
+		Assert.Contains("Day1/Claim/claim.value: CLAIM", s[0]);
+		Assert.Contains("Day2/reward.value: 750", s[0]);
+		Assert.Contains("Day2/day.value: DAY 2", s[0]);
+		Assert.Contains("coins: 500", s[1]);
+		Assert.Contains("Header/coins.value: 500", s[1]);
+		Assert.Contains("Day1/Claim/claim.value: CLAIMED", s[1]);
+		Assert.Equal(500, Saved(prefs).GetProperty("Coins").GetInt32());
+		Assert.Equal(1, Saved(prefs).GetProperty("Daily2").GetInt32());
+
+		string again = Shows(Host.Run(ToMenu + "tap MenuLogic.OnClickDaily\ntap EscapeKeyGate.OnClaim\nshow", prefs))[0];
+		Assert.Contains("coins: 500", again);
+		Assert.Contains("Day2/day.value: DAY 2", again);
+	}
+
+	[Fact]
+	public void AfterMissedDaysTheNextRewardIsClaimableOnceThenWaitsForTomorrow()
+	{
+		int today = DateTime.Now.Day;
+		string prefs = Prefs("{\"GDPR_SHOWN\": 1, \"Daily\": " + (today - 3) + ", \"Daily2\": 1}");
+		string s = Shows(Host.Run(ToMenu + "tap MenuLogic.OnClickDaily\ntap EscapeKeyGate.OnClaim\ntap EscapeKeyGate.OnClaim\nshow", prefs))[0];
+		Assert.Contains("coins: 750", s);
+		Assert.Contains("Day2/Claim/claim.value: CLAIMED", s);
+		Assert.Contains("Day3/day.value: DAY 3", s);
+		Assert.Equal(2, Saved(prefs).GetProperty("Daily2").GetInt32());
+		Assert.Equal(today - 1, Saved(prefs).GetProperty("Daily").GetInt32());
+	}
+
+	[Fact]
+	public void CreditsScrollLoopAndHideTheHeader()
+	{
+		string[] s = Shows(Host.Run(ToMenu + "tap MenuLogic.OnShowMenu CreditsMenu\nframes 2\nshow\nwait 2\nshow\nwait 2.4\nshow\ntap MenuLogic.OnBackMenu\nshow"));
+		Assert.Contains("CreditsMenu/View: 0.99", s[0]);
+		Assert.DoesNotContain("Header/", s[0]);
+		Assert.Contains("CreditsMenu/View: 0.53", s[1]);
+		Assert.Matches("CreditsMenu/View: 0\\.9[0-9]", s[2]);
+		Assert.Contains("Header/coins.value: 0", s[3]);
+	}
+
+	[Fact]
+	public void PopupGatesEscapeUntilClosed()
+	{
+		string prefs = Prefs("{\"GDPR_SHOWN\": 1}");
+		string[] s = Shows(Host.Run(ToMenu + "tap MenuLogic.OnClickDaily\nkey Escape\nshow\nkey Escape\nshow", prefs));
+		Assert.Contains("MAIN MENU", s[0]);
+		Assert.DoesNotContain("DAILY REWARD", s[0]);
+		Assert.StartsWith("IntroScene", s[1]);
+	}
+
+	[Fact]
+	public void LocaleLoadsEnAndMenuLabelsShowItsText()
+	{
+		string s = Shows(Host.Run(ToMenu + "tap MenuLogic.OnClickDaily\nshow"))[0];
+		Assert.Contains("MainMenu/menu.title.main: MAIN MENU", s);
+		Assert.Contains("DailyRewardPanel/menu.title.daily: DAILY REWARD", s);
+		Assert.Contains("DailyRewardPanel/Close/menu.back: BACK", s);
+	}
+
+	[Fact]
+	public void MoreGamesPanelShowsTilesFromTheLocalDataAndHides()
+	{
+		string[] s = Shows(Host.Run(ToMenu + "show\ntap MenuLogic.OnGetMore\nwait 0.2\nshow\ntap FenleMex.MoreGamesPanelController.Hide\nshow\nwait 2\n"
+			+ "tap FenleMex.MoreGamesPanelController.Hide\nshow\ntap MenuLogic.OnGetMore\nwait 0.2\nshow"));
+		Assert.DoesNotContain("MORE GAMES", s[0]);
+		Assert.Contains("MoreGames/Root/header.value: MORE GAMES", s[1]);
+		Assert.Contains("Game Box 0/name.value: Truck Trials", s[1]);
+		Assert.Contains("Game Box 1/description.value: Race buggies over desert dunes.", s[1]);
+		Assert.Contains("Truck Trials", s[2]);
+		Assert.DoesNotContain("Truck Trials", s[3]);
+		Assert.Contains("MAIN MENU", s[3]);
+		Assert.Contains("Game Box 1/name.value: Dune Buggy Rush", s[4]);
+		Assert.DoesNotContain("Game Box 2", s[4]);
+	}
+}
