@@ -30,8 +30,10 @@ public static partial class Scenes
 		dialog.DialogPanel = Panel("DialogPanel", dialog.transform).AddComponent<Image>();
 		dialog.Title = Label("title.value", dialog.DialogPanel.transform);
 		dialog.Message = Label("message.value", dialog.DialogPanel.transform);
-		dialog.buttonOK = Tap("OK", dialog.DialogPanel.transform, "dialog.ok", dialog.OnOK);
-		dialog.buttonCancel = Tap("Cancel", dialog.DialogPanel.transform, "dialog.cancel", dialog.OnCancel);
+		dialog.buttonOK = Label("dialog.ok", dialog.DialogPanel.transform).gameObject.AddComponent<Button>();
+		dialog.buttonOK.onClick.AddListener(dialog.OnOK);
+		dialog.buttonCancel = Label("dialog.cancel", dialog.DialogPanel.transform).gameObject.AddComponent<Button>();
+		dialog.buttonCancel.onClick.AddListener(dialog.OnCancel);
 
 		Transform canvas = Panel("Canvas", null).transform;
 		GameObject mainMenu = Panel("MainMenu", canvas);

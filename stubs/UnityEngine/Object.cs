@@ -285,15 +285,15 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			List<T> list = new List<T>();
-			Collect(list, includeInactive);
+			Collect(list, includeInactive, true);
 			return list.ToArray();
 		}
 
-		void Collect<T>(List<T> list, bool includeInactive)
+		void Collect<T>(List<T> list, bool includeInactive, bool self = false)
 		{
-			if (!includeInactive && !activeInHierarchy && !isAsset)
+			if (!self && !includeInactive && !activeInHierarchy && !isAsset)
 				return;
-			if (!includeInactive && !_activeSelf)
+			if (!self && !includeInactive && !_activeSelf)
 				return;
 			list.AddRange(GetComponents<T>());
 			foreach (Transform child in _transform.children.ToArray())
