@@ -50,7 +50,7 @@ public static partial class Scenes
 
 		Credits credits = Panel("CreditsMenu", canvas, false).AddComponent<Credits>();
 		credits.Header = header.gameObject;
-		credits.scrollrect = Panel("View", credits.transform).AddComponent<ScrollRect>();
+		credits.scrollrect = Panel("CreditsView", credits.transform).AddComponent<ScrollRect>();
 		((RectTransform)credits.scrollrect.transform).sizeDelta = new Vector2(800f, 600f);
 		credits.startPosition = (RectTransform)Panel("Start", credits.scrollrect.transform).transform;
 		credits.startPosition.localPosition = new Vector3(0f, 300f, 0f);

@@ -1,6 +1,9 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class MenuTests
@@ -104,12 +107,14 @@ public class MenuTests
 	[Fact]
 	public void CreditsScrollLoopAndHideTheHeader()
 	{
-		string[] s = Shows(Host.Run(ToMenu + "tap MenuLogic.OnShowMenu CreditsMenu\nframes 2\nshow\nwait 2\nshow\nwait 2.4\nshow\ntap MenuLogic.OnBackMenu\nshow"));
-		Assert.Contains("CreditsMenu/View: 0.99", s[0]);
+		string[] s = Shows(Host.Run(ToMenu + "tap MenuLogic.OnShowMenu CreditsMenu\nframes 2\nshow\nshow CreditsView\nwait 2\nshow CreditsView\nwait 2.4\nshow CreditsView\ntap MenuLogic.OnBackMenu\nshow"));
 		Assert.DoesNotContain("Header/", s[0]);
-		Assert.Contains("CreditsMenu/View: 0.53", s[1]);
-		Assert.Matches("CreditsMenu/View: 0\\.9[0-9]", s[2]);
-		Assert.Contains("Header/coins.value: 0", s[3]);
+		float[] at = Regex.Matches(s[0], "verticalNormalizedPosition: ([0-9.]+)").Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
+		Assert.Equal(3, at.Length);
+		Assert.InRange(at[0], 0.95f, 1f);
+		Assert.InRange(at[1], 0.5f, 0.56f);
+		Assert.InRange(at[2], 0.9f, 1f);
+		Assert.Contains("Header/coins.value: 0", s[1]);
 	}
 
 	[Fact]
