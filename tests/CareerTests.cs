@@ -31,10 +31,10 @@ public class CareerTests
 		Assert.Contains("CareerMenuRace4/career.locked: LOCKED", output);
 		Assert.Equal(1, Count(output, "CareerMenuRace1/num.value: 1"));
 		Assert.Contains("scene: LoadingScene", output);
-		Assert.Contains("Track: GREENLAND", output);
-		Assert.Contains("Mode: TRACK RACE", output);
-		Assert.Contains("Opponents: 3", output);
-		Assert.Contains("Laps: 2", output);
+		Assert.Contains("Track value: GREENLAND", output);
+		Assert.Contains("Mode value: TRACK RACE", output);
+		Assert.Contains("Opponents value: 3", output);
+		Assert.Contains("Laps value: 2", output);
 	}
 
 	[Fact]
@@ -73,10 +73,10 @@ public class CareerTests
 			Prefs("{\"RALVENIX_BLProgress\":1}"));
 		Assert.Contains("BLRaces/BLRacesRace2/num.value: 2", league);
 		Assert.DoesNotContain("MLRaces", league);
-		Assert.Contains("Track: GREENLAND", league);
-		Assert.Contains("Mode: TRACK RACE", league);
-		Assert.Contains("Reward1st: 1000", league);
-		Assert.Contains("Reward2nd: 600", league);
+		Assert.Contains("Track value: GREENLAND", league);
+		Assert.Contains("Mode value: TRACK RACE", league);
+		Assert.Contains("Reward1st value: 1000", league);
+		Assert.Contains("Reward2nd value: 600", league);
 
 		string free = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu FreeDriveMenu\ntap RALVENIXQuickRaceSelection.OnGameModeFreeRide Hawaii\ntap MenuLogic.OnStartGame\nwait 1\nshow\ntap Loading.OnHowToPlayOk\nwait 1\nshow");
 		Assert.Matches("Loading/MenuLoad: LOADING|scene: Hawaii", free);
@@ -94,10 +94,10 @@ public class CareerTests
 		Assert.DoesNotContain("QuickRaceSetup/difficulty.EASY", output);
 		Assert.Contains("OpponentText: opponents.2 OPPONENTS", output);
 		Assert.Contains("QuickRaceSetup/career.next: NEXT", output);
-		Assert.Contains("Track: TAKLIMAKAN", output);
-		Assert.Contains("Mode: TRACK RACE", output);
-		Assert.Contains("Opponents: 2", output);
-		Assert.Contains("Laps: 2", output);
+		Assert.Contains("Track value: TAKLIMAKAN", output);
+		Assert.Contains("Mode value: TRACK RACE", output);
+		Assert.Contains("Opponents value: 2", output);
+		Assert.Contains("Laps value: 2", output);
 	}
 
 	[Fact]
@@ -107,7 +107,7 @@ public class CareerTests
 		Assert.Contains("QuickRaceSetup/TopLabel: Hot sands", output);
 		Assert.Contains("QuickRaceSetup/career.unlock: UNLOCK", output);
 		Assert.DoesNotContain("QuickRaceSetup/career.next: NEXT", output);
-		Assert.Contains("Track: GREENLAND", output);
+		Assert.Contains("Track value: GREENLAND", output);
 	}
 
 	[Fact]
@@ -115,14 +115,14 @@ public class CareerTests
 	{
 		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu QuickRaceMenu\ntap RALVENIXQuickRaceSelection.SelectML\ntap CareerRaceButton.StartRace\ntap MenuLogic.OnStartGame\nwait 1\nshow\ntap Loading.OnNextClicked\nwait 1\nshow",
 			Prefs("{\"RALVENIX_BLProgress\":1,\"INTRODUCED_Jam\":1}"));
-		Assert.Contains("Track: GREENLAND", output);
-		Assert.Contains("Mode: GATE HUNTER", output);
-		Assert.Contains("Opponents: 3", output);
-		Assert.Contains("LapsLabel: Target", output);
-		Assert.Contains("Laps: 5", output);
-		Assert.Contains("Reward1st: 2000", output);
-		Assert.Contains("Reward2nd: 1200", output);
-		Assert.Contains("Reward3rd: 400", output);
+		Assert.Contains("Track value: GREENLAND", output);
+		Assert.Contains("Mode value: GATE HUNTER", output);
+		Assert.Contains("Opponents value: 3", output);
+		Assert.Contains("LapsLabel value: Target", output);
+		Assert.Contains("Laps value: 5", output);
+		Assert.Contains("Reward1st value: 2000", output);
+		Assert.Contains("Reward2nd value: 1200", output);
+		Assert.Contains("Reward3rd value: 400", output);
 		Assert.DoesNotContain("IntroPopup", output);
 		Assert.Matches("scene: GreenFields|Scene 'GreenFields' couldn't be loaded", output);
 	}
@@ -133,8 +133,8 @@ public class CareerTests
 		string prefs = Prefs("{}");
 		string race = ToMenu + "tap MenuLogic.OnShowMenu CareerMenu\ntap CareerRaceButton.StartRace\ntap MenuLogic.OnStartGame\nwait 1\ntap Loading.OnNextClicked\nshow\ntap Loading.IntroPopupLetsRace\ntap Loading.OnHowToPlayOk\nwait 1\nshow";
 		string first = Host.Run(race, prefs);
-		Assert.Contains("IntroPopup/Title: TRACK RACE", first);
-		Assert.Contains("IntroPopup/Desc: RACE TO THE FINISH LINE", first);
+		Assert.Contains("IntroPopup/Title value: TRACK RACE", first);
+		Assert.Contains("IntroPopup/Desc value: RACE TO THE FINISH LINE", first);
 		Assert.Matches("scene: GreenFields|Scene 'GreenFields' couldn't be loaded", first);
 		Assert.Equal(1, JsonDocument.Parse(File.ReadAllText(prefs)).RootElement.GetProperty("INTRODUCED_Race").GetInt32());
 
