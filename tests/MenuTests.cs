@@ -24,22 +24,23 @@ public class MenuTests
 
 	static string[] Shows(string output)
 	{
-		return output.Split("scene: ", StringSplitOptions.RemoveEmptyEntries);
+		return output.Split("scene: ").Skip(1).ToArray();
 	}
 
 	[Fact]
 	public void MenuStackBackEscapeGdprQuickRaceLockAndBackToIntro()
 	{
-		string[] s = Shows(Host.Run(ToMenu + "show\ntap MenuLogic.OnShowMenu CreditsMenu\nkey Escape\nshow\ntap MenuLogic.OnBackMenu\nshow\n"
-			+ "tap MenuLogic.CloseGDPR\nwait 0.6\ntap MenuLogic.OnShowMenu CreditsMenu\nkey Escape\nshow\n"
-			+ "tap MenuLogic.OnShowMenu QuickRaceMenu\nkey Escape\nshow\ntap MenuLogic.QRUnlockPopupOK\nshow\nkey Escape\nshow"));
-		Assert.Contains("MenuScene", s[0]);
+		string prefs = Host.NewPrefs();
+		string[] s = Shows(Host.Run(ToMenu + "show\ntap MenuLogic.OnShowMenu CreditsMenu\nshow\nkey Escape\nshow\ntap MenuLogic.OnShowMenu CreditsMenu\ntap MenuLogic.OnBackMenu\n"
+			+ "tap MenuLogic.CloseGDPR\nwait 0.6\nshow\ntap MenuLogic.OnShowMenu QuickRaceMenu\nkey Escape\nshow\ntap MenuLogic.QRUnlockPopupOK\nshow\nkey Escape\nshow", prefs));
+		Assert.Equal(1, Saved(prefs).GetProperty("GDPR_SHOWN").GetInt32());
 		Assert.Contains("MAIN MENU", s[0]);
 		Assert.Contains("CREDITS", s[1]);
 		Assert.DoesNotContain("MAIN MENU", s[1]);
 		Assert.Contains("MAIN MENU", s[2]);
 		Assert.DoesNotContain("CREDITS", s[2]);
 		Assert.Contains("MAIN MENU", s[3]);
+		Assert.DoesNotContain("CREDITS", s[3]);
 		Assert.Contains("MenuScene", s[4]);
 		Assert.Contains("qr.value: YOU NEED TO WIN 15 RACES IN CAREER MODE TO UNLOCK QUICK RACE!!", s[4]);
 		Assert.DoesNotContain("YOU NEED TO WIN", s[5]);
@@ -70,6 +71,7 @@ public class MenuTests
 		Assert.Contains("publisher: open more games", output);
 		Assert.Contains("social: show achievements", output);
 		Assert.DoesNotContain("MAIN MENU", s[1]);
+		Assert.Contains("storeItem_coinpack1/amount.value: 5000 COINS", s[1]);
 	}
 
 	[Fact]
@@ -115,6 +117,21 @@ public class MenuTests
 		Assert.InRange(at[1], 0.5f, 0.56f);
 		Assert.InRange(at[2], 0.9f, 1f);
 		Assert.Contains("Header/coins.value: 0", s[1]);
+	}
+
+	[Fact]
+	public void DialogShowsItsButtonsGatesEscapeAndDropsRequestsWhileOpen()
+	{
+		string prefs = Prefs("{\"GDPR_SHOWN\": 1}");
+		string[] s = Shows(Host.Run(ToMenu + "tap MenuLogic.OnShowMenu Garage\nframes 5\ntap Garage.OnChangeCar 1\nframes 5\ntap Garage.OnBuyCar\nkey Escape\nshow\n"
+			+ "tap Garage.OnBuyCar\ntap Dialog.OnCancel\nshow\nkey Escape\nshow", prefs));
+		Assert.Contains("DialogPanel/message.value: OOPS, YOU DO NOT HAVE ENOUGH COINS TO UNLOCK THIS CAR.", s[0]);
+		Assert.Contains("DialogPanel/dialog.ok: BUY COINS", s[0]);
+		Assert.Contains("DialogPanel/dialog.cancel: LATER", s[0]);
+		Assert.Contains("Garage/TopLabel: CUSTOM BEETLE", s[0]);
+		Assert.DoesNotContain("DialogPanel", s[1]);
+		Assert.Contains("Garage/TopLabel", s[1]);
+		Assert.Contains("MAIN MENU", s[2]);
 	}
 
 	[Fact]
