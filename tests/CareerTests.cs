@@ -81,7 +81,7 @@ public class CareerTests
 		string free = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu FreeDriveMenu\ntap RALVENIXQuickRaceSelection.OnGameModeFreeRide Hawaii\ntap MenuLogic.OnStartGame\nwait 1\nshow\ntap Loading.OnHowToPlayOk\nwait 1\nshow");
 		Assert.Matches("Loading/MenuLoad: LOADING|scene: Hawaii", free);
 		Assert.DoesNotContain("Loading/GameLoad", free);
-		Assert.Matches("scene: Hawaii|Scene 'Hawaii' couldn't be loaded", free);
+		Assert.Contains("scene: Hawaii", free);
 	}
 
 	[Fact]
@@ -124,7 +124,7 @@ public class CareerTests
 		Assert.Contains("Reward2nd value: 1200", output);
 		Assert.Contains("Reward3rd value: 400", output);
 		Assert.DoesNotContain("IntroPopup", output);
-		Assert.Matches("scene: GreenFields|Scene 'GreenFields' couldn't be loaded", output);
+		Assert.Contains("scene: GreenFields", output);
 	}
 
 	[Fact]
@@ -135,12 +135,12 @@ public class CareerTests
 		string first = Host.Run(race, prefs);
 		Assert.Contains("IntroPopup/Title value: TRACK RACE", first);
 		Assert.Contains("IntroPopup/Desc value: RACE TO THE FINISH LINE", first);
-		Assert.Matches("scene: GreenFields|Scene 'GreenFields' couldn't be loaded", first);
+		Assert.Contains("scene: GreenFields", first);
 		Assert.Equal(1, JsonDocument.Parse(File.ReadAllText(prefs)).RootElement.GetProperty("INTRODUCED_Race").GetInt32());
 
 		string second = Host.Run(race, prefs);
 		Assert.DoesNotContain("IntroPopup", second);
-		Assert.Matches("scene: GreenFields|Scene 'GreenFields' couldn't be loaded", second);
+		Assert.Contains("scene: GreenFields", second);
 	}
 
 	[Fact]

@@ -77,7 +77,7 @@ public class ExtrasTests
 		Assert.Contains("object: DebugMenu/TouchAll/sel inactive", output);
 		Assert.Contains("object: DebugMenu/Race/sel active", output);
 		Assert.Contains("object: DebugMenu/Jam/sel inactive", output);
-		Assert.Matches("scene: GreenFields|Scene 'GreenFields' couldn't be loaded", output);
+		Assert.Contains("scene: GreenFields", output);
 	}
 
 	[Fact]
@@ -85,7 +85,7 @@ public class ExtrasTests
 	{
 		string output = Host.Run("load DebugMenu\ngui race1False\nshow Grating1\ngui race2False\nshow Grating1\nshow Grating2\ngui Hawaii\nshow", log: true);
 		Assert.Matches(@"Grating1 active[^\n]*\n  MeshRenderer enabled[\s\S]*Grating1 active[^\n]*\n  MeshRenderer disabled[\s\S]*Grating2 active[^\n]*\n  MeshRenderer enabled", output);
-		Assert.Matches("scene: Hawaii|Scene 'Hawaii' couldn't be loaded", output);
+		Assert.Contains("scene: Hawaii", output);
 	}
 
 	[Fact]
