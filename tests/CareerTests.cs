@@ -6,6 +6,7 @@ using Xunit;
 public class CareerTests
 {
 	const string ToMenu = "tap IntroSceneScript.GotoMenuScene\nframes 5\nwait 0.5\n";
+	const string ToSetup = "tap MenuLogic.OnShowMenu QuickRaceMenu\nframes 2\ntap MenuLogic.OnBackMenu\nwait 1\ntap MenuLogic.OnShowMenu QuickRaceSetup\n";
 
 	static string Prefs(string json)
 	{
@@ -87,8 +88,8 @@ public class CareerTests
 	[Fact]
 	public void QuickRaceSetUpArrowsSetMapModeDifficultyLengthAndOpponents()
 	{
-		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu QuickRaceSetup\ntap QuickRace.OnChangeMap 1\ntap QuickRace.OnGameModeChange 1\ntap QuickRace.OnGameModeChange 1\ntap QuickRace.OnDifficultyChange 1\ntap QuickRace.OnLengthChange 1\ntap QuickRace.OnOpponentsChange -1\nshow\ntap QuickRace.OnSelect\ntap MenuLogic.OnStartGame\nwait 1\nshow",
-			Prefs("{\"unlockedContent\":\"Vehicles/Beetle 1,GreenFields,Hawaii,RedRock3,SandDunes\"}"));
+		string output = Host.Run(ToMenu + ToSetup + "tap QuickRace.OnChangeMap 1\ntap QuickRace.OnGameModeChange 1\ntap QuickRace.OnGameModeChange 1\ntap QuickRace.OnDifficultyChange 1\ntap QuickRace.OnLengthChange 1\ntap QuickRace.OnOpponentsChange -1\nshow\ntap QuickRace.OnSelect\ntap MenuLogic.OnStartGame\nwait 1\nshow",
+			Prefs("{\"CareerStageUnlocked\":\"15\",\"unlockedContent\":\"Vehicles/Beetle 1,GreenFields,Hawaii,RedRock3,SandDunes\"}"));
 		Assert.Contains("QuickRaceSetup/TopLabel: Red canyons", output);
 		Assert.Contains("QuickRaceSetup/difficulty.NORMAL: NORMAL", output);
 		Assert.DoesNotContain("QuickRaceSetup/difficulty.EASY", output);
@@ -103,7 +104,7 @@ public class CareerTests
 	[Fact]
 	public void LockedMapIsNotChosen()
 	{
-		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu QuickRaceSetup\ntap QuickRace.OnChangeMap -1\ntap QuickRace.OnChangeMap 1\nshow\ntap QuickRace.OnSelect\ntap MenuLogic.OnStartGame\nwait 1\nshow");
+		string output = Host.Run(ToMenu + ToSetup + "tap QuickRace.OnChangeMap -1\ntap QuickRace.OnChangeMap 1\nshow\ntap QuickRace.OnSelect\ntap MenuLogic.OnStartGame\nwait 1\nshow", Prefs("{\"CareerStageUnlocked\":\"15\"}"));
 		Assert.Contains("QuickRaceSetup/TopLabel: Hot sands", output);
 		Assert.Contains("QuickRaceSetup/career.unlock: UNLOCK", output);
 		Assert.DoesNotContain("QuickRaceSetup/career.next: NEXT", output);
