@@ -74,29 +74,12 @@ namespace FMOD.Studio
 		public float volume = 1f;
 		public ATTRIBUTES_3D attributes;
 		public PLAYBACK_STATE state = PLAYBACK_STATE.STOPPED;
-		public IntPtr description;
 		public readonly Dictionary<string, IntPtr> parameters = new Dictionary<string, IntPtr>();
 	}
 
 	class ParameterState
 	{
 		public float value;
-	}
-
-	public struct EventDescription
-	{
-		public IntPtr handle;
-
-		public bool isValid()
-		{
-			return Handles.Get<string>(handle) != null;
-		}
-
-		public RESULT getPath(out string path)
-		{
-			path = Handles.Get<string>(handle);
-			return path != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
-		}
 	}
 
 	public struct ParameterInstance
@@ -132,7 +115,6 @@ namespace FMOD.Studio
 		internal EventInstance(string path)
 		{
 			EventState e = new EventState { path = path };
-			e.description = Handles.Add(path);
 			handle = Handles.Add(e);
 		}
 
@@ -144,13 +126,6 @@ namespace FMOD.Studio
 		public bool isValid()
 		{
 			return State != null;
-		}
-
-		public RESULT getDescription(out EventDescription description)
-		{
-			EventState e = State;
-			description = new EventDescription { handle = e != null ? e.description : IntPtr.Zero };
-			return e != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
 		}
 
 		public RESULT start()
@@ -272,16 +247,11 @@ namespace FMODUnity
 
 	public static class RuntimeManager
 	{
-		/// <summary>Every event instance created, in order, so the host can see what was played.</summary>
-		public static readonly List<FMOD.Studio.EventInstance> Instances = new List<FMOD.Studio.EventInstance>();
-
 		public static FMOD.Studio.EventInstance CreateInstance(string path)
 		{
 			if (string.IsNullOrEmpty(path) || !path.StartsWith("event:/"))
 				throw new EventNotFoundException(path);
-			FMOD.Studio.EventInstance instance = new FMOD.Studio.EventInstance(path);
-			Instances.Add(instance);
-			return instance;
+			return new FMOD.Studio.EventInstance(path);
 		}
 	}
 }

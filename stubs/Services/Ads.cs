@@ -1,6 +1,5 @@
-// Stand-in for the publisher's ad service: banner and interstitial requests are recorded and
+// Stand-in for the publisher's ad service: banner and interstitial requests are
 // printed; no ad is shown. It also names the in-app products that turn ads off.
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class RALVENIXAdHelper
@@ -9,11 +8,9 @@ public static class RALVENIXAdHelper
 	public const string UnlockEverythingIAP = "combo";
 	public static bool BannerCreated;
 	public static bool BannerVisible;
-	public static readonly List<string> Requests = new List<string>();
 
 	static void Record(string what)
 	{
-		Requests.Add(what);
 		Debug.Log("ads: " + what);
 	}
 

@@ -1,12 +1,10 @@
 // Stand-in for the publisher's SDK (interstitials, rate and more-games links) and its sign-in and
-// achievements service: each request is recorded and printed; nothing is shown or opened.
+// achievements service: each request is printed; nothing is shown or opened.
 using System;
-using System.Collections.Generic;
 
 public class CytarenSdk
 {
 	static CytarenSdk instance;
-	public readonly List<string> Requests = new List<string>();
 
 	public static CytarenSdk Instance
 	{
@@ -20,7 +18,6 @@ public class CytarenSdk
 
 	void Record(string what)
 	{
-		Requests.Add(what);
 		Console.WriteLine("publisher: " + what);
 	}
 
@@ -48,7 +45,6 @@ public class SocialHelper
 	}
 
 	static SocialHelper instance;
-	public readonly List<string> Requests = new List<string>();
 
 	public static SocialHelper Instance
 	{
@@ -62,7 +58,6 @@ public class SocialHelper
 
 	public void ShowAchievementsUI()
 	{
-		Requests.Add("show achievements");
 		Console.WriteLine("social: show achievements");
 	}
 }

@@ -8,11 +8,6 @@ namespace UnityEngine
 		internal string name;
 		public float normalizedTime;
 		public float length;
-
-		public bool IsName(string name)
-		{
-			return this.name == name;
-		}
 	}
 
 	public class Animator : Behaviour

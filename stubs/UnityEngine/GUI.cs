@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's immediate-mode GUI (UnityEngine): buttons drawn in OnGUI are recorded and pressed by the host by label; the legacy GUIText holds its text; nothing is drawn.
+// Stand-in for the Unity engine's immediate-mode GUI (UnityEngine): buttons drawn in OnGUI are pressed by the host by label; the legacy GUIText holds its text; nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,19 +6,6 @@ namespace UnityEngine
 	public static class GUI
 	{
 		static readonly List<string> pressed = new List<string>();
-		static readonly List<string> drawn = new List<string>();
-		static int drawnFrame = -1;
-
-		/// <summary>Labels of the buttons drawn in the last frame's OnGUI passes.</summary>
-		public static List<string> Drawn
-		{
-			get
-			{
-				if (drawnFrame != Time.frameCount)
-					drawn.Clear();
-				return drawn;
-			}
-		}
 
 		/// <summary>Presses the button with this label: the next GUI.Button drawn with it returns true once.</summary>
 		public static void Press(string label)
@@ -28,12 +15,6 @@ namespace UnityEngine
 
 		public static bool Button(Rect position, string text)
 		{
-			if (drawnFrame != Time.frameCount)
-			{
-				drawn.Clear();
-				drawnFrame = Time.frameCount;
-			}
-			drawn.Add(text);
 			return pressed.Remove(text);
 		}
 	}
