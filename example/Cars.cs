@@ -1,7 +1,6 @@
 // The race cars: what each car prefab holds (CarControl, Powertrain, TorqueCurve, a WheelPhysics per
-// wheel, the trigger collider, the "CarCamera" child), and a small flat map to drive one on.
+// wheel, the trigger collider, the "CarCamera" child).
 using UnityEngine;
-using UnityEngine.UI;
 
 public static partial class Scenes
 {
@@ -28,7 +27,6 @@ public static partial class Scenes
 				return prefab;
 			};
 		}
-		Engine.Scenes["DriveTest"] = DriveTest;
 	}
 
 	/// <summary>Builds the car with the given vehicle id, as its prefab holds it (no driver: the race adds one).</summary>
@@ -105,47 +103,5 @@ public static partial class Scenes
 		arm.AddComponent<Animation>();
 		arm.AddComponent<AnimationControl>();
 		return arm.transform;
-	}
-
-	/// <summary>A flat floor, a looped spline, the touch controls and the Beetle as the player's car, with no race logic.</summary>
-	static void DriveTest()
-	{
-		GameObject main = new GameObject("Main Camera");
-		main.tag = "MainCamera";
-		main.AddComponent<Camera>();
-		BoxCollider floor = new GameObject("Terrain").AddComponent<BoxCollider>();
-		floor.center = new Vector3(0f, -0.5f, 0f);
-		floor.size = new Vector3(1000f, 1f, 1000f);
-		new GameObject("soundmanager").AddComponent<SoundManager>();
-		TerrainManager.Instance = new GameObject("TerrainManager").AddComponent<TerrainManager>();
-		GameObject spline = new GameObject("Spline");
-		spline.AddComponent<CurvySpline>().Closed = true;
-		for (int i = 0; i < 8; i++)
-			Child(spline, "CP" + i, Quaternion.Euler(0f, i * -45f, 0f) * new Vector3(80f, 0f, 0f) + new Vector3(-80f, 0f, 0f));
-		InputManager input = new GameObject("InputManager").AddComponent<InputManager>();
-		input.StandardScreen = Controls(input, "StandardScreen");
-		input.WideScreen = Controls(input, "WideScreen");
-		input.UltraWideScreen = Controls(input, "UltraWideScreen");
-		GameObject car = Car("Vehicles/Beetle 1");
-		car.name = "0";
-		car.transform.position = new Vector3(0f, 0.5f, 0f);
-		car.AddComponent<DriverPlayer>();
-		car.transform.Find("CarCamera").gameObject.SetActive(true);
-	}
-
-	static GameObject Controls(InputManager input, string name)
-	{
-		GameObject screen = Child(input.gameObject, name, Vector3.zero);
-		foreach (string layout in new[] { "ManualTouch", "AutoTouch", "ManualAccelero", "AutoAccelero", "ManualWheel", "AutoWheel" })
-		{
-			GameObject go = Child(screen, layout, Vector3.zero);
-			go.AddComponent<Image>();
-			if (layout.EndsWith("Wheel"))
-			{
-				Child(go, "Wheel", Vector3.zero).AddComponent<Steering>();
-				Child(go, "Wheel_Flipped", Vector3.zero).AddComponent<Steering>();
-			}
-		}
-		return screen;
 	}
 }

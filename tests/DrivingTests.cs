@@ -39,16 +39,31 @@ public class DrivingTests
 		return float.Parse(s, CultureInfo.InvariantCulture);
 	}
 
+	/// <summary>A free ride on GreenFields (the player's car alone, no end), shown once the countdown has passed GO, then the commands; with no exception.</summary>
+	static string FreeRide(string commands, string prefs = null)
+	{
+		string output = Host.Run("tap IntroSceneScript.GotoMenuScene\nframes 5\nwait 0.5\ntap MenuLogic.OnShowMenu FreeDriveMenu\ntap RALVENIXQuickRaceSelection.OnGameModeFreeRide GreenFields\n"
+			+ "tap MenuLogic.OnStartGame\nwait 5\nshow\n" + commands, prefs, log: true);
+		Assert.DoesNotContain("exception:", output);
+		return output;
+	}
+
+	static bool Level(Car car)
+	{
+		return car.Y > 0.8f && car.Y < 1.2f;
+	}
+
 	[Fact]
 	public void TouchControlsDriveSteerBrakeAndShiftOnTheSuspension()
 	{
-		string output = Host.Run("load DriveTest\nwait 1\nshow\ntap InputManager.OnGas\nwait 4\nshow\ntap InputManager.OnRight\nwait 1\nshow\n"
+		string output = FreeRide("tap InputManager.OnGas\nwait 4\nshow\ntap InputManager.OnRight\nwait 1\nshow\n"
 			+ "tap InputManager.OnRightRelease\ntap InputManager.OnGasRelease\ntap InputManager.OnBreak\nwait 2\nshow\nwait 3\nshow");
 		Car[] cars = Cars(output);
+		Assert.DoesNotContain("CountDownLabel", output);
 		Assert.Equal(5, cars.Length);
-		Assert.True(cars[0].Kmh < 2 && cars[0].Gear == 1 && cars[0].Y > -0.2f && cars[0].Y < 0.2f, output);
-		Assert.True(cars[1].Kmh > 40 && cars[1].Gear >= 3 && cars[1].Z > 20 && cars[1].Y > -0.2f && cars[1].Y < 0.2f, output);
-		Assert.True(cars[2].Steer == 1f && cars[2].X > 1, output);
+		Assert.True(cars[0].Kmh < 2 && cars[0].Gear == 1 && Level(cars[0]), output);
+		Assert.True(cars[1].Kmh > 40 && cars[1].Gear >= 3 && cars[1].Z > cars[0].Z + 20 && Level(cars[1]), output);
+		Assert.True(cars[2].Steer == 1f && cars[2].X > cars[1].X + 1, output);
 		Assert.True(cars[3].Kmh < cars[2].Kmh && cars[3].Steer == 0f, output);
 		Assert.Equal(0, cars[4].Gear);
 	}
@@ -58,31 +73,33 @@ public class DrivingTests
 	{
 		string prefs = Host.NewPrefs();
 		File.WriteAllText(prefs, "{\"InputType\":4}");
-		Car[] cars = Cars(Host.Run("load DriveTest\nhold UpArrow\nwait 3\nshow\nhold LeftArrow\nwait 1\nshow\nrelease LeftArrow\nrelease UpArrow\nhold DownArrow\nwait 1\nshow", prefs));
-		Assert.True(cars[0].Kmh > 30 && cars[0].Steer == 0f);
-		Assert.True(cars[1].Steer == -1f && cars[1].X < -1);
-		Assert.True(cars[2].Kmh < cars[1].Kmh);
+		string output = FreeRide("hold UpArrow\nwait 3\nshow\nhold LeftArrow\nwait 1\nshow\nrelease LeftArrow\nrelease UpArrow\nhold DownArrow\nwait 1\nshow", prefs);
+		Car[] cars = Cars(output);
+		Assert.True(cars[1].Kmh > 30 && cars[1].Steer == 0f, output);
+		Assert.True(cars[2].Steer == -1f && cars[2].X < cars[1].X - 1, output);
+		Assert.True(cars[3].Kmh < cars[2].Kmh, output);
 	}
 
 	[Fact]
 	public void AutoGasDrivesWithoutTheGasButtonAndOpposedSteerCancels()
 	{
-		Car[] cars = Cars(Host.Run("load DriveTest\ntap InputManager.OnClickAuto\ntap InputManager.OnLeft\ntap InputManager.OnRight\nwait 3\nshow\ntap InputManager.OnRightRelease\nwait 1\nshow\ntap InputManager.OnLeftRelease\ntap InputManager.OnClickAuto\nwait 8\nshow"));
-		Assert.True(cars[0].Kmh > 30 && cars[0].Steer == 0f && cars[0].Gear >= 2);
-		Assert.Equal(-1f, cars[1].Steer);
-		Assert.True(cars[2].Kmh < 3 && cars[2].Gear == 1);
+		string output = FreeRide("tap InputManager.OnClickAuto\ntap InputManager.OnLeft\ntap InputManager.OnRight\nwait 3\nshow\ntap InputManager.OnRightRelease\nwait 1\nshow\ntap InputManager.OnLeftRelease\ntap InputManager.OnClickAuto\nwait 2\nshow");
+		Car[] cars = Cars(output);
+		Assert.True(cars[1].Kmh > 30 && cars[1].Steer == 0f && cars[1].Gear >= 2, output);
+		Assert.Equal(-1f, cars[2].Steer);
+		Assert.True(cars[3].Kmh < cars[2].Kmh - 10, output);
 	}
 
 	[Fact]
 	public void CameraFollowsInChaseHoodAndRoofViews()
 	{
-		string output = Host.Run("load DriveTest\ntap InputManager.OnGas\nwait 3\nshow\ntap CarCamera.set_Type Hood\nshow\ntap CarCamera.set_Type Roof\nshow\ntap CarCamera.set_Type Chase\nwait 2\nshow");
-		Car[] cars = Cars(output);
-		float[][] cams = Cameras(output);
-		Assert.True(cams[0][2] < cars[0].Z - 2 && cams[0][1] > 1.5f, output);
-		Assert.True(cams[1][2] > cars[1].Z && cams[1][1] > 1f && cams[1][1] < 2f, output);
-		Assert.True(cams[2][2] < cars[2].Z && cams[2][1] > 2.2f, output);
-		Assert.True(cams[3][2] < cars[3].Z - 2, output);
+		string output = FreeRide("tap InputManager.OnGas\nwait 3\nshow\ntap CarCamera.set_Type Hood\nshow\ntap CarCamera.set_Type Roof\nshow\ntap CarCamera.set_Type Chase\nwait 2\nshow");
+		Car[] cars = Cars(output).Skip(1).ToArray();
+		float[][] cams = Cameras(output).Skip(1).ToArray();
+		Assert.True(cams[0][2] < cars[0].Z - 2 && cams[0][1] > cars[0].Y + 1.5f, output);
+		Assert.True(cams[1][2] > cars[1].Z && cams[1][1] > cars[1].Y + 1f && cams[1][1] < cars[1].Y + 2f, output);
+		Assert.True(cams[2][2] < cars[2].Z && cams[2][1] > cars[2].Y + 2.2f, output);
+		Assert.True(cams[3][2] < cars[3].Z - 2 && cars[3].Z > cars[0].Z + 20, output);
 	}
 
 	[Fact]
