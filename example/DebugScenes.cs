@@ -30,6 +30,9 @@ public static partial class Scenes
 
 	static void DebugMenu()
 	{
+		CareerSettings.sCareerEvent race = CareerEvent("DEBUG", GameMode.Race, CareerSettings.eMaps.Greenfields, 0, 2, null);
+		race._Opponents = new[] { 0, 1, 2, 3, 4 }.Select(v => new OpponentPlayer { Vehicle = v }).ToArray();
+		new GameObject("CareerSettings").AddComponent<CareerSettings>().Career = new[] { race };
 		GameObject canvas = new GameObject("DebugMenu", typeof(Canvas));
 		canvas.AddComponent<BannerVisibilityHandler>().onEnabled = true;
 		canvas.AddComponent<BannerVisibilityHandler>().show = true;
