@@ -214,7 +214,6 @@ namespace UnityEngine
 		public static bool runInBackground;
 		/// <summary>Set when the game asks to quit; the host then ends.</summary>
 		public static bool quitRequested;
-		public static event Action<string> urlOpened;
 		/// <summary>Set only by tests that reach the billing stand-in; this machine has no network.</summary>
 		public static bool ReachableForTests;
 
@@ -280,7 +279,6 @@ namespace UnityEngine
 		public static void OpenURL(string url)
 		{
 			Console.WriteLine("open url: " + url);
-			urlOpened?.Invoke(url);
 		}
 
 		public static void LoadLevel(string name)
