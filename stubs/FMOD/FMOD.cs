@@ -99,13 +99,6 @@ namespace FMOD.Studio
 			p.value = value;
 			return RESULT.OK;
 		}
-
-		public RESULT getValue(out float value)
-		{
-			ParameterState p = Handles.Get<ParameterState>(handle);
-			value = p != null ? p.value : 0f;
-			return p != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
-		}
 	}
 
 	public struct EventInstance
@@ -174,13 +167,6 @@ namespace FMOD.Studio
 			return RESULT.OK;
 		}
 
-		public RESULT getVolume(out float volume, out float finalvolume)
-		{
-			EventState e = State;
-			volume = finalvolume = e != null ? e.volume : 0f;
-			return e != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
-		}
-
 		public RESULT set3DAttributes(ATTRIBUTES_3D attributes)
 		{
 			EventState e = State;
@@ -188,13 +174,6 @@ namespace FMOD.Studio
 				return RESULT.ERR_INVALID_HANDLE;
 			e.attributes = attributes;
 			return RESULT.OK;
-		}
-
-		public RESULT get3DAttributes(out ATTRIBUTES_3D attributes)
-		{
-			EventState e = State;
-			attributes = e != null ? e.attributes : default(ATTRIBUTES_3D);
-			return e != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
 		}
 
 		public RESULT getParameter(string name, out ParameterInstance instance)

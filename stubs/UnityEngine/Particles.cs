@@ -8,21 +8,12 @@ namespace UnityEngine
 		public Color startColor = Color.white;
 	}
 
-	public class ParticleSystemRenderer : Renderer
-	{
-	}
-
 	public class ParticleEmitter : Component
 	{
 		static readonly System.Random random = new System.Random(1);
 		public float minEmission = 50f;
 		public float maxEmission = 50f;
 		int emitted;
-
-		public int particleCount
-		{
-			get { return emitted; }
-		}
 
 		public void Emit()
 		{

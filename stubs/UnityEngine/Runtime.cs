@@ -19,7 +19,6 @@ namespace UnityEngine
 		internal static float timeSinceLevelLoadStart;
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
-		public static float maximumDeltaTime = 0.3333333f;
 		public static float fixedTime;
 		public static int frameCount;
 
@@ -38,11 +37,6 @@ namespace UnityEngine
 			get { return _unscaledDelta; }
 		}
 
-		public static float unscaledTime
-		{
-			get { return _realtime; }
-		}
-
 		public static float realtimeSinceStartup
 		{
 			get { return _realtime; }
@@ -51,11 +45,6 @@ namespace UnityEngine
 		public static float timeSinceLevelLoad
 		{
 			get { return _time - timeSinceLevelLoadStart; }
-		}
-
-		public static float smoothDeltaTime
-		{
-			get { return _delta; }
 		}
 
 		internal static void Advance(float frame)
@@ -91,11 +80,8 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	/// <summary>Input as the host feeds it: keys held, pressed and released this frame, tilt, touches.</summary>
@@ -107,7 +93,6 @@ namespace UnityEngine
 		public static Vector3 acceleration = new Vector3(0f, 0f, -1f);
 		public static Vector3 mousePosition;
 		public static bool multiTouchEnabled = true;
-		public static bool compensateSensors = true;
 		public static List<Touch> touchList = new List<Touch>();
 
 		public static void Press(KeyCode key)
@@ -143,21 +128,6 @@ namespace UnityEngine
 			return up.Contains(key);
 		}
 
-		public static bool GetMouseButton(int button)
-		{
-			return held.Contains(KeyCode.Mouse0 + button);
-		}
-
-		public static bool GetMouseButtonDown(int button)
-		{
-			return down.Contains(KeyCode.Mouse0 + button);
-		}
-
-		public static bool GetMouseButtonUp(int button)
-		{
-			return up.Contains(KeyCode.Mouse0 + button);
-		}
-
 		public static float GetAxis(string axis)
 		{
 			switch (axis)
@@ -171,16 +141,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static float GetAxisRaw(string axis)
-		{
-			return GetAxis(axis);
-		}
-
-		public static bool GetButton(string button)
-		{
-			return button == "Jump" ? GetKey(KeyCode.Space) : false;
-		}
-
 		public static int touchCount
 		{
 			get { return touchList.Count; }
@@ -189,11 +149,6 @@ namespace UnityEngine
 		public static Touch[] touches
 		{
 			get { return touchList.ToArray(); }
-		}
-
-		public static Touch GetTouch(int index)
-		{
-			return touchList[index];
 		}
 
 		public static string[] GetJoystickNames()
@@ -206,12 +161,9 @@ namespace UnityEngine
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
-	public enum SystemLanguage { English = 10, Unknown = 43 }
-
 	public static class Application
 	{
 		public static int targetFrameRate = -1;
-		public static bool runInBackground;
 		/// <summary>Set when the game asks to quit; the host then ends.</summary>
 		public static bool quitRequested;
 		/// <summary>Set only by tests that reach the billing stand-in; this machine has no network.</summary>
@@ -227,16 +179,6 @@ namespace UnityEngine
 			get { return RuntimePlatform.Android; }
 		}
 
-		public static bool isEditor
-		{
-			get { return false; }
-		}
-
-		public static bool isMobilePlatform
-		{
-			get { return true; }
-		}
-
 		public static string version
 		{
 			get { return "1.0"; }
@@ -245,26 +187,6 @@ namespace UnityEngine
 		public static string identifier
 		{
 			get { return "com.game.racing"; }
-		}
-
-		public static string persistentDataPath
-		{
-			get { return Path.GetDirectoryName(Path.GetFullPath(PlayerPrefs.FilePath)); }
-		}
-
-		public static SystemLanguage systemLanguage
-		{
-			get { return SystemLanguage.English; }
-		}
-
-		public static string loadedLevelName
-		{
-			get { return Engine.sceneName; }
-		}
-
-		public static int loadedLevel
-		{
-			get { return Engine.BuildOrder.IndexOf(Engine.sceneName); }
 		}
 
 		public static void Quit()
@@ -290,11 +212,6 @@ namespace UnityEngine
 		{
 			SceneManagement.SceneManager.LoadScene(index);
 		}
-
-		public static AsyncOperation LoadLevelAsync(string name)
-		{
-			return SceneManagement.SceneManager.LoadSceneAsync(name);
-		}
 	}
 
 	public static class SystemInfo
@@ -303,19 +220,7 @@ namespace UnityEngine
 		{
 			get { return Environment.ProcessorCount; }
 		}
-
-		public static string deviceUniqueIdentifier
-		{
-			get { return "local-device"; }
-		}
-
-		public static string deviceModel
-		{
-			get { return "Stand-in"; }
-		}
 	}
-
-	public enum LogType { Error, Assert, Warning, Log, Exception }
 
 	/// <summary>Debug output goes to standard error, so standard output keeps the host's answers.</summary>
 	public static class Debug
@@ -330,11 +235,6 @@ namespace UnityEngine
 		public static void Log(object message, Object context)
 		{
 			Log(message);
-		}
-
-		public static void LogFormat(string format, params object[] args)
-		{
-			Log(string.Format(format, args));
 		}
 
 		public static void LogWarning(object message)
@@ -368,10 +268,6 @@ namespace UnityEngine
 		}
 
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f, bool depthTest = true)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f, bool depthTest = true)
 		{
 		}
 
@@ -452,27 +348,11 @@ namespace UnityEngine
 			return Values.ContainsKey(key);
 		}
 
-		public static void DeleteKey(string key)
-		{
-			Values.Remove(key);
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-		}
-
 		public static void Save()
 		{
 			string dir = Path.GetDirectoryName(Path.GetFullPath(FilePath));
 			Directory.CreateDirectory(dir);
 			File.WriteAllText(FilePath, JsonSerializer.Serialize(Values, new JsonSerializerOptions { WriteIndented = true }));
-		}
-
-		/// <summary>Forgets what was read, so the next read loads the file again (a new run).</summary>
-		public static void Reload()
-		{
-			values = null;
 		}
 	}
 
@@ -523,10 +403,6 @@ namespace UnityEngine
 			return Assets.Where(a => a.Key.StartsWith(path)).Select(a => Load(a.Key, typeof(T)) as T).Where(o => o != null).ToArray();
 		}
 
-		public static void UnloadUnusedAssets()
-		{
-		}
-
 		public static void UnloadAsset(Object asset)
 		{
 		}
@@ -565,7 +441,6 @@ namespace UnityEngine
 	{
 		public bool isDone;
 		public bool allowSceneActivation = true;
-		public int priority;
 
 		public float progress
 		{
@@ -618,13 +493,6 @@ namespace UnityEngine
 		public const int SystemSetting = -2;
 	}
 
-	public struct Resolution
-	{
-		public int width;
-		public int height;
-		public int refreshRate;
-	}
-
 	public static class Screen
 	{
 		public static int width = 1280;
@@ -632,25 +500,6 @@ namespace UnityEngine
 		public static float dpi = 320f;
 		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
-		public static bool fullScreen = true;
-		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft = true, autorotateToLandscapeRight = true;
-
-		public static Rect safeArea
-		{
-			get { return new Rect(0f, 0f, width, height); }
-		}
-
-		public static Resolution currentResolution
-		{
-			get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
-		}
-
-		public static void SetResolution(int w, int h, bool full)
-		{
-			width = w;
-			height = h;
-			fullScreen = full;
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
@@ -752,16 +601,6 @@ namespace UnityEngine
 		public AddComponentMenu(string menuName, int order)
 		{
 		}
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public class ExecuteInEditMode : Attribute
-	{
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public class DisallowMultipleComponent : Attribute
-	{
 	}
 
 	[AttributeUsage(AttributeTargets.Method)]
@@ -898,8 +737,6 @@ namespace UnityEngine
 		public Color color = Color.white;
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset;
-		public Vector2 mainTextureScale = Vector2.one;
-		public int renderQueue;
 
 		public Material()
 		{
@@ -917,16 +754,6 @@ namespace UnityEngine
 		public Material(Shader shader)
 		{
 			this.shader = shader;
-		}
-
-		public void SetColor(string name, Color value)
-		{
-			properties[name] = value;
-		}
-
-		public Color GetColor(string name)
-		{
-			return properties.TryGetValue(name, out object v) ? (Color)v : Color.white;
 		}
 
 		public void SetFloat(string name, float value)
@@ -954,26 +781,9 @@ namespace UnityEngine
 			SetVector(Shader.Name(id), value);
 		}
 
-		public Texture GetTexture(string name)
-		{
-			return properties.TryGetValue(name, out object v) ? (Texture)v : null;
-		}
-
 		public void SetVector(string name, Vector4 value)
 		{
 			properties[name] = value;
-		}
-
-		public void SetTextureOffset(string name, Vector2 value)
-		{
-			properties[name + "_ST"] = value;
-			if (name == "_MainTex")
-				mainTextureOffset = value;
-		}
-
-		public Vector2 GetTextureOffset(string name)
-		{
-			return properties.TryGetValue(name + "_ST", out object v) ? (Vector2)v : Vector2.zero;
 		}
 
 		public bool HasProperty(string name)
@@ -1046,19 +856,6 @@ namespace UnityEngine
 		public MeshTopology GetTopology(int submesh)
 		{
 			return topologies[submesh];
-		}
-
-		public void RecalculateNormals()
-		{
-		}
-
-		public void RecalculateBounds()
-		{
-			if (vertices.Length == 0)
-				return;
-			bounds = new Bounds(vertices[0], Vector3.zero);
-			foreach (Vector3 v in vertices)
-				bounds.Encapsulate(v);
 		}
 
 		public void Clear()

@@ -47,20 +47,10 @@ namespace UnityEngine
 			return m_Heights[Mathf.Clamp(y, 0, m_Resolution - 1), Mathf.Clamp(x, 0, m_Resolution - 1)] * m_Scale.y;
 		}
 
-		public float GetInterpolatedHeight(float x, float y)
-		{
-			return Sample(x, y, out _);
-		}
-
 		public Vector3 GetInterpolatedNormal(float x, float y)
 		{
 			Sample(x, y, out Vector3 normal);
 			return normal;
-		}
-
-		public float GetSteepness(float x, float y)
-		{
-			return Vector3.Angle(GetInterpolatedNormal(x, y), Vector3.up);
 		}
 
 		internal float Sample(float u, float v, out Vector3 normal)
@@ -85,11 +75,6 @@ namespace UnityEngine
 	public sealed class Terrain : Behaviour
 	{
 		public TerrainData terrainData { get; set; }
-
-		public static Terrain activeTerrain
-		{
-			get { return Engine.FindObjects(typeof(Terrain)).FirstOrDefault() as Terrain; }
-		}
 
 		public static GameObject CreateTerrainGameObject(TerrainData assignTerrain)
 		{

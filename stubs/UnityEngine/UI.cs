@@ -112,12 +112,6 @@ namespace UnityEngine.EventSystems
 	public class EventSystem : UIBehaviour
 	{
 		public static EventSystem current;
-		public GameObject currentSelectedGameObject;
-
-		public void SetSelectedGameObject(GameObject selected)
-		{
-			currentSelectedGameObject = selected;
-		}
 	}
 
 	public class BaseEventData
@@ -125,8 +119,6 @@ namespace UnityEngine.EventSystems
 		public BaseEventData(EventSystem eventSystem)
 		{
 		}
-
-		public GameObject selectedObject;
 	}
 
 	public class PointerEventData : BaseEventData
@@ -134,7 +126,6 @@ namespace UnityEngine.EventSystems
 		public Vector2 position;
 		public Vector2 delta;
 		public GameObject pointerPress;
-		public int clickCount = 1;
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem)
 		{
@@ -144,21 +135,9 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
 	public class Canvas : Behaviour
 	{
-		public RenderMode renderMode;
-		public Camera worldCamera;
 		public int sortingOrder;
-		public float scaleFactor = 1f;
-	}
-
-	public class CanvasGroup : Behaviour
-	{
-		public float alpha = 1f;
-		public bool interactable = true;
-		public bool blocksRaycasts = true;
 	}
 }
 
@@ -168,7 +147,6 @@ namespace UnityEngine.UI
 	{
 		public Color color = Color.white;
 		public Material material;
-		public bool raycastTarget = true;
 
 		public RectTransform rectTransform
 		{
@@ -178,15 +156,6 @@ namespace UnityEngine.UI
 		public Canvas canvas
 		{
 			get { return GetComponentInParent<Canvas>(); }
-		}
-
-		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-		{
-			color = new Color(color.r, color.g, color.b, alpha);
-		}
-
-		public void SetNativeSize()
-		{
 		}
 
 		public void SetAllDirty()
@@ -203,36 +172,21 @@ namespace UnityEngine.UI
 	public class Text : MaskableGraphic
 	{
 		public string text = "";
-		public Font font;
 		public int fontSize = 14;
 		public TextAnchor alignment;
-		public bool resizeTextForBestFit;
-
-		public float preferredWidth
-		{
-			get { return text.Length * fontSize * 0.5f; }
-		}
 	}
 
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-
 		public Sprite sprite;
-		public Sprite overrideSprite;
 		public Type type;
-		public FillMethod fillMethod;
 		public float fillAmount = 1f;
-		public bool fillClockwise = true;
-		public int fillOrigin;
-		public bool preserveAspect;
 	}
 
 	public class RawImage : MaskableGraphic
 	{
 		public Texture texture;
-		public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
 	}
 
 	public class Selectable : UIBehaviour
@@ -279,45 +233,15 @@ namespace UnityEngine.SceneManagement
 		{
 			get { return _name; }
 		}
-
-		public int buildIndex
-		{
-			get { return Engine.BuildOrder.IndexOf(_name); }
-		}
-
-		public bool IsValid()
-		{
-			return _name != null;
-		}
-
-		public bool isLoaded
-		{
-			get { return _name == Engine.sceneName; }
-		}
 	}
 
 	public static class SceneManager
 	{
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-		public static int sceneCount
-		{
-			get { return 1; }
-		}
-
-		public static int sceneCountInBuildSettings
-		{
-			get { return Engine.BuildOrder.Count; }
-		}
-
 		internal static void Loaded(string name)
 		{
 			sceneLoaded?.Invoke(new Scene { _name = name }, LoadSceneMode.Single);
-		}
-
-		public static Scene GetActiveScene()
-		{
-			return new Scene { _name = Engine.sceneName };
 		}
 
 		public static Scene GetSceneByName(string name)

@@ -14,58 +14,19 @@ namespace UnityEngine.UI
 
 		[SerializeField] float m_MinValue;
 		[SerializeField] float m_MaxValue = 1f;
-		[SerializeField] bool m_WholeNumbers;
 		[SerializeField] float m_Value;
 
 		public SliderEvent onValueChanged = new SliderEvent();
 
-		public float minValue
-		{
-			get { return m_MinValue; }
-			set
-			{
-				if (m_MinValue == value)
-					return;
-				m_MinValue = value;
-				Set(m_Value);
-			}
-		}
-
-		public float maxValue
-		{
-			get { return m_MaxValue; }
-			set
-			{
-				if (m_MaxValue == value)
-					return;
-				m_MaxValue = value;
-				Set(m_Value);
-			}
-		}
-
-		public bool wholeNumbers
-		{
-			get { return m_WholeNumbers; }
-			set
-			{
-				if (m_WholeNumbers == value)
-					return;
-				m_WholeNumbers = value;
-				Set(m_Value);
-			}
-		}
-
 		public float value
 		{
-			get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
+			get { return m_Value; }
 			set { Set(value); }
 		}
 
 		void Set(float input)
 		{
 			float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-			if (m_WholeNumbers)
-				v = Mathf.Round(v);
 			if (m_Value == v)
 				return;
 			m_Value = v;

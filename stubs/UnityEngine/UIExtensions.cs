@@ -135,11 +135,6 @@ namespace UnityEngine.UI.Extensions
 		{
 			ChangePage(page + 1);
 		}
-
-		public void PreviousScreen()
-		{
-			ChangePage(page - 1);
-		}
 	}
 
 	public class HorizontalScrollSnap : MonoBehaviour
