@@ -47,6 +47,7 @@ public static partial class Scenes
 		menu.shopMenu = new GameObject("Shop");
 		menu.shopMenu.SetActive(false);
 		Shop shop = menu.shopMenu.AddComponent<Shop>();
+		shop.MainMenu = menu.MainMenu;
 		shop.storeItemsPanel = Child(menu.shopMenu, "storeItemsPanel");
 		shop.storeItems = new[] { "coinpack1", "coinpack2", "coinpack3", "removeads", "combo" }.Select(n => Child(menu.shopMenu, "storeItem_" + n)).ToArray();
 		shop.coinPack1Value = Label(shop.storeItems[0], "amount.value");

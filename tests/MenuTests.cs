@@ -64,7 +64,7 @@ public class MenuTests
 	public void HeaderShowsProfileCoinsOpensShopAndReachesPublisher()
 	{
 		string prefs = Prefs("{\"GDPR_SHOWN\": 1, \"Coins\": 1234}");
-		string output = Host.Run(ToMenu + "show\ntap Header.RateUs\ntap Header.OPenMoregame\ntap Header.OnSocialButton\ntap Header.OnShop\nshow", prefs);
+		string output = Host.Run(ToMenu + "show\ntap Header.RateUs\ntap Header.OPenMoregame\ntap Header.OnSocialButton\ntap Header.OnShop\nshow\ntap Shop.OnBack\nshow", prefs);
 		string[] s = Shows(output);
 		Assert.Contains("Header/coins.value: 1234", s[0]);
 		Assert.Contains("publisher: rate app", output);
@@ -72,6 +72,7 @@ public class MenuTests
 		Assert.Contains("social: show achievements", output);
 		Assert.DoesNotContain("MAIN MENU", s[1]);
 		Assert.Contains("storeItem_coinpack1/amount.value: 5000 COINS", s[1]);
+		Assert.Contains("MAIN MENU", s[2]);
 	}
 
 	[Fact]
