@@ -92,6 +92,8 @@ public static partial class Scenes
 		GameObject go = new GameObject(parent.name + "Race" + number, typeof(RectTransform), typeof(Button));
 		go.transform.SetParent(parent);
 		CareerRaceButton button = go.AddComponent<CareerRaceButton>();
+		go.GetComponent<Button>().interactable = false;
+		go.GetComponent<Button>().onClick.AddListener(button.StartRace);
 		button.raceType = type;
 		button.league = league;
 		button.raceNum = CareerLabel(go.transform, "num.value", number.ToString()).GetComponent<Text>();

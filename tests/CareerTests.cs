@@ -23,7 +23,7 @@ public class CareerTests
 	[Fact]
 	public void CareerGridShowsStarsAndLocksAndStartRaceSetsTheEventAndOpensTheGarage()
 	{
-		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu CareerMenu\nshow\ntap CareerRaceButton.StartRace\nshow\ntap MenuLogic.OnStartGame\nwait 1\nshow",
+		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu CareerMenu\nshow\nclick CareerMenuRace3\nclick CareerMenuRace2\nshow\ntap MenuLogic.OnStartGame\nwait 1\nshow",
 			Prefs("{\"CareerStageUnlocked\":\"1\",\"careerRewards\":\"3,0\"}"));
 		Assert.Contains("CareerMenuRace1/rank.value: 1st place", output);
 		Assert.Equal(1, Count(output, "CareerMenuRace1/Stars/star3.value: *"));
@@ -32,10 +32,10 @@ public class CareerTests
 		Assert.Contains("CareerMenuRace4/career.locked: LOCKED", output);
 		Assert.Equal(1, Count(output, "CareerMenuRace1/num.value: 1"));
 		Assert.Contains("scene: LoadingScene", output);
-		Assert.Contains("Track value: GREENLAND", output);
-		Assert.Contains("Mode value: TRACK RACE", output);
+		Assert.Contains("Track value: SAHARA DESERT", output);
+		Assert.Contains("Mode value: KNOCKOUT RACE", output);
 		Assert.Contains("Opponents value: 3", output);
-		Assert.Contains("Laps value: 2", output);
+		Assert.Contains("Laps value: 3", output);
 	}
 
 	[Fact]
@@ -70,12 +70,12 @@ public class CareerTests
 	[Fact]
 	public void LeagueRaceSetsTheRaceAndFreeDriveGoesToItsMap()
 	{
-		string league = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu QuickRaceMenu\ntap RALVENIXQuickRaceSelection.SelectBL\nshow\ntap CareerRaceButton.StartRace\ntap MenuLogic.OnStartGame\nwait 1\nshow",
+		string league = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu QuickRaceMenu\ntap RALVENIXQuickRaceSelection.SelectBL\nshow\nclick BLRacesRace2\ntap MenuLogic.OnStartGame\nwait 1\nshow",
 			Prefs("{\"RALVENIX_BLProgress\":1}"));
 		Assert.Contains("BLRaces/BLRacesRace2/num.value: 2", league);
 		Assert.DoesNotContain("MLRaces", league);
-		Assert.Contains("Track value: GREENLAND", league);
-		Assert.Contains("Mode value: TRACK RACE", league);
+		Assert.Contains("Track value: SAHARA DESERT", league);
+		Assert.Contains("Mode value: DASH TO FINISH", league);
 		Assert.Contains("Reward1st value: 1000", league);
 		Assert.Contains("Reward2nd value: 600", league);
 
