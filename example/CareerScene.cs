@@ -31,6 +31,10 @@ public static partial class Scenes
 		career.LengthIcon = new Image[3];
 		career.NextButton = CareerLabel(career.transform, "career.next", "NEXT");
 		career.UnlockButton = CareerLabel(career.transform, "career.unlock", "UNLOCK");
+		Button back = CareerLabel(career.transform, "Back", null).AddComponent<Button>();
+		CareerLabel(back.transform, "menu.back", "BACK");
+		back.onClick.AddListener(career.OnBack);
+		back.onClick.AddListener(menu.OnBackMenu);
 		career.gameObject.SetActive(false);
 
 		QuickRace setup = new GameObject("QuickRaceSetup").AddComponent<QuickRace>();

@@ -237,6 +237,7 @@ public class Career : MonoBehaviour
 		if ( currentEvent.UnlockPrize <= PlayerProfile.Instance.Coins )
 		{
 			string message = " $" + currentEvent.UnlockPrize.ToString() + "\n";
+			Dialog.Instance.ShowDialog(string.Empty, message, eDialogButton.OkCancel, new Dialog.onEventOK(UnlockWithMoney));
 		}
 		
 		

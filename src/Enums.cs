@@ -141,7 +141,8 @@ public enum eDialogButton
 {
 	Ok,
 	Cancel,
-	Later_BuyCoins
+	Later_BuyCoins,
+	OkCancel
 }
 
 public static class GUISound

@@ -219,6 +219,9 @@ public class MenuLogic : MonoBehaviour
 
 	static void GetCareerRewards()
 	{
+		int[] first = RALVENIXDynamicConstants.CareerRewardCoins1stPlace, second = RALVENIXDynamicConstants.CareerRewardCoins2ndPlace, third = RALVENIXDynamicConstants.CareerRewardCoins3rdPlace;
+		for (int i = 0; i < CareerSettings.Instance.Career.Length; i++)
+			CareerSettings.Instance.Career[i].Rewards = new CareerSettings.sRewardedCoins(first[i], second[i], third[i]);
 	}
 
 	public GameObject CurrentMenu

@@ -41,26 +41,36 @@ public class CareerTests
 	[Fact]
 	public void CareerPanelBrowsesEventsTakesTheEntryFeeAndRefundsItOnBack()
 	{
-		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu CareerPanel\nshow\ntap Career.OnCareerEventChange 1\nshow\ntap Career.OnCareerEventChange -1\ntap Career.OnNext Menu\nshow\ntap MenuLogic.OnBackMenu\nshow",
-			Prefs("{\"Coins\":5000}"));
+		string prefs = Prefs("{\"Coins\":5000}");
+		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu CareerPanel\nshow\ntap Career.OnCareerEventChange 1\nshow\ntap Career.OnUnlock\nshow\ntap Dialog.OnOK\nshow\n"
+			+ "tap Career.OnCareerEventChange -1\ntap Career.OnNext Menu\nshow\ntap MenuLogic.OnBackMenu\nshow\nclick Back\nshow", prefs);
 		string[] shows = output.Split("scene: ");
 		Assert.Contains("TopLabel: GREEN START", shows[1]);
 		Assert.Contains("EventPrize: $1000", shows[1]);
+		Assert.Contains("RewardFirstPrize: $500", shows[1]);
+		Assert.Contains("RewardSecondPrize: $300", shows[1]);
+		Assert.Contains("RewardThirdPrize: $100", shows[1]);
 		Assert.Contains("CareerPanel/career.next: NEXT", shows[1]);
 		Assert.Contains("TopLabel: ISLAND KNOCKOUT", shows[2]);
 		Assert.Contains("CareerPanel/career.unlock: UNLOCK", shows[2]);
-		Assert.Contains("coins: 4000", shows[3]);
-		Assert.DoesNotContain("CareerPanel", shows[3]);
-		Assert.Contains("coins: 5000", shows[4]);
-		Assert.Contains("TopLabel: GREEN START", shows[4]);
+		Assert.Contains("DialogPanel/message.value:  $1000", shows[3]);
+		Assert.Contains("coins: 4000", shows[4]);
+		Assert.Contains("CareerPanel/career.next: NEXT", shows[4]);
+		Assert.Contains("coins: 3000", shows[5]);
+		Assert.DoesNotContain("CareerPanel", shows[5]);
+		Assert.Contains("coins: 4000", shows[6]);
+		Assert.Contains("TopLabel: GREEN START", shows[6]);
+		Assert.Contains("MAIN MENU", shows[7]);
+		Assert.Equal(4000, JsonDocument.Parse(File.ReadAllText(prefs)).RootElement.GetProperty("Coins").GetInt32());
 	}
 
 	[Fact]
 	public void EntryFeeIsNotTakenWithoutEnoughCoinsAndIsRefundedOnce()
 	{
-		string poor = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu CareerPanel\ntap Career.OnNext Menu\nshow", Prefs("{\"Coins\":500}"));
+		string poor = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu CareerPanel\ntap Career.OnNext Menu\nshow\ntap Career.OnCareerEventChange 1\ntap Career.OnUnlock\nshow", Prefs("{\"Coins\":500}"));
 		Assert.Contains("coins: 500", poor);
 		Assert.Contains("TopLabel: GREEN START", poor);
+		Assert.DoesNotContain("DialogPanel", poor);
 
 		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu CareerPanel\ntap Career.OnNext Menu\ntap MenuLogic.OnBackMenu\ntap MenuLogic.OnBackMenu\ntap MenuLogic.OnShowMenu CareerPanel\nshow", Prefs("{\"Coins\":1500}"));
 		Assert.Contains("coins: 1500", output);
