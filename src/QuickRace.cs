@@ -289,7 +289,7 @@ public class QuickRace : MonoBehaviour
         }
         else
         {
-            int target = GameSettings.Instance.targetScore;
+            int target = GameSettings.Instance.checkpointAmmount;
             if (target + (dir * 5) <= 0)
             {
                 target = 25;
@@ -302,7 +302,7 @@ public class QuickRace : MonoBehaviour
             {
                 target += (dir * 5);
             }
-            GameSettings.Instance.targetScore = target;
+            GameSettings.Instance.checkpointAmmount = target;
             LengthImages[1].SetActive(true);
         }
     }

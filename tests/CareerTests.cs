@@ -109,6 +109,10 @@ public class CareerTests
 		Assert.Contains("Mode value: TRACK RACE", output);
 		Assert.Contains("Opponents value: 2", output);
 		Assert.Contains("Laps value: 2", output);
+
+		string gates = Host.Run(ToMenu + ToSetup + "tap QuickRace.OnLengthChange 1\ntap QuickRace.OnLengthChange 1\ntap QuickRace.OnSelect\ntap MenuLogic.OnStartGame\nwait 1\nshow", Prefs("{\"CareerStageUnlocked\":\"15\"}"));
+		Assert.Contains("Mode value: GATE HUNTER", gates);
+		Assert.Contains("Laps value: 15", gates);
 	}
 
 	[Fact]
