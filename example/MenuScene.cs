@@ -79,7 +79,6 @@ public static partial class Scenes
 			tile.claimButton = Tap("Claim", tile.transform, "claim.value", daily.OnClaim);
 			tile.rewardAmount = Label("reward.value", tile.transform);
 			tile.dayNum = Label("day.value", tile.transform);
-			tile.dayNum.text = "DAY " + tile.day;
 			tile.getobj = Panel("Claimed", tile.transform);
 		}
 

@@ -27,6 +27,7 @@ public class DailyReward : MonoBehaviour {
 
     }
     public void SetDayNum(int dn) {
+        dayNum.text = "DAY " + dn;
     }
     /// <summary>
     /// Claimable state, and the only place canget becomes true. claimButton needs a child named

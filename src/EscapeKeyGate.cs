@@ -25,6 +25,12 @@ public class EscapeKeyGate : MonoBehaviour
 	{
 		int reached = MenuLogic.CanGetDays();
 		int claimed = MenuLogic.CanGetDays2();
+		if (claimed >= rewards.Length && reached > claimed)
+		{
+			PlayerPrefs.SetInt("Daily", DateTime.Now.Day);
+			PlayerPrefs.SetInt("Daily2", claimed = 0);
+			reached = 1;
+		}
 		foreach (DailyReward reward in rewards)
 		{
 			reward.rewardAmount.text = RewardForDay(reward.day).ToString();

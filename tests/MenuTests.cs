@@ -105,6 +105,13 @@ public class MenuTests
 		Assert.Contains("Day3/day.value: DAY 3", s);
 		Assert.Equal(2, Saved(prefs).GetProperty("Daily2").GetInt32());
 		Assert.Equal(today - 1, Saved(prefs).GetProperty("Daily").GetInt32());
+
+		string next = Prefs("{\"GDPR_SHOWN\": 1, \"Daily\": " + (today - 7) + ", \"Daily2\": 7}");
+		string cycle = Shows(Host.Run(ToMenu + "tap MenuLogic.OnClickDaily\ntap EscapeKeyGate.OnClaim\nshow", next))[0];
+		Assert.Contains("coins: 500", cycle);
+		Assert.Contains("Day1/Claim/claim.value: CLAIMED", cycle);
+		Assert.Contains("Day2/day.value: DAY 2", cycle);
+		Assert.Equal(1, Saved(next).GetProperty("Daily2").GetInt32());
 	}
 
 	[Fact]
