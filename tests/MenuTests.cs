@@ -165,7 +165,7 @@ public class MenuTests
 	public void MoreGamesPanelShowsTilesFromTheLocalDataAndHides()
 	{
 		string[] s = Shows(Host.Run(ToMenu + "show\ntap MenuLogic.OnGetMore\nwait 0.2\nshow\ntap FenleMex.MoreGamesPanelController.Hide\nshow\nwait 2\n"
-			+ "tap FenleMex.MoreGamesPanelController.Hide\nshow\ntap MenuLogic.OnGetMore\nwait 0.2\nshow"));
+			+ "tap FenleMex.MoreGamesPanelController.Hide\nshow\ntap MenuLogic.OnGetMore\nwait 0.2\nshow\nwait 2\nkey Escape\nshow"));
 		Assert.DoesNotContain("MORE GAMES", s[0]);
 		Assert.Contains("MoreGames/Root/header.value: MORE GAMES", s[1]);
 		Assert.Contains("Game Box 0/name.value: Truck Trials", s[1]);
@@ -175,5 +175,8 @@ public class MenuTests
 		Assert.Contains("MAIN MENU", s[3]);
 		Assert.Contains("Game Box 1/name.value: Dune Buggy Rush", s[4]);
 		Assert.DoesNotContain("Game Box 2", s[4]);
+		Assert.StartsWith("MenuScene", s[5]);
+		Assert.Contains("MAIN MENU", s[5]);
+		Assert.DoesNotContain("Truck Trials", s[5]);
 	}
 }

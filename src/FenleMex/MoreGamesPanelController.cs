@@ -312,7 +312,7 @@ namespace FenleMex
                 StartCoroutine(RefreshOrientation());
 
             }
-            if (Input.GetKeyDown(KeyCode.Escape))
+            if (Input.GetKeyUp(KeyCode.Escape))
             {
                 Hide();
             }
