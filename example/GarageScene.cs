@@ -1,5 +1,5 @@
 // The menu's garage, shop and options screens, and the garage's show models ("Vehicles/Show/<name>":
-// a blank model with the car components the garage calls).
+// a blank model with the car components the garage calls and a body to paint).
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,6 +16,7 @@ public static partial class Scenes
 				{
 					model = new GameObject(name, typeof(Rigidbody), typeof(TorqueCurve), typeof(Powertrain));
 					model.AddComponent<CarControl>().enabled = false;
+					Child(model, "Body").AddComponent<MeshRenderer>().gameObject.AddComponent<TextureChanger>();
 					Engine.Asset(model);
 				});
 				return model;

@@ -337,7 +337,14 @@ public class Garage : MonoBehaviour
 
     public void OnChangePaint(int index)
     {
-        
+        VehiclePaintInfo paint = GameSettings.Instance.AllVehicle[selected_car].paints[index];
+        textureChanger.ChangeTexture(paint);
+
+        if (paint.UnlockPrice == 0 || PlayerProfile.Instance.UnlockedContent.Contains(paint.Thumb))
+        {
+            PlayerProfile.Instance.LastPainted[selected_car] = index;
+            PlayerProfile.Instance.Save();
+        }
     }
 
     void OnEnable()

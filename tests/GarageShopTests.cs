@@ -27,7 +27,7 @@ public class GarageShopTests
 	{
 		string prefs = Prefs(new Dictionary<string, object> { ["Coins"] = 4000 });
 		string output = Host.Run(ToGarage + "show\ntap Garage.OnChangeCar 1\nframes 5\nshow\ntap Garage.OnBuyCar\nshow\ntap Dialog.OnOK\nshow\n"
-			+ "tap Shop.GetFreeCoins\ntap MenuLogic.OnBackMenu\ntap Garage.OnBuyCar\ntap Garage.OnBuyPaintJob 1\ntap Garage.BuyCarWithRealMoney\nanswer OK\nshow", prefs);
+			+ "tap Shop.GetFreeCoins\ntap MenuLogic.OnBackMenu\ntap Garage.OnBuyCar\ntap Garage.OnBuyPaintJob 1\ntap Garage.OnChangePaint 1\ntap Garage.BuyCarWithRealMoney\nanswer OK\nshow", prefs);
 		string[] shows = output.Split("scene: ");
 		Assert.Contains("Garage/TopLabel: BEETLE", shows[1]);
 		Assert.DoesNotContain("Unlock/garage.unlock", shows[1]);
@@ -42,6 +42,7 @@ public class GarageShopTests
 		JsonElement saved = Saved(prefs);
 		Assert.Equal(500, saved.GetProperty("Coins").GetInt32());
 		Assert.Contains("Vehicles/Custom Beetle,Vehicles/Custom Beetle/paint_thumb02", saved.GetProperty("unlockedContent").GetString());
+		Assert.Equal("0,1,0,0,0,0", saved.GetProperty("lastPainted").GetString());
 	}
 
 	[Fact]
@@ -103,13 +104,14 @@ public class GarageShopTests
 	public void GarageWrapsAroundTheCarsAndRefusesAPaintWithoutCoins()
 	{
 		string prefs = Prefs(new Dictionary<string, object> { ["Coins"] = 900 });
-		string output = Host.Run(ToGarage + "tap Garage.OnChangeCar -1\nframes 5\ntap Garage.OnBuyPaintJob 1\nshow\ntap Garage.OnChangeCar 1\nframes 5\nshow", prefs);
+		string output = Host.Run(ToGarage + "tap Garage.OnChangeCar -1\nframes 5\ntap Garage.OnBuyPaintJob 1\ntap Garage.OnChangePaint 1\nshow\ntap Garage.OnChangeCar 1\nframes 5\nshow", prefs);
 		string[] shows = output.Split("scene: ");
 		Assert.Contains("Garage/TopLabel: MONSTER TRUCK", shows[1]);
 		Assert.Contains("Garage/LockText: 30000", shows[1]);
 		Assert.Contains("coins: 900", shows[1]);
 		Assert.Contains("Garage/TopLabel: BEETLE", shows[2]);
 		Assert.DoesNotContain("paint_thumb02", Saved(prefs).GetProperty("unlockedContent").GetString());
+		Assert.Equal("0,0,0,0,0,0", Saved(prefs).GetProperty("lastPainted").GetString());
 	}
 
 	[Fact]
