@@ -114,11 +114,16 @@ public class Options : MonoBehaviour
 
     public void OnBrakeAssist(bool user = false)
     {
+        if (user && !setByCode)
+        {
+            PlayerProfile.Instance.BrakeOnSteer = PlayerProfile.Instance.BrakeOnSteer != 0 ? 0 : 1;
+            BASliderButtonTextParent.color = PlayerProfile.Instance.BrakeOnSteer != 0 ? onColor : offColor;
+            PlayerProfile.Instance.Save();
+            RALVENIXAnalyticsHelper.LogEvent("Brake on Steer");
+        }
+
         if (GameLogic.Instance != null)
             GameLogic.Instance.PlayerVehicle.SetBoS(PlayerProfile.Instance.BrakeOnSteer * 0.66f);
-
-        if (user && !setByCode)
-            RALVENIXAnalyticsHelper.LogEvent("Brake on Steer");
     }
 
     public void OnGraphicsQuality(bool user = false)
@@ -188,7 +193,7 @@ public class Options : MonoBehaviour
         sfxSlider.value = PlayerProfile.Instance.SFXVolume;
         MusicSlider.value = PlayerProfile.Instance.MusicVolume;
         VoiceSlider.value = PlayerProfile.Instance.VoiceVolume;
-        RefreshCtrlLayout();
+        UpdateControlScheme();
 
         OnVoiceVolume();
         OnMusicVolume();
@@ -332,6 +337,8 @@ public class Options : MonoBehaviour
 
     public void OnFlipControls(bool user = false)
     {
+        if (user && !setByCode)
+            PlayerProfile.Instance.FlipControls = !PlayerProfile.Instance.FlipControls;
         PlayerProfile.Instance.Save();
         if (user && !setByCode)
             RALVENIXAnalyticsHelper.LogEvent("Open Settings Controls", "Flip Controls");

@@ -64,7 +64,7 @@ public class GarageShopTests
 	{
 		string prefs = Prefs(new Dictionary<string, object> { ["BrakeOnSteer"] = 0, ["FlipControls"] = 1 });
 		string toOptions = ToMenu + "tap MenuLogic.OnShowMenu Options\n";
-		string first = Host.Run(toOptions + "tap UnityEngine.UI.Slider.set_value 0.3\ntap Options.Tilt\ntap Options.AutoGas\ntap Options.OnKMH\ntap Options.OnBack\nshow", prefs);
+		string first = Host.Run(toOptions + "tap UnityEngine.UI.Slider.set_value 0.3\ntap Options.Tilt\ntap Options.AutoGas\ntap Options.OnKMH\ntap Options.OnBrakeAssist true\ntap Options.OnFlipControls true\ntap Options.OnBack\nshow", prefs);
 		Assert.Contains("Options/Tilt/1/options.tilt: TILT", first);
 		Assert.Contains("Options/options.kmh: KM/H", first);
 		JsonElement saved = Saved(prefs);
@@ -72,8 +72,12 @@ public class GarageShopTests
 		Assert.Equal(2, saved.GetProperty("InputType").GetInt32());
 		Assert.Equal(1, saved.GetProperty("auto_1").GetInt32());
 		Assert.Equal(0, saved.GetProperty("MetricSystem").GetInt32());
+		Assert.Equal(1, saved.GetProperty("BrakeOnSteer").GetInt32());
+		Assert.Equal(0, saved.GetProperty("FlipControls").GetInt32());
 
-		Host.Run(toOptions + "tap Options.ManualGas\ntap Options.OnBrakeAssist true\ntap Options.OnFlipControls true\ntap Options.OnReset", prefs);
+		string second = Host.Run(toOptions + "tap Options.ManualGas\ntap Options.OnBrakeAssist true\ntap Options.OnFlipControls true\ntap Options.OnReset\nshow", prefs);
+		Assert.Contains("Options/Arrows/1/options.arrows: ARROWS", second);
+		Assert.DoesNotContain("options.tilt: TILT", second);
 		saved = Saved(prefs);
 		Assert.Equal(0.8f, saved.GetProperty("SFXVolume").GetSingle());
 		Assert.Equal(0, saved.GetProperty("InputType").GetInt32());
