@@ -38,6 +38,7 @@ public static partial class Scenes
 		menu.GarageMenu = new GameObject("Garage");
 		menu.GarageMenu.SetActive(false);
 		Garage garage = menu.GarageMenu.AddComponent<Garage>();
+		menu.GarageMenu.AddComponent<GaragePanel>().g = garage;
 		garage.Coins = Label(menu.GarageMenu, "coins.value");
 		garage.Coins.gameObject.AddComponent<Animator>();
 		garage.Unlock = Child(menu.GarageMenu, "Unlock").AddComponent<Button>();

@@ -1487,7 +1487,10 @@ public class GameLogic : MonoBehaviour
 		PauseButton.gameObject.SetActive(false);
 		PositionsLabel.gameObject.SetActive(false);
 		timeSinceStart = 0f;
-		CytarenSdk.Instance.ShowInterstitial();
+		if (PlayerProfile.Instance.ShowAds > 0)
+		{
+			CytarenSdk.Instance.ShowInterstitial();
+		}
 	}
 
 	private void SetupSpawnPoints()

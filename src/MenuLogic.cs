@@ -199,13 +199,13 @@ public class MenuLogic : MonoBehaviour
 
 		// Static flags survive menu reloads, so the banner and interstitial are requested once per
 		// app run.
-		if (!BannerCreated)
+		if (!BannerCreated && PlayerProfile.Instance.ShowAds > 0)
 		{
 			BannerCreated = true;
 			RALVENIXAdHelper.CreateBanner();
 		}
 
-		if (!interstitRequested)
+		if (!interstitRequested && PlayerProfile.Instance.ShowAds > 0)
 		{
 			interstitRequested = true;
 			RALVENIXAdHelper.RequestInterstitial();

@@ -353,7 +353,8 @@ public class Options : MonoBehaviour
     private bool setByCode = false;
     private void OnEnable()
     {
-        CytarenSdk.Instance.ShowInterstitial();
+        if (PlayerProfile.Instance.ShowAds > 0)
+            CytarenSdk.Instance.ShowInterstitial();
 
         EscapeKeyGate.ignoreEscape = true;
 

@@ -11,7 +11,8 @@ public class PausePanel : MonoBehaviour
 
     private void OnEnable()
     {
-        CytarenSdk.Instance.ShowInterstitial();
+        if (PlayerProfile.Instance.ShowAds > 0)
+            CytarenSdk.Instance.ShowInterstitial();
 
         setByCode = true;
 

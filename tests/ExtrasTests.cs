@@ -64,6 +64,22 @@ public class ExtrasTests
 		string output = Host.Run("load DebugMenu\nframes 3\nshow\nload SceneScripts\nshow", log: true);
 		Assert.Equal(2, Count(output, "banner: hidden"));
 		Assert.Equal(1, Count(output, "ads: show banner"));
+
+		string prefs = Host.NewPrefs();
+		File.WriteAllText(prefs, "{\"GDPR_SHOWN\":1}");
+		string[] shows = Host.Run("tap IntroSceneScript.GotoMenuScene\nframes 20\nshow\ntap MenuLogic.OnShowMenu Garage\nframes 5\nshow\ntap MenuLogic.OnBackMenu\nshow", prefs).Split("scene: ");
+		Assert.Contains("banner: shown", shows[1]);
+		Assert.Contains("banner: hidden", shows[2]);
+		Assert.Contains("banner: shown", shows[3]);
+
+		File.WriteAllText(prefs, "{\"GDPR_SHOWN\":1,\"ShowADS\":0,\"ComboPurchased\":1,\"Coins\":5000,\"CareerStageUnlocked\":\"3\",\"INTRODUCED_Collector\":1}");
+		output = Host.Run("tap IntroSceneScript.GotoMenuScene\nframes 20\ntap MenuLogic.OnShowMenu Options\ntap MenuLogic.OnShowMenu CareerPanel\ntap Career.OnNext Menu\ntap MenuLogic.OnStartGame\nwait 1\n"
+			+ "tap Loading.OnNextClicked\nwait 1\ntap InputManager.OnGas\nwait 4\nkey Escape\nshow\nkey Escape\nwait 25\nshow", prefs, log: true);
+		Assert.Contains("ig.pause.title: PAUSED", output);
+		Assert.Contains("Results/Row0/Score: 5", output);
+		Assert.DoesNotContain("ads: create banner", output);
+		Assert.DoesNotContain("banner: shown", output);
+		Assert.DoesNotContain("interstitial", output);
 	}
 
 	[Fact]

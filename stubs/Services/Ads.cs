@@ -8,6 +8,7 @@ public static class RALVENIXAdHelper
 	public const string UnlockEverythingIAP = "combo";
 	public static bool BannerCreated;
 	public static bool BannerVisible;
+	static bool bannerAsked;
 
 	static void Record(string what)
 	{
@@ -17,18 +18,20 @@ public static class RALVENIXAdHelper
 	public static void CreateBanner()
 	{
 		BannerCreated = true;
+		BannerVisible = bannerAsked;
 		Record("create banner");
 	}
 
 	public static void ShowBanner()
 	{
+		bannerAsked = true;
 		BannerVisible = BannerCreated;
 		Record("show banner");
 	}
 
 	public static void HideBanner()
 	{
-		BannerVisible = false;
+		bannerAsked = BannerVisible = false;
 	}
 
 	public static void DestroyAds()
