@@ -27,7 +27,7 @@ public class GarageShopTests
 	{
 		string prefs = Prefs(new Dictionary<string, object> { ["Coins"] = 4000 });
 		string output = Host.Run(ToGarage + "show\ntap Garage.OnChangeCar 1\nframes 5\nshow\ntap Garage.OnBuyCar\nshow\ntap Dialog.OnOK\nshow\n"
-			+ "tap Shop.GetFreeCoins\ntap MenuLogic.OnBackMenu\ntap Garage.OnBuyCar\ntap Garage.OnBuyPaintJob 1\ntap Garage.BuyCarWithRealMoney\nanswer OK\nshow", prefs);
+			+ "tap Shop.GetFreeCoins\ntap MenuLogic.OnBackMenu\ntap Garage.OnBuyCar\ntap Garage.OnBuyPaintJob 1\ntap Garage.OnChangePaint 1\ntap Garage.BuyCarWithRealMoney\nanswer OK\nshow", prefs);
 		string[] shows = output.Split("scene: ");
 		Assert.Contains("Garage/TopLabel: BEETLE", shows[1]);
 		Assert.DoesNotContain("Unlock/garage.unlock", shows[1]);
@@ -42,6 +42,7 @@ public class GarageShopTests
 		JsonElement saved = Saved(prefs);
 		Assert.Equal(500, saved.GetProperty("Coins").GetInt32());
 		Assert.Contains("Vehicles/Custom Beetle,Vehicles/Custom Beetle/paint_thumb02", saved.GetProperty("unlockedContent").GetString());
+		Assert.Equal("0,1,0,0,0,0", saved.GetProperty("lastPainted").GetString());
 	}
 
 	[Fact]
@@ -63,7 +64,7 @@ public class GarageShopTests
 	{
 		string prefs = Prefs(new Dictionary<string, object> { ["BrakeOnSteer"] = 0, ["FlipControls"] = 1 });
 		string toOptions = ToMenu + "tap MenuLogic.OnShowMenu Options\n";
-		string first = Host.Run(toOptions + "tap UnityEngine.UI.Slider.set_value 0.3\ntap Options.Tilt\ntap Options.AutoGas\ntap Options.OnKMH\ntap Options.OnBack\nshow", prefs);
+		string first = Host.Run(toOptions + "tap UnityEngine.UI.Slider.set_value 0.3\ntap Options.Tilt\ntap Options.AutoGas\ntap Options.OnKMH\ntap Options.OnBrakeAssist true\ntap Options.OnFlipControls true\ntap Options.OnBack\nshow", prefs);
 		Assert.Contains("Options/Tilt/1/options.tilt: TILT", first);
 		Assert.Contains("Options/options.kmh: KM/H", first);
 		JsonElement saved = Saved(prefs);
@@ -71,8 +72,12 @@ public class GarageShopTests
 		Assert.Equal(2, saved.GetProperty("InputType").GetInt32());
 		Assert.Equal(1, saved.GetProperty("auto_1").GetInt32());
 		Assert.Equal(0, saved.GetProperty("MetricSystem").GetInt32());
+		Assert.Equal(1, saved.GetProperty("BrakeOnSteer").GetInt32());
+		Assert.Equal(0, saved.GetProperty("FlipControls").GetInt32());
 
-		Host.Run(toOptions + "tap Options.ManualGas\ntap Options.OnBrakeAssist true\ntap Options.OnFlipControls true\ntap Options.OnReset", prefs);
+		string second = Host.Run(toOptions + "tap Options.ManualGas\ntap Options.OnBrakeAssist true\ntap Options.OnFlipControls true\ntap Options.OnReset\nshow", prefs);
+		Assert.Contains("Options/Arrows/1/options.arrows: ARROWS", second);
+		Assert.DoesNotContain("options.tilt: TILT", second);
 		saved = Saved(prefs);
 		Assert.Equal(0.8f, saved.GetProperty("SFXVolume").GetSingle());
 		Assert.Equal(0, saved.GetProperty("InputType").GetInt32());
@@ -103,13 +108,14 @@ public class GarageShopTests
 	public void GarageWrapsAroundTheCarsAndRefusesAPaintWithoutCoins()
 	{
 		string prefs = Prefs(new Dictionary<string, object> { ["Coins"] = 900 });
-		string output = Host.Run(ToGarage + "tap Garage.OnChangeCar -1\nframes 5\ntap Garage.OnBuyPaintJob 1\nshow\ntap Garage.OnChangeCar 1\nframes 5\nshow", prefs);
+		string output = Host.Run(ToGarage + "tap Garage.OnChangeCar -1\nframes 5\ntap Garage.OnBuyPaintJob 1\ntap Garage.OnChangePaint 1\nshow\ntap Garage.OnChangeCar 1\nframes 5\nshow", prefs);
 		string[] shows = output.Split("scene: ");
 		Assert.Contains("Garage/TopLabel: MONSTER TRUCK", shows[1]);
 		Assert.Contains("Garage/LockText: 30000", shows[1]);
 		Assert.Contains("coins: 900", shows[1]);
 		Assert.Contains("Garage/TopLabel: BEETLE", shows[2]);
 		Assert.DoesNotContain("paint_thumb02", Saved(prefs).GetProperty("unlockedContent").GetString());
+		Assert.Equal("0,0,0,0,0,0", Saved(prefs).GetProperty("lastPainted").GetString());
 	}
 
 	[Fact]
