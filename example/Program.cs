@@ -195,6 +195,8 @@ public static class Program
 					if (value is UnityEngine.Object || value is Array || value is string || value is ValueType)
 						Console.WriteLine("    " + c.GetType().Name + "." + m.Name + ": " + Format(value));
 				}
+				if (c is Renderer r && r.sharedMaterial != null && r.sharedMaterial.mainTexture != null)
+					Console.WriteLine("    Renderer.texture: " + r.sharedMaterial.mainTexture.name);
 			}
 		}
 	}

@@ -40,9 +40,9 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void RaceSceneBuildsThePlayAreaSpawnsThePlayerAndTheOpponentsAndFillsTheHud()
+	public void RaceSceneBuildsThePlayAreaSpawnsThePlayerAndTheOpponentsInTheirOwnPaintsAndFillsTheHud()
 	{
-		string output = Career(0, "show\nshow PlayerArea\nshow 3\n");
+		string output = Career(0, "show\nshow PlayerArea\nshow 3\nshow Body\n", Prefs(0, ",\"lastPainted\":\"1,0,0,0,0,0\""));
 		Assert.Contains("scene: GreenFields", output);
 		Assert.Contains("object: PlayerArea active", output);
 		Assert.Contains("  DriverPlayer enabled", output);
@@ -50,6 +50,8 @@ public class RaceTests
 		Assert.Contains("text: GameLogic/Pos3/Name: Player", output);
 		Assert.Contains("text: GameLogic/PositionPanel/Position: 4/4", output);
 		Assert.Contains("text: GameLogic/CountDownPanel/CountDownLabel: 3", output);
+		Assert.Matches(@"object: 0/Body .*\s+MeshRenderer enabled\s+Renderer.texture: chassis_01", output);
+		Assert.Matches(@"object: 3/Body .*\s+MeshRenderer enabled\s+Renderer.texture: chassis_02", output);
 	}
 
 	[Fact]

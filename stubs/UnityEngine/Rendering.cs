@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's cameras and renderers (UnityEngine): they hold their settings;
-// nothing is drawn.
+// Stand-in for the Unity engine's cameras and renderers (UnityEngine): they hold their settings
+// (reading a renderer's material gives that renderer its own copy); nothing is drawn.
 using System.Linq;
 
 namespace UnityEngine
@@ -47,7 +47,12 @@ namespace UnityEngine
 
 		public Material material
 		{
-			get { return sharedMaterial; }
+			get
+			{
+				if (sharedMaterial != null && sharedMaterial.owner != this)
+					sharedMaterial = new Material(sharedMaterial) { owner = this };
+				return sharedMaterial;
+			}
 			set { sharedMaterial = value; }
 		}
 

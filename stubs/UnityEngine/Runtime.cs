@@ -737,6 +737,7 @@ namespace UnityEngine
 		public Color color = Color.white;
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset;
+		internal Renderer owner;
 
 		public Material()
 		{
