@@ -53,7 +53,7 @@ public static partial class Scenes
 		GameObject terrain = Terrain.CreateTerrainGameObject(data);
 		foreach (string track in new[] { "0", "1" })
 		{
-			Mode(terrain, "Race/" + track, new[] { 260f, 420f, 110f }, 0f, 500f);
+			Mode(terrain, "Race/" + track, new[] { 260f, 420f, 110f }, 60f, 470f, true);
 			Mode(terrain, "ABRace/" + track, new[] { 220f, 280f, 340f }, 190f, 350f);
 		}
 		float[] stops = new float[30];
@@ -65,8 +65,9 @@ public static partial class Scenes
 		return terrain;
 	}
 
-	/// <summary>A mode's children: a spawn column, checkpoints at the given z along the lane, objects and (for tracks) the spline.</summary>
-	static void Mode(GameObject terrain, string path, float[] stops, float splineFrom, float splineTo)
+	/// <summary>A mode's children: a spawn column, checkpoints at the given z along the lane, objects and (for tracks) the spline, up the lane
+	/// and, for a circuit, back down beside it as a closed loop.</summary>
+	static void Mode(GameObject terrain, string path, float[] stops, float splineFrom, float splineTo, bool loop = false)
 	{
 		GameObject mode = terrain;
 		foreach (string part in path.Split('/'))
@@ -81,9 +82,9 @@ public static partial class Scenes
 		if (splineTo > splineFrom)
 		{
 			GameObject spline = Child(mode, "Spline");
-			spline.AddComponent<CurvySpline>();
-			for (int k = 0; k <= 4; k++)
-				Child(spline, k.ToString()).transform.position = new Vector3(Lane, 1f, Mathf.Lerp(splineFrom, splineTo, k / 4f));
+			spline.AddComponent<CurvySpline>().Closed = loop;
+			for (int k = 0; k <= (loop ? 9 : 4); k++)
+				Child(spline, k.ToString()).transform.position = new Vector3(k < 5 ? Lane : Lane + 100f, 1f, Mathf.Lerp(splineFrom, splineTo, k < 5 ? k / 4f : (9 - k) / 4f));
 		}
 	}
 

@@ -105,7 +105,7 @@ public class DrivingTests
 	[Fact]
 	public void InARaceAIFollowTheTrackCatchUpLiftsTheTrailersAndRescueSetsThePlayerBackOnTheLine()
 	{
-		string output = Host.Run(ToRace + "show\ntap InputManager.OnGas\nwait 12\nshow\ntap InputManager.OnRight\nwait 1\ntap InputManager.OnRightRelease\nshow\ntap InputManager.OnRescue\nframes 2\nshow");
+		string output = Host.Run(ToRace + "show\ntap InputManager.OnGas\nwait 17\nshow\ntap InputManager.OnRight\nwait 1\ntap InputManager.OnRightRelease\nshow\ntap InputManager.OnRescue\nframes 2\nshow");
 		string[] shows = output.Split("scene: GreenFields").Skip(1).ToArray();
 		Match[][] cars = shows.Select(s => Regex.Matches(s, @"car: (\d): ([-\d.]+) km/h.*? at ([-\d.]+) ([-\d.]+) ([-\d.]+)(, level ([-\d.]+))?").ToArray()).ToArray();
 		for (int i = 0; i < 3; i++)

@@ -55,9 +55,9 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void CountdownStartsTheCircuitRaceWhichFlagsAWrongCheckpointCountsLapsAndEnds()
+	public void CountdownStartsTheCircuitRaceWhichFlagsAWrongCheckpointCountsLapsAndEndsBehindTheOpponentsThatLappedFirst()
 	{
-		string output = Career(0, "show\nwait 1\nshow\nwait 1\nshow\nwait 1\nshow\nwait 0.9\nshow\ntap InputManager.OnBreak\nwait 6\nshow\ntap InputManager.OnBrakeRelease\n" + Gas + "wait 25\nshow\nwait 50\nshow\n");
+		string output = Career(0, "show\nwait 1\nshow\nwait 1\nshow\nwait 1\nshow\nwait 0.9\nshow\ntap InputManager.OnBreak\nwait 6\nshow\ntap InputManager.OnBrakeRelease\nwait 120\n" + Gas + "wait 25\nshow\nwait 50\nshow\n");
 		foreach (string label in new[] { "3", "2", "1", "GO!" })
 			Assert.Contains("CountDownLabel: " + label, output);
 		Assert.Matches(@"Voice=0.5[\s\S]*Voice=1.5[\s\S]*Voice=2.5[\s\S]*Voice=3.5", output);
@@ -65,7 +65,7 @@ public class RaceTests
 		Assert.Contains("Voice=6.5", output);
 		Assert.Contains("TopInfoLabel: Laps: 1/2", output);
 		Assert.Contains("Results/ScoreLabel: CHECKPOINTS", output);
-		Assert.Contains("Results/Row0/Name: You", output);
+		Assert.Contains("Results/Row3/Name: You", output);
 	}
 
 	[Fact]
