@@ -167,6 +167,8 @@ public static partial class Scenes
 		Ui<Text>(logic.WrongCheckpoint.gameObject, "ig.wrongcheckpoint");
 		logic.IngameMessage = Ui<Image>(hud, "IngameMessage");
 		logic.IngameMessageText = Ui<Text>(logic.IngameMessage.gameObject, "Label");
+		logic.lblOpponentEliminated = Ui<Text>(hud, "ig.opponenteliminated");
+		logic.lblOpponentEliminated.gameObject.SetActive(false);
 		PausePanel pause = Ui<PausePanel>(hud, "PausePanel");
 		logic.PausePanel = pause.gameObject.AddComponent<Image>();
 		pause.sfxSlider = Ui<Slider>(pause.gameObject, "SFX");

@@ -2905,11 +2905,13 @@ public class GameLogic : MonoBehaviour
 
 	public void OpponentKnockedOut(int n)
 	{
+		lblOpponentEliminated.gameObject.SetActive(true);
 		CancelInvoke("HideEliminatedMsg");
 		Invoke("HideEliminatedMsg", 2f);
 	}
 
 	private void HideEliminatedMsg()
 	{
+		lblOpponentEliminated.gameObject.SetActive(false);
 	}
 }

@@ -69,9 +69,13 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void KnockoutEndsWithThePlayerTheWinnerAndTheOthersOut()
+	public void KnockoutTellsWhoIsOutAndEndsWithThePlayerTheWinnerAndTheOthersOut()
 	{
-		string output = Career(1, Gas + "wait 95\nshow\n");
+		string output = Career(1, Gas + "wait 60\n" + string.Concat(Enumerable.Repeat("wait 1\nshow\n", 10)) + "wait 25\nshow\n");
+		string[] shows = output.Split("scene: ");
+		Assert.Contains("was knocked out", output);
+		Assert.Contains("GameLogic/ig.opponenteliminated: OPPONENT ELIMINATED", output);
+		Assert.DoesNotContain("OPPONENT ELIMINATED", shows[shows.Length - 1]);
 		Assert.Contains("scene: Hawaii", output);
 		Assert.Contains("Results/Row0/Name: You", output);
 		Assert.Contains("Results/Row0/Score: WINNER", output);
