@@ -186,7 +186,10 @@ public static partial class Scenes
 		input.InputHolder = Child(input.gameObject, "InputHolder");
 		input.WideScreen = Child(input.InputHolder, "WideScreen");
 		foreach (string control in new[] { "ManualTouch", "AutoTouch", "ManualAccelero", "AutoAccelero", "ManualWheel", "AutoWheel" })
-			Child(input.WideScreen, control);
-		Child(input.WideScreen.transform.Find("ManualWheel").gameObject, "Wheel", typeof(RectTransform)).AddComponent<Steering>();
+		{
+			GameObject scheme = Child(input.WideScreen, control);
+			foreach (string wheel in control.EndsWith("Wheel") ? new[] { "Wheel", "Wheel_Flipped" } : new string[0])
+				Child(scheme, wheel, typeof(RectTransform)).AddComponent<Steering>();
+		}
 	}
 }

@@ -78,6 +78,16 @@ public static class Program
 				Click(arg);
 				Engine.Frame();
 				break;
+			case "tilt":
+				Input.acceleration.x = float.Parse(arg, CultureInfo.InvariantCulture);
+				Engine.Frame();
+				break;
+			case "press":
+			case "drag":
+			case "lift":
+				Pointer(command, arg);
+				Engine.Frame();
+				break;
 			case "gui":
 				GUI.Press(arg);
 				Engine.Frame();
@@ -140,6 +150,30 @@ public static class Program
 		UnityEngine.EventSystems.PointerEventData data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = at, pointerPress = go };
 		foreach (UnityEngine.EventSystems.IPointerClickHandler handler in go.GetComponents<Component>().OfType<UnityEngine.EventSystems.IPointerClickHandler>())
 			handler.OnPointerClick(data);
+	}
+
+	static GameObject pressed;
+
+	/// <summary>A finger on the screen: press puts it down at X Y on the active object of that name (its pointer-down handlers answer), drag moves it to X Y, lift takes it off (the pressed object's pointer-up handlers answer).</summary>
+	static void Pointer(string command, string arg)
+	{
+		string[] parts = arg == null ? new string[0] : arg.Split(' ');
+		if (command == "press")
+			pressed = Engine.AllObjects().FirstOrDefault(g => g.name == parts[0] && g.activeInHierarchy) ?? throw new ArgumentException("no active object " + parts[0]);
+		if (pressed == null)
+			throw new ArgumentException("no pointer down");
+		if (parts.Length >= 2)
+			Input.mousePosition = new Vector3(float.Parse(parts[parts.Length - 2], CultureInfo.InvariantCulture), float.Parse(parts[parts.Length - 1], CultureInfo.InvariantCulture), 0f);
+		UnityEngine.EventSystems.PointerEventData data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = (Vector2)Input.mousePosition, pointerPress = pressed };
+		foreach (Component c in pressed.GetComponents<Component>())
+		{
+			if (command == "press" && c is UnityEngine.EventSystems.IPointerDownHandler down)
+				down.OnPointerDown(data);
+			if (command == "lift" && c is UnityEngine.EventSystems.IPointerUpHandler up)
+				up.OnPointerUp(data);
+		}
+		if (command == "lift")
+			pressed = null;
 	}
 
 	static object Convert(string value, Type type)

@@ -69,7 +69,7 @@ public class DrivingTests
 	}
 
 	[Fact]
-	public void KeyboardSchemeGivesThrottleAndFullLockSteering()
+	public void KeyboardSchemeGivesThrottleAndFullLockSteeringAndTiltAndWheelSchemesSteerByTheDevice()
 	{
 		string prefs = Host.NewPrefs();
 		File.WriteAllText(prefs, "{\"InputType\":4}");
@@ -78,6 +78,14 @@ public class DrivingTests
 		Assert.True(cars[1].Kmh > 30 && cars[1].Steer == 0f, output);
 		Assert.True(cars[2].Steer == -1f && cars[2].X < cars[1].X - 1, output);
 		Assert.True(cars[3].Kmh < cars[2].Kmh, output);
+		foreach ((int scheme, string turn, string straighten) in new[] { (2, "tilt 0.5", "tilt 0"), (1, "press Wheel 0 100\ndrag 100 0", "lift") })
+		{
+			File.WriteAllText(prefs, "{\"InputType\":" + scheme + "}");
+			output = FreeRide("tap InputManager.OnGas\nwait 2\nshow\n" + turn + "\nwait 1\nshow\n" + straighten + "\nwait 1\nshow", prefs);
+			cars = Cars(output);
+			Assert.True(cars[2].Steer > 0.3f && cars[2].X > cars[1].X + 1, output);
+			Assert.Equal(0f, cars[3].Steer);
+		}
 	}
 
 	[Fact]
