@@ -376,10 +376,17 @@ public class CarControl : MonoBehaviour
 
     private void DestroySounds()
     {
-        if (GameLogic.Instance == null)
-            return;
-
-        impactv = transform.up;
+        List<EventInstance> sounds = new List<EventInstance> { MotorSound, motorRPM, GroundSound, groundSpeed, groundSlide, groundWater };
+        sounds.AddRange(CrashSound);
+        sounds.AddRange(ImpactSound);
+        foreach (EventInstance sound in sounds)
+        {
+            if (sound.isValid())
+            {
+                sound.stop(STOP_MODE.IMMEDIATE);
+                sound.release();
+            }
+        }
     }
 
     private void UpdateSounds()

@@ -39,4 +39,13 @@ public class SoundManager : MonoBehaviour
 		if (music.isValid())
 			music.setVolume(PlayerProfile.Instance.MusicVolume);
 	}
+
+	void OnDestroy()
+	{
+		if (music.isValid())
+		{
+			music.stop(STOP_MODE.ALLOWFADEOUT);
+			music.release();
+		}
+	}
 }

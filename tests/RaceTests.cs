@@ -226,11 +226,13 @@ public class RaceTests
 	[Fact]
 	public void MusicAmbienceEngineAndVoiceOversReachFmod()
 	{
-		string output = Career(3, Gas + "wait 25\n");
+		string output = Career(3, Gas + "wait 25\n" + End + "tap GameLogic.OnMenuFromLE\nwait 2\n");
 		Assert.Contains("fmod: start event:/Music/Race", output);
 		Assert.Contains("fmod: start event:/Ambience/Wind", output);
 		Assert.Contains("fmod: start event:/CarSounds/Engine", output);
 		Assert.Matches(@"fmod: start event:/VoiceOver Voice=3.5[\s\S]*fmod: start event:/VoiceOver Voice=(9|10|11|12|13).5", output);
 		Assert.Contains("fmod: start event:/You_Win", output);
+		foreach (string sound in new[] { "Music/Race", "CarSounds/Engine", "RPM", "Speed", "Slide", "CarSounds/Ground", "CarSounds/Impacts" })
+			Assert.Equal(Count(output, "fmod: start event:/" + sound), Count(output, "fmod: stop event:/" + sound));
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the FMOD Studio API and its Unity integration (FMOD, FMOD.Studio, FMODUnity): event instances keep their path, parameters, volume, 3D attributes and play state; each started event is logged to the debug output; no sound.
+// Stand-in for the FMOD Studio API and its Unity integration (FMOD, FMOD.Studio, FMODUnity): event instances keep their path, parameters, volume, 3D attributes and play state; each started event and each playing event stopped is logged to the debug output; no sound.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -136,6 +136,8 @@ namespace FMOD.Studio
 			EventState e = State;
 			if (e == null)
 				return RESULT.ERR_INVALID_HANDLE;
+			if (e.state == PLAYBACK_STATE.PLAYING)
+				Debug.Log("fmod: stop " + e.path);
 			e.state = PLAYBACK_STATE.STOPPED;
 			return RESULT.OK;
 		}
