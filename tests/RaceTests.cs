@@ -40,9 +40,9 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void RaceSceneBuildsThePlayAreaSpawnsThePlayerAndTheOpponentsAndFillsTheHud()
+	public void RaceSceneBuildsThePlayAreaSpawnsThePlayerAndTheOpponentsInTheirOwnPaintsAndFillsTheHud()
 	{
-		string output = Career(0, "show\nshow PlayerArea\nshow 3\n");
+		string output = Career(0, "show\nshow PlayerArea\nshow 3\nshow Body\n", Prefs(0, ",\"lastPainted\":\"1,0,0,0,0,0\""));
 		Assert.Contains("scene: GreenFields", output);
 		Assert.Contains("object: PlayerArea active", output);
 		Assert.Contains("  DriverPlayer enabled", output);
@@ -50,12 +50,14 @@ public class RaceTests
 		Assert.Contains("text: GameLogic/Pos3/Name: Player", output);
 		Assert.Contains("text: GameLogic/PositionPanel/Position: 4/4", output);
 		Assert.Contains("text: GameLogic/CountDownPanel/CountDownLabel: 3", output);
+		Assert.Matches(@"object: 0/Body .*\s+MeshRenderer enabled\s+Renderer.texture: chassis_01", output);
+		Assert.Matches(@"object: 3/Body .*\s+MeshRenderer enabled\s+Renderer.texture: chassis_02", output);
 	}
 
 	[Fact]
-	public void CountdownStartsTheCircuitRaceWhichFlagsAWrongCheckpointCountsLapsAndEnds()
+	public void CountdownStartsTheCircuitRaceWhichFlagsAWrongCheckpointCountsLapsAndEndsBehindTheOpponentsThatLappedFirst()
 	{
-		string output = Career(0, "show\nwait 1\nshow\nwait 1\nshow\nwait 1\nshow\nwait 0.9\nshow\ntap InputManager.OnBreak\nwait 6\nshow\ntap InputManager.OnBrakeRelease\n" + Gas + "wait 25\nshow\nwait 50\nshow\n");
+		string output = Career(0, "show\nwait 1\nshow\nwait 1\nshow\nwait 1\nshow\nwait 0.9\nshow\ntap InputManager.OnBreak\nwait 6\nshow\ntap InputManager.OnBrakeRelease\nwait 120\n" + Gas + "wait 25\nshow\nwait 50\nshow\n");
 		foreach (string label in new[] { "3", "2", "1", "GO!" })
 			Assert.Contains("CountDownLabel: " + label, output);
 		Assert.Matches(@"Voice=0.5[\s\S]*Voice=1.5[\s\S]*Voice=2.5[\s\S]*Voice=3.5", output);
@@ -63,13 +65,17 @@ public class RaceTests
 		Assert.Contains("Voice=6.5", output);
 		Assert.Contains("TopInfoLabel: Laps: 1/2", output);
 		Assert.Contains("Results/ScoreLabel: CHECKPOINTS", output);
-		Assert.Contains("Results/Row0/Name: You", output);
+		Assert.Contains("Results/Row3/Name: You", output);
 	}
 
 	[Fact]
-	public void KnockoutEndsWithThePlayerTheWinnerAndTheOthersOut()
+	public void KnockoutTellsWhoIsOutAndEndsWithThePlayerTheWinnerAndTheOthersOut()
 	{
-		string output = Career(1, Gas + "wait 95\nshow\n");
+		string output = Career(1, Gas + "wait 60\n" + string.Concat(Enumerable.Repeat("wait 1\nshow\n", 10)) + "wait 25\nshow\n");
+		string[] shows = output.Split("scene: ");
+		Assert.Contains("was knocked out", output);
+		Assert.Contains("GameLogic/ig.opponenteliminated: OPPONENT ELIMINATED", output);
+		Assert.DoesNotContain("OPPONENT ELIMINATED", shows[shows.Length - 1]);
 		Assert.Contains("scene: Hawaii", output);
 		Assert.Contains("Results/Row0/Name: You", output);
 		Assert.Contains("Results/Row0/Score: WINNER", output);
@@ -220,11 +226,13 @@ public class RaceTests
 	[Fact]
 	public void MusicAmbienceEngineAndVoiceOversReachFmod()
 	{
-		string output = Career(3, Gas + "wait 25\n");
+		string output = Career(3, Gas + "wait 25\n" + End + "tap GameLogic.OnMenuFromLE\nwait 2\n");
 		Assert.Contains("fmod: start event:/Music/Race", output);
 		Assert.Contains("fmod: start event:/Ambience/Wind", output);
 		Assert.Contains("fmod: start event:/CarSounds/Engine", output);
 		Assert.Matches(@"fmod: start event:/VoiceOver Voice=3.5[\s\S]*fmod: start event:/VoiceOver Voice=(9|10|11|12|13).5", output);
 		Assert.Contains("fmod: start event:/You_Win", output);
+		foreach (string sound in new[] { "Music/Race", "CarSounds/Engine", "RPM", "Speed", "Slide", "CarSounds/Ground", "CarSounds/Impacts" })
+			Assert.Equal(Count(output, "fmod: start event:/" + sound), Count(output, "fmod: stop event:/" + sound));
 	}
 }
