@@ -376,6 +376,7 @@ public class CarControl : MonoBehaviour
 
     private void DestroySounds()
     {
+        impactv = transform.up;
         List<EventInstance> sounds = new List<EventInstance> { MotorSound, motorRPM, GroundSound, groundSpeed, groundSlide, groundWater };
         sounds.AddRange(CrashSound);
         sounds.AddRange(ImpactSound);
