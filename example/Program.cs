@@ -175,7 +175,7 @@ public static class Program
 	{
 		foreach (GameObject go in Engine.AllObjects().Where(g => g.name == name))
 		{
-			Console.WriteLine("object: " + Path(go.transform) + (go.activeInHierarchy ? " active" : " inactive") + " position " + go.transform.position + " scale " + go.transform.localScale);
+			Console.WriteLine("object: " + Path(go.transform) + (go.activeInHierarchy ? " active" : " inactive") + " position " + go.transform.position + " scale " + go.transform.localScale + " facing " + go.transform.forward);
 			foreach (Component c in go.GetComponents<Component>().Where(c => !(c is Transform)))
 			{
 				Console.WriteLine("  " + c.GetType().Name + ((c as Behaviour)?.enabled ?? (c as Renderer)?.enabled ?? true ? " enabled" : " disabled"));

@@ -91,7 +91,11 @@ public class ExtrasTests
 	[Fact]
 	public void SmallSceneScriptsResizeCountFramesAndKeepTheirClouds()
 	{
-		string output = Host.Run("load SceneScripts\nwait 20\nshow\nshow Cloud(Clone)\nshow Backdrop\nshow Strip\nshow Logo\nshow Spinner\nload DebugMenu\nshow Keeper", log: true);
+		string output = Host.Run("load SceneScripts\nwait 7\nshow Smoke\nwait 13\nshow\nshow Smoke\nshow Spectator\nshow Grass\nshow Cloud(Clone)\nshow Backdrop\nshow Strip\nshow Logo\nshow Spinner\nload DebugMenu\nshow Keeper", log: true);
+		Assert.Matches(@"ParticleSystem.emissionRate: 0\n[\s\S]*ParticleSystem.emissionRate: 10\n", output);
+		Assert.Matches(@"object: Spectator active position \(10.0, 0.0, 0.0\) scale \(1.0, 1.0, 1.0\) facing \(-1.0, 0.0, -?0.0\)", output);
+		Assert.Contains("MeshInstance.InstancedMesh: Grass", output);
+		Assert.Contains("MeshFilter.sharedMesh: \n", output);
 		Assert.Equal(6, Count(output, "object: Cloud(Clone) active"));
 		Assert.Contains("object: Backdrop active position (0.0, 0.0, 0.0) scale (1777.8, 1000.0, 1.0)", output);
 		Assert.Contains("object: Strip active position (0.0, 0.0, 0.0) scale (1777.8, 1.0, 1.0)", output);
@@ -108,11 +112,11 @@ public class ExtrasTests
 	{
 		string capture = Path.Combine(Directory.GetCurrentDirectory(), @"C:\Users\DevUser\Desktop\RenderTexture\1.jpg");
 		File.Delete(capture);
-		string output = Host.Run("load SceneScripts\ntap Paginate.NextPage\nshow\ntap Paginate.NextPage\nshow nextButton\nshow prevButton\ntap " + Ext + "ScrollSnap.NextScreen\nshow P1\ntap LinkButton.OnClick\nkey C");
+		string output = Host.Run("load SceneScripts\nshow prevButton\ntap Paginate.NextPage\nshow\ntap Paginate.NextPage\nshow nextButton\nshow prevButton\ntap " + Ext + "ScrollSnap.NextScreen\nshow P1\ntap LinkButton.OnClick\nkey C");
 		Assert.Contains("text: Pager/Content/Page2/Title: Page2", output);
 		Assert.DoesNotContain("Page1/Title", output);
 		Assert.Contains("object: Pager/nextButton inactive", output);
-		Assert.Contains("object: Pager/prevButton active", output);
+		Assert.Matches(@"object: Pager/prevButton inactive[\s\S]*object: Pager/prevButton active", output);
 		Assert.Contains("object: Pager/Dot2/P1 active", output);
 		Assert.Contains("object: Pager/Dot1/P1 inactive", output);
 		Assert.Contains("open url: market://details?id=yoyo.example", output);
