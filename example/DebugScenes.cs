@@ -105,6 +105,11 @@ public static partial class Scenes
 		OptionsMenu options = new GameObject("Options", typeof(OptionsMenu)).GetComponent<OptionsMenu>();
 		options.Slider = Child("Slider", options.gameObject, typeof(Slider)).GetComponent<Slider>();
 		options.Slider.value = 0.5f;
+		AwesomeMenu awesome = new GameObject("AwesomeMenu", typeof(Image), typeof(AwesomeMenu)).GetComponent<AwesomeMenu>();
+		awesome.Background = awesome.GetComponent<Image>();
+		awesome.Title = Child("Title", awesome.gameObject, typeof(Text)).GetComponent<Text>();
+		awesome.DestroyWhenClosed = false;
+		awesome.gameObject.SetActive(false);
 		GameObject snap = new GameObject("Snap", typeof(ScrollRect), typeof(HorizontalScrollSnap));
 		GameObject content = Child("Content", snap, typeof(RectTransform));
 		snap.GetComponent<ScrollRect>().content = (RectTransform)content.transform;

@@ -128,11 +128,12 @@ public class ExtrasTests
 	public void UIExtensionsExamplesDriveTheirControls()
 	{
 		string e = "tap " + Ext + "Examples.";
-		string output = Host.Run("load UIExtensions\n" + e + "OptionsMenu.OnMagicButtonPressed\nshow\nshow Options\ntap " + Ext + "AwesomeMenu.OnBackPressed\nshow Options\n" +
+		string output = Host.Run("load UIExtensions\n" + e + "OptionsMenu.OnMagicButtonPressed\nshow\nshow Options\ntap " + Ext + "AwesomeMenu.OnBackPressed\nshow Options\n" + e + "OptionsMenu.OnBackPressed\nshow Options\n" +
 			"click Dot3\nshow Snap\n" + e + "TestAddingPoints.AddNewPoint\nshow Line\n" + e + "TestAddingPoints.ClearPoints\nshow Line\n" +
 			e + "UpdateRadialValue.UpdateSliderValue\nshow Radial\n" + e + "UpdateRadialValue.UpdateSliderAndle\nshow Radial\nclick Links -130 0\nclick Links 100 0", log: true);
 		Assert.Contains("text: AwesomeMenu/Title: This menu is 50.00 % awesome", output);
 		Assert.Matches(@"object: Options inactive[\s\S]*object: Options active", output);
+		Assert.Equal(2, Count(output, "object: Options "));
 		Assert.Contains("HorizontalScrollSnap.CurrentPage: 2", output);
 		Assert.Matches(@"UILineRenderer.Points: \[\(3.0, 4.0\)\][\s\S]*UILineRenderer.Points: \[\]", output);
 		Assert.Matches(@"RadialSlider.Value: 0.25\n    RadialSlider.Angle: 90\n[\s\S]*RadialSlider.Angle: 0\n", output);

@@ -1,111 +1,12 @@
-// Stand-in for the Unity UI Extensions package (UnityEngine.UI.Extensions): stacked menus, scroll snaps, line renderer, radial slider and linked text keep their state and raise their events; no drawing.
+// Stand-in for the Unity UI Extensions package (UnityEngine.UI.Extensions): scroll snaps, line renderer, radial slider and linked text keep their state and raise their events; no drawing.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI.Extensions
 {
-	static class MenuStack
-	{
-		internal static readonly List<MonoBehaviour> menus = new List<MonoBehaviour>();
-
-		internal static void Push(MonoBehaviour menu)
-		{
-			menus.Remove(menu);
-			if (menus.Count > 0 && menus[menus.Count - 1] != null)
-				menus[menus.Count - 1].gameObject.SetActive(false);
-			menus.Add(menu);
-		}
-
-		internal static bool Pop(MonoBehaviour menu)
-		{
-			if (menus.Count == 0 || menus[menus.Count - 1] != menu)
-				return false;
-			menus.RemoveAt(menus.Count - 1);
-			menu.gameObject.SetActive(false);
-			if (menus.Count > 0 && menus[menus.Count - 1] != null)
-				menus[menus.Count - 1].gameObject.SetActive(true);
-			return true;
-		}
-	}
-
-	public abstract class Menu<T> : MonoBehaviour where T : Menu<T>
-	{
-		public static T Instance { get; private set; }
-
-		protected virtual void Awake()
-		{
-			Instance = (T)this;
-			if (!MenuStack.menus.Contains(this))
-				MenuStack.menus.Add(this);
-		}
-
-		protected virtual void OnDestroy()
-		{
-			MenuStack.menus.Remove(this);
-			if (Instance == this)
-				Instance = null;
-		}
-
-		protected static void Open()
-		{
-			if (Instance == null)
-			{
-				T menu = Engine.AllObjects().Select(g => g.GetComponent<T>()).FirstOrDefault(m => m != null);
-				if (menu == null)
-					menu = new GameObject(typeof(T).Name, typeof(RectTransform)).AddComponent<T>();
-				Instance = menu;
-			}
-			Instance.gameObject.SetActive(true);
-			MenuStack.Push(Instance);
-		}
-
-		protected static void Close()
-		{
-			if (Instance == null || !MenuStack.Pop(Instance))
-				Debug.LogErrorFormat("Trying to close menu {0} but it is not the open one", typeof(T));
-		}
-
-		public virtual void OnBackPressed()
-		{
-			Close();
-		}
-	}
-
-	public abstract class SimpleMenu<T> : Menu<T> where T : SimpleMenu<T>
-	{
-	}
-
-	public class AwesomeMenu : Menu<AwesomeMenu>
-	{
-		public Image Background;
-		public Text Title;
-
-		protected override void Awake()
-		{
-			base.Awake();
-			if (Background == null)
-				Background = GetComponent<Image>() != null ? GetComponent<Image>() : gameObject.AddComponent<Image>();
-			if (Title == null)
-			{
-				GameObject title = new GameObject("Title", typeof(RectTransform));
-				title.transform.SetParent(transform, false);
-				Title = title.AddComponent<Text>();
-			}
-		}
-
-		public static void Show(float awesomeness)
-		{
-			Open();
-			float a = Mathf.Clamp01(awesomeness);
-			Instance.Background.color = new Color32((byte)(129 * a), (byte)(197 * a), (byte)(34 * a), 255);
-			Instance.Title.text = string.Format("This menu is {0:P} awesome", awesomeness);
-		}
-	}
-
 	static class SnapPages
 	{
 		internal static int Count(Component snap)
