@@ -83,6 +83,8 @@ public static class Program
 				Engine.Frame();
 				break;
 			case "load":
+				if (!new[] { "DebugMenu", "SceneScripts", "UIExtensions" }.Contains(arg))
+					throw new ArgumentException("not a scene to load: " + arg);
 				Engine.LoadNow(arg);
 				Engine.Frame();
 				break;
@@ -122,7 +124,7 @@ public static class Program
 		if (target == null)
 			throw new ArgumentException("no active " + typeName);
 		string value = parts.Length > 1 ? parts[1] : null;
-		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (value == null ? 0 : 1));
+		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name == methodName && !m.IsSpecialName && m.GetParameters().Length == (value == null ? 0 : 1) && (value == null || ButtonArgument(m.GetParameters()[0].ParameterType)));
 		if (method == null)
 			throw new ArgumentException("no handler " + arg);
 		object[] args = value == null ? null : new[] { Convert(value, method.GetParameters()[0].ParameterType) };
@@ -138,8 +140,19 @@ public static class Program
 			throw new ArgumentException("no active object " + name);
 		Vector2 at = parts.Length == 3 ? new Vector2(float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture)) : (Vector2)go.transform.position;
 		UnityEngine.EventSystems.PointerEventData data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = at, pointerPress = go };
-		foreach (UnityEngine.EventSystems.IPointerClickHandler handler in go.GetComponents<Component>().OfType<UnityEngine.EventSystems.IPointerClickHandler>())
+		Component[] components = go.GetComponents<Component>();
+		foreach (UnityEngine.EventSystems.IPointerDownHandler handler in components.OfType<UnityEngine.EventSystems.IPointerDownHandler>())
+			handler.OnPointerDown(data);
+		foreach (UnityEngine.EventSystems.IPointerUpHandler handler in components.OfType<UnityEngine.EventSystems.IPointerUpHandler>())
+			handler.OnPointerUp(data);
+		foreach (UnityEngine.EventSystems.IPointerClickHandler handler in components.OfType<UnityEngine.EventSystems.IPointerClickHandler>())
 			handler.OnPointerClick(data);
+	}
+
+	/// <summary>What a Unity UI button's onClick can hand a method: an int, float, string, bool or engine object.</summary>
+	static bool ButtonArgument(Type type)
+	{
+		return type == typeof(int) || type == typeof(float) || type == typeof(string) || type == typeof(bool) || typeof(UnityEngine.Object).IsAssignableFrom(type);
 	}
 
 	static object Convert(string value, Type type)
@@ -151,8 +164,6 @@ public static class Program
 				throw new ArgumentException("no object " + value);
 			return type == typeof(GameObject) ? go : go.GetComponent(type);
 		}
-		if (type.IsEnum)
-			return Enum.Parse(type, value, true);
 		return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 	}
 

@@ -152,8 +152,9 @@ public class CareerTests
 			+ "tap MenuLogic.OnShowMenu QuickRaceMenu\ntap RALVENIXQuickRaceSelection.SelectBL\ntap CareerRaceButton.StartRace\n"
 			+ "tap MenuLogic.OnShowMenu QuickRaceMenu\ntap RALVENIXQuickRaceSelection.SelectML\ntap CareerRaceButton.StartRace\n"
 			+ "tap MenuLogic.OnShowMenu QuickRaceMenu\ntap RALVENIXQuickRaceSelection.SelectPL\ntap CareerRaceButton.StartRace\nshow\nanswer OK\n"
-			+ "tap RALVENIXQuickRaceSelection.SelectBL\ntap CareerRaceButton.StartRace\nshow", prefs);
+			+ "tap RALVENIXQuickRaceSelection.SelectBL\ntap CareerRaceButton.StartRace\nshow\nload GreenFields\nshow", prefs);
 		Assert.Equal(1, Count(output, "alert: No Internet Connection"));
+		Assert.DoesNotContain("scene: GreenFields", output);
 		string[] shows = output.Split("scene: ");
 		Assert.Contains("PLRaces/PLRacesRace1/num.value: 1", shows[1]);
 		Assert.DoesNotContain("QuickRaceMenu/Races", shows[2]);

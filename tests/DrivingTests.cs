@@ -93,7 +93,7 @@ public class DrivingTests
 	[Fact]
 	public void CameraFollowsInChaseHoodAndRoofViews()
 	{
-		string output = FreeRide("tap InputManager.OnGas\nwait 3\nshow\ntap CarCamera.set_Type Hood\nshow\ntap CarCamera.set_Type Roof\nshow\ntap CarCamera.set_Type Chase\nwait 2\nshow");
+		string output = FreeRide("tap InputManager.OnGas\nwait 3\nshow\ntap GameLogic.OnCameraChange\nshow\ntap GameLogic.OnCameraChange\nshow\ntap GameLogic.OnCameraChange\nwait 2\nshow");
 		Car[] cars = Cars(output).Skip(1).ToArray();
 		float[][] cams = Cameras(output).Skip(1).ToArray();
 		Assert.True(cams[0][2] < cars[0].Z - 2 && cams[0][1] > cars[0].Y + 1.5f, output);

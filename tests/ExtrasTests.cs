@@ -46,8 +46,9 @@ public class ExtrasTests
 			Task<string> request = ReceiveRequest(listener);
 			string server = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
 			string output = Host.Run("notify {\"badge\":1,\"message\":\"New cars\",\"open_url\":\"https://games.example/news\"}\n" +
-				"notify {\"badge\":2,\"message\":\"More\",\"open_url\":\"https://games.example/more\"}\nshow", env: new Dictionary<string, string> { ["PUSH_SERVER"] = server }, until: request);
-			Assert.True(request.IsCompleted, "no registration request");
+				"notify {\"badge\":2,\"message\":\"More\",\"open_url\":\"https://games.example/more\"}\nshow", log: true, env: new Dictionary<string, string> { ["PUSH_SERVER"] = server });
+			Assert.True(await Task.WhenAny(request, Task.Delay(10000)) == request, "no registration request");
+			Assert.Contains("Credentials: ok", output);
 			Assert.Matches(@"^GET /android_devices/add\?registration_id=APA91\w+&app_id=122&app_version=1\.1&apns_env=production ", await request);
 			Assert.Equal(1, Count(output, "open url:"));
 			Assert.Contains("open url: https://games.example/news", output);

@@ -48,7 +48,7 @@ public class GarageShopTests
 	public void ShopShowsStorePricesInStoreOrderAndBuysNothingOffline()
 	{
 		string prefs = Prefs(new Dictionary<string, object> { ["StoreOrderJSON"] = "{\"combo\": 1, \"coinpack1\": 2}" });
-		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu Shop\nshow\ntap Shop.OnBuyPack 0\nanswer OK\ntap Shop.OnBuyRemoveAds\nanswer OK\ntap Shop.OnBuyCombo\nanswer OK\nshow", prefs);
+		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu Shop\nshow\ntap Shop.OnBuyPack 0\nanswer OK\ntap Shop.OnBuyRemoveAds\nanswer OK\ntap Shop.OnBuyCombo\nanswer OK\ntap Shop.ComboPurchaseHandler RESULT_OK\nshow", prefs);
 		Assert.Contains("Shop/storeItemsPanel/storeItem_coinpack1/price.value: USD $0.99", output);
 		Assert.Contains("Shop/storeItemsPanel/storeItem_combo/price.value: USD $9.99", output);
 		Assert.Contains("text: storeItem_removeads/price.value: USD $0.99", output);
@@ -63,7 +63,7 @@ public class GarageShopTests
 	{
 		string prefs = Prefs(new Dictionary<string, object> { ["BrakeOnSteer"] = 0, ["FlipControls"] = 1 });
 		string toOptions = ToMenu + "tap MenuLogic.OnShowMenu Options\n";
-		string first = Host.Run(toOptions + "tap UnityEngine.UI.Slider.set_value 0.3\ntap Options.Tilt\ntap Options.AutoGas\ntap Options.OnKMH\ntap Options.OnBack\nshow", prefs);
+		string first = Host.Run(toOptions + "click SFX -20 0\ntap Options.Tilt\ntap Options.AutoGas\ntap Options.OnKMH\ntap Options.OnBack\nshow", prefs);
 		Assert.Contains("Options/Tilt/1/options.tilt: TILT", first);
 		Assert.Contains("Options/options.kmh: KM/H", first);
 		JsonElement saved = Saved(prefs);

@@ -11,8 +11,8 @@ public static class Host
 		return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
 	}
 
-	/// <summary>With log, the debug output (standard error) follows the output; env adds environment settings; until holds the input open until it is done.</summary>
-	public static string Run(string commands, string prefs = null, bool log = false, Dictionary<string, string> env = null, System.Threading.Tasks.Task until = null)
+	/// <summary>With log, the debug output (standard error) follows the output; env adds environment settings.</summary>
+	public static string Run(string commands, string prefs = null, bool log = false, Dictionary<string, string> env = null)
 	{
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll"))
 		{
@@ -31,7 +31,6 @@ public static class Host
 			p.BeginErrorReadLine();
 			p.StandardInput.Write(commands.Replace("\r", "") + "\n");
 			p.StandardInput.Flush();
-			until?.Wait(10000);
 			p.StandardInput.Close();
 			string output = p.StandardOutput.ReadToEnd();
 			if (!p.WaitForExit(120000))

@@ -357,6 +357,8 @@ namespace UnityEngine
 				case AsyncOperation op:
 					return phase == "update" && op.isDone;
 				case WWW www:
+					if (phase == "update")
+						www.WaitDone();
 					return phase == "update" && www.isDone;
 				default:
 					return phase == "update";

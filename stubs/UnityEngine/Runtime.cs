@@ -465,6 +465,12 @@ namespace UnityEngine
 			get { return task.IsCompleted; }
 		}
 
+		/// <summary>Holds the frame until the request is done or failed: game time here runs far ahead of the network.</summary>
+		internal void WaitDone()
+		{
+			Task.WaitAny(task);
+		}
+
 		public string text
 		{
 			get { return task.IsCompletedSuccessfully ? task.Result : ""; }

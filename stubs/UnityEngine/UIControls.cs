@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Slider : Selectable
+	public class Slider : Selectable, IPointerDownHandler
 	{
 		[Serializable]
 		public class SliderEvent : UnityEvent<float>
@@ -31,6 +31,13 @@ namespace UnityEngine.UI
 				return;
 			m_Value = v;
 			onValueChanged.Invoke(v);
+		}
+
+		/// <summary>A press moves the value to the pressed point along the slider's width.</summary>
+		public void OnPointerDown(PointerEventData eventData)
+		{
+			RectTransform rt = (RectTransform)transform;
+			Set(Mathf.Lerp(m_MinValue, m_MaxValue, (rt.InverseTransformPoint(eventData.position).x - rt.rect.xMin) / rt.rect.width));
 		}
 	}
 
