@@ -33,10 +33,7 @@ namespace FMOD.Studio
 	public enum PLAYBACK_STATE
 	{
 		PLAYING,
-		SUSTAINING,
-		STOPPED,
-		STARTING,
-		STOPPING
+		STOPPED = 2
 	}
 
 	public enum STOP_MODE

@@ -186,12 +186,6 @@ namespace FenleMex
 					gameIcon.texture = t;
 			};
 		}
-
-		public void OnClick()
-		{
-			if (data != null && !string.IsNullOrEmpty(data.link))
-				Application.OpenURL(data.link);
-		}
 	}
 
 	public class CameraConfig

@@ -1,4 +1,4 @@
-// Stand-in for the publisher's SDK (interstitials, rate and more-games links) and its sign-in and
+// Stand-in for the publisher's SDK (interstitials, rate and more-games links) and its
 // achievements service: each request is printed; nothing is shown or opened.
 using System;
 

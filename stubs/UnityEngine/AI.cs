@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's navigation (UnityEngine.AI): paths run straight from the agent to the target.
 namespace UnityEngine.AI
 {
-	public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
+	public enum NavMeshPathStatus { PathComplete, PathInvalid = 2 }
 
 	public sealed class NavMeshPath
 	{

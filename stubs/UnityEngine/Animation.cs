@@ -44,7 +44,6 @@ namespace UnityEngine
 
 	public class AnimationClip : Object
 	{
-		public float length = 1f;
 	}
 
 	public class AnimationState

@@ -74,36 +74,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-
-		public WaitUntil(Func<bool> predicate)
-		{
-			this.predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return !predicate(); }
-		}
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-
-		public WaitWhile(Func<bool> predicate)
-		{
-			this.predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return predicate(); }
-		}
-	}
-
 	/// <summary>The engine's loop, run by the host one frame at a time.</summary>
 	public static class Engine
 	{
@@ -380,11 +350,6 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
 		{
 			invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Any(i => i.owner == owner && (method == null || i.method == method));
 		}
 
 		static void RunInvokes()
@@ -799,24 +764,6 @@ namespace UnityEngine
 			Object asset = (Object)Activator.CreateInstance(type, true);
 			asset.name = name;
 			return asset;
-		}
-
-		/// <summary>Destroys every object, clears the loop and the clock: a fresh start for the host.</summary>
-		public static void Reset()
-		{
-			foreach (GameObject go in objects.ToArray())
-				if (go.transform.parent == null)
-					DestroyNow(go);
-			objects.Clear();
-			behaviours.Clear();
-			coroutines.Clear();
-			invokes.Clear();
-			toDestroy.Clear();
-			Errors.Clear();
-			pendingScene = null;
-			sceneName = "";
-			fixedAccumulator = 0f;
-			Time.Reset();
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's particles (UnityEngine): particle systems and legacy emitters hold their settings and count what they emit; nothing is drawn.
+// Stand-in for the Unity engine's particles (UnityEngine): particle systems and legacy emitters hold their settings; nothing is emitted or drawn.
 namespace UnityEngine
 {
 	public class ParticleSystem : Component
@@ -10,14 +10,11 @@ namespace UnityEngine
 
 	public class ParticleEmitter : Component
 	{
-		static readonly System.Random random = new System.Random(1);
 		public float minEmission = 50f;
 		public float maxEmission = 50f;
-		int emitted;
 
 		public void Emit()
 		{
-			emitted += (int)(minEmission + (maxEmission - minEmission) * random.NextDouble());
 		}
 	}
 }

@@ -55,33 +55,17 @@ namespace UnityEngine
 			_time += _delta;
 			frameCount++;
 		}
-
-		internal static void Reset()
-		{
-			_time = _delta = _unscaledDelta = _realtime = fixedTime = timeSinceLevelLoadStart = 0f;
-			timeScale = 1f;
-			fixedDeltaTime = 0.02f;
-			frameCount = 0;
-		}
 	}
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-		Mouse0 = 323, Mouse1, Mouse2, Menu = 319
+		Tab = 9, Escape = 27, Space = 32,
+		A = 97, C = 99, D = 100, P = 112, S = 115, W = 119, Y = 121,
+		UpArrow = 273, DownArrow, RightArrow, LeftArrow
 	}
-
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch
 	{
-		public Vector2 position;
-		public TouchPhase phase;
 	}
 
 	/// <summary>Input as the host feeds it: keys held, pressed and released this frame, tilt, touches.</summary>
@@ -146,20 +130,15 @@ namespace UnityEngine
 			get { return touchList.Count; }
 		}
 
-		public static Touch[] touches
-		{
-			get { return touchList.ToArray(); }
-		}
-
 		public static string[] GetJoystickNames()
 		{
 			return new string[0];
 		}
 	}
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { Android = 11 }
 
 	public static class Application
 	{
@@ -182,11 +161,6 @@ namespace UnityEngine
 		public static string version
 		{
 			get { return "1.0"; }
-		}
-
-		public static string identifier
-		{
-			get { return "com.game.racing"; }
 		}
 
 		public static void Quit()
@@ -232,29 +206,14 @@ namespace UnityEngine
 			Console.Error.WriteLine(message);
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Log(message);
-		}
-
 		public static void LogWarning(object message)
 		{
 			Console.Error.WriteLine("warning: " + message);
 		}
 
-		public static void LogWarning(object message, Object context)
-		{
-			LogWarning(message);
-		}
-
 		public static void LogError(object message)
 		{
 			Console.Error.WriteLine("error: " + message);
-		}
-
-		public static void LogError(object message, Object context)
-		{
-			LogError(message);
 		}
 
 		public static void LogErrorFormat(string format, params object[] args)
@@ -269,12 +228,6 @@ namespace UnityEngine
 
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f, bool depthTest = true)
 		{
-		}
-
-		public static void Assert(bool condition)
-		{
-			if (!condition)
-				LogError("Assertion failed");
 		}
 	}
 
@@ -398,11 +351,6 @@ namespace UnityEngine
 			return type.IsInstanceOfType(result) ? result : null;
 		}
 
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			return Assets.Where(a => a.Key.StartsWith(path)).Select(a => Load(a.Key, typeof(T)) as T).Where(o => o != null).ToArray();
-		}
-
 		public static void UnloadAsset(Object asset)
 		{
 		}
@@ -441,11 +389,6 @@ namespace UnityEngine
 	{
 		public bool isDone;
 		public bool allowSceneActivation = true;
-
-		public float progress
-		{
-			get { return isDone ? 1f : 0.9f; }
-		}
 	}
 
 	public class WWW : IDisposable
@@ -491,7 +434,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
+	public enum ScreenOrientation { LandscapeLeft = 3 }
 
 	public static class SleepTimeout
 	{
@@ -557,42 +500,10 @@ namespace UnityEngine
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public class MultilineAttribute : PropertyAttribute
-	{
-		public MultilineAttribute()
-		{
-		}
-
-		public MultilineAttribute(int lines)
-		{
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class TextAreaAttribute : PropertyAttribute
-	{
-		public TextAreaAttribute()
-		{
-		}
-
-		public TextAreaAttribute(int minLines, int maxLines)
-		{
-		}
-	}
-
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
 	{
 		public RequireComponent(Type type)
-		{
-		}
-
-		public RequireComponent(Type type, Type type2)
-		{
-		}
-
-		public RequireComponent(Type type, Type type2, Type type3)
 		{
 		}
 	}
@@ -602,26 +513,6 @@ namespace UnityEngine
 	{
 		public AddComponentMenu(string menuName)
 		{
-		}
-
-		public AddComponentMenu(string menuName, int order)
-		{
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Method)]
-	public class ContextMenu : Attribute
-	{
-		public ContextMenu(string itemName)
-		{
-		}
-	}
-
-	public class ScriptableObject : Object
-	{
-		public static T CreateInstance<T>() where T : ScriptableObject
-		{
-			return (T)Activator.CreateInstance(typeof(T), true);
 		}
 	}
 
@@ -687,19 +578,9 @@ namespace UnityEngine
 
 		public float pixelsPerUnit = 100f;
 
-		public Rect rect
-		{
-			get { return new Rect(0f, 0f, texture.width, texture.height); }
-		}
-
 		public Bounds bounds
 		{
 			get { return new Bounds(Vector3.zero, new Vector3(texture.width / pixelsPerUnit, texture.height / pixelsPerUnit, 0f)); }
-		}
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-		{
-			return new Sprite { texture = texture };
 		}
 	}
 
@@ -707,11 +588,6 @@ namespace UnityEngine
 	{
 		static readonly List<string> ids = new List<string>();
 		public static readonly HashSet<string> keywords = new HashSet<string>();
-
-		public static Shader Find(string name)
-		{
-			return new Shader { name = name };
-		}
 
 		public static int PropertyToID(string name)
 		{
@@ -739,37 +615,12 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> properties = new Dictionary<string, object>();
-		public Shader shader;
 		public Color color = Color.white;
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset;
 
 		public Material()
 		{
-		}
-
-		public Material(Material source)
-		{
-			shader = source.shader;
-			color = source.color;
-			mainTexture = source.mainTexture;
-			foreach (KeyValuePair<string, object> p in source.properties)
-				properties[p.Key] = p.Value;
-		}
-
-		public Material(Shader shader)
-		{
-			this.shader = shader;
-		}
-
-		public void SetFloat(string name, float value)
-		{
-			properties[name] = value;
-		}
-
-		public float GetFloat(string name)
-		{
-			return properties.TryGetValue(name, out object v) ? (float)v : 0f;
 		}
 
 		public void SetTexture(string name, Texture value)
@@ -804,10 +655,9 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
-		public float length;
 	}
 
-	public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
+	public enum MeshTopology { Triangles = 0 }
 
 	public class Mesh : Object
 	{
@@ -817,7 +667,6 @@ namespace UnityEngine
 		public Vector3[] vertices = new Vector3[0];
 		public Vector3[] normals = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
-		public Color[] colors = new Color[0];
 		public Bounds bounds;
 
 		public int[] triangles
@@ -862,13 +711,6 @@ namespace UnityEngine
 		public MeshTopology GetTopology(int submesh)
 		{
 			return topologies[submesh];
-		}
-
-		public void Clear()
-		{
-			vertices = new Vector3[0];
-			subMeshCount = 1;
-			triangles = new int[0];
 		}
 	}
 }

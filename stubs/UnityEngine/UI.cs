@@ -10,7 +10,6 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
 	[Serializable]
 	public class UnityEvent
@@ -20,11 +19,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction call)
 		{
 			listeners.Add(call);
-		}
-
-		public void RemoveListener(UnityAction call)
-		{
-			listeners.Remove(call);
 		}
 
 		public void RemoveAllListeners()
@@ -54,11 +48,6 @@ namespace UnityEngine.Events
 			listeners.Remove(call);
 		}
 
-		public void RemoveAllListeners()
-		{
-			listeners.Clear();
-		}
-
 		public void Invoke(T0 arg0)
 		{
 			foreach (UnityAction<T0> a in listeners.ToArray())
@@ -69,18 +58,6 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent<T0, T1, T2>
 	{
-		readonly List<UnityAction<T0, T1, T2>> listeners = new List<UnityAction<T0, T1, T2>>();
-
-		public void AddListener(UnityAction<T0, T1, T2> call)
-		{
-			listeners.Add(call);
-		}
-
-		public void Invoke(T0 arg0, T1 arg1, T2 arg2)
-		{
-			foreach (UnityAction<T0, T1, T2> a in listeners.ToArray())
-				a(arg0, arg1, arg2);
-		}
 	}
 }
 
@@ -124,7 +101,6 @@ namespace UnityEngine.EventSystems
 	public class PointerEventData : BaseEventData
 	{
 		public Vector2 position;
-		public Vector2 delta;
 		public GameObject pointerPress;
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem)
@@ -137,7 +113,6 @@ namespace UnityEngine
 {
 	public class Canvas : Behaviour
 	{
-		public int sortingOrder;
 	}
 }
 
@@ -146,16 +121,10 @@ namespace UnityEngine.UI
 	public class Graphic : UIBehaviour
 	{
 		public Color color = Color.white;
-		public Material material;
 
 		public RectTransform rectTransform
 		{
 			get { return transform as RectTransform; }
-		}
-
-		public Canvas canvas
-		{
-			get { return GetComponentInParent<Canvas>(); }
 		}
 
 		public void SetAllDirty()
@@ -167,7 +136,7 @@ namespace UnityEngine.UI
 	{
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { }
 
 	public class Text : MaskableGraphic
 	{
@@ -178,10 +147,7 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
 		public Sprite sprite;
-		public Type type;
-		public float fillAmount = 1f;
 	}
 
 	public class RawImage : MaskableGraphic
@@ -192,16 +158,6 @@ namespace UnityEngine.UI
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable = true;
-		public Graphic targetGraphic;
-
-		public Image image
-		{
-			get { return targetGraphic as Image ?? GetComponent<Image>(); }
-		}
-
-		public virtual void Select()
-		{
-		}
 	}
 
 	public class Button : Selectable, IPointerClickHandler
@@ -228,11 +184,6 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		internal string _name;
-
-		public string name
-		{
-			get { return _name; }
-		}
 	}
 
 	public static class SceneManager
@@ -269,11 +220,6 @@ namespace UnityEngine.SceneManagement
 			AsyncOperation op = new AsyncOperation();
 			Engine.LoadScene(name, op, mode == LoadSceneMode.Additive);
 			return op;
-		}
-
-		public static AsyncOperation LoadSceneAsync(int index, LoadSceneMode mode = LoadSceneMode.Single)
-		{
-			return LoadSceneAsync(Engine.BuildOrder[index], mode);
 		}
 	}
 }

@@ -81,9 +81,6 @@ namespace UnityEngine.UI.Extensions
 			set
 			{
 				m_value = Mathf.Clamp01(value);
-				Image image = GetComponent<Image>();
-				if (image != null)
-					image.fillAmount = m_value;
 			}
 		}
 
