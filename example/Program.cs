@@ -93,6 +93,8 @@ public static class Program
 				Engine.Frame();
 				break;
 			case "load":
+				if (!new[] { "DebugMenu", "SceneScripts", "UIExtensions" }.Contains(arg))
+					throw new ArgumentException("not a scene to load: " + arg);
 				Engine.LoadNow(arg);
 				Engine.Frame();
 				break;
@@ -132,7 +134,7 @@ public static class Program
 		if (target == null)
 			throw new ArgumentException("no active " + typeName);
 		string value = parts.Length > 1 ? parts[1] : null;
-		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (value == null ? 0 : 1));
+		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name == methodName && !m.IsSpecialName && m.GetParameters().Length == (value == null ? 0 : 1) && (value == null || ButtonArgument(m.GetParameters()[0].ParameterType)));
 		if (method == null)
 			throw new ArgumentException("no handler " + arg);
 		object[] args = value == null ? null : new[] { Convert(value, method.GetParameters()[0].ParameterType) };
@@ -176,6 +178,12 @@ public static class Program
 			pressed = null;
 	}
 
+	/// <summary>What a Unity UI button's onClick can hand a method: an int, float, string, bool or engine object.</summary>
+	static bool ButtonArgument(Type type)
+	{
+		return type == typeof(int) || type == typeof(float) || type == typeof(string) || type == typeof(bool) || typeof(UnityEngine.Object).IsAssignableFrom(type);
+	}
+
 	static object Convert(string value, Type type)
 	{
 		if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
@@ -185,8 +193,6 @@ public static class Program
 				throw new ArgumentException("no object " + value);
 			return type == typeof(GameObject) ? go : go.GetComponent(type);
 		}
-		if (type.IsEnum)
-			return Enum.Parse(type, value, true);
 		return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 	}
 
@@ -209,7 +215,7 @@ public static class Program
 	{
 		foreach (GameObject go in Engine.AllObjects().Where(g => g.name == name))
 		{
-			Console.WriteLine("object: " + Path(go.transform) + (go.activeInHierarchy ? " active" : " inactive") + " position " + go.transform.position + " scale " + go.transform.localScale);
+			Console.WriteLine("object: " + Path(go.transform) + (go.activeInHierarchy ? " active" : " inactive") + " position " + go.transform.position + " scale " + go.transform.localScale + " facing " + go.transform.forward);
 			foreach (Component c in go.GetComponents<Component>().Where(c => !(c is Transform)))
 			{
 				Console.WriteLine("  " + c.GetType().Name + ((c as Behaviour)?.enabled ?? (c as Renderer)?.enabled ?? true ? " enabled" : " disabled"));

@@ -46,8 +46,9 @@ public class ExtrasTests
 			Task<string> request = ReceiveRequest(listener);
 			string server = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
 			string output = Host.Run("notify {\"badge\":1,\"message\":\"New cars\",\"open_url\":\"https://games.example/news\"}\n" +
-				"notify {\"badge\":2,\"message\":\"More\",\"open_url\":\"https://games.example/more\"}\nshow", env: new Dictionary<string, string> { ["PUSH_SERVER"] = server }, until: request);
-			Assert.True(request.IsCompleted, "no registration request");
+				"notify {\"badge\":2,\"message\":\"More\",\"open_url\":\"https://games.example/more\"}\nshow", log: true, env: new Dictionary<string, string> { ["PUSH_SERVER"] = server });
+			Assert.True(await Task.WhenAny(request, Task.Delay(10000)) == request, "no registration request");
+			Assert.Contains("Credentials: ok", output);
 			Assert.Matches(@"^GET /android_devices/add\?registration_id=APA91\w+&app_id=122&app_version=1\.1&apns_env=production ", await request);
 			Assert.Equal(1, Count(output, "open url:"));
 			Assert.Contains("open url: https://games.example/news", output);
@@ -107,7 +108,11 @@ public class ExtrasTests
 	[Fact]
 	public void SmallSceneScriptsResizeCountFramesAndKeepTheirClouds()
 	{
-		string output = Host.Run("load SceneScripts\nwait 20\nshow\nshow Cloud(Clone)\nshow Backdrop\nshow Strip\nshow Logo\nshow Spinner\nload DebugMenu\nshow Keeper", log: true);
+		string output = Host.Run("load SceneScripts\nwait 7\nshow Smoke\nwait 13\nshow\nshow Smoke\nshow Spectator\nshow Grass\nshow Cloud(Clone)\nshow Backdrop\nshow Strip\nshow Logo\nshow Spinner\nload DebugMenu\nshow Keeper", log: true);
+		Assert.Matches(@"ParticleSystem.emissionRate: 0\n[\s\S]*ParticleSystem.emissionRate: 10\n", output);
+		Assert.Matches(@"object: Spectator active position \(10.0, 0.0, 0.0\) scale \(1.0, 1.0, 1.0\) facing \(-1.0, 0.0, -?0.0\)", output);
+		Assert.Contains("MeshInstance.InstancedMesh: Grass", output);
+		Assert.Contains("MeshFilter.sharedMesh: \n", output);
 		Assert.Equal(6, Count(output, "object: Cloud(Clone) active"));
 		Assert.Contains("object: Backdrop active position (0.0, 0.0, 0.0) scale (1777.8, 1000.0, 1.0)", output);
 		Assert.Contains("object: Strip active position (0.0, 0.0, 0.0) scale (1777.8, 1.0, 1.0)", output);
@@ -124,11 +129,11 @@ public class ExtrasTests
 	{
 		string capture = Path.Combine(Directory.GetCurrentDirectory(), @"C:\Users\DevUser\Desktop\RenderTexture\1.jpg");
 		File.Delete(capture);
-		string output = Host.Run("load SceneScripts\ntap Paginate.NextPage\nshow\ntap Paginate.NextPage\nshow nextButton\nshow prevButton\ntap " + Ext + "ScrollSnap.NextScreen\nshow P1\ntap LinkButton.OnClick\nkey C");
+		string output = Host.Run("load SceneScripts\nshow prevButton\ntap Paginate.NextPage\nshow\ntap Paginate.NextPage\nshow nextButton\nshow prevButton\ntap " + Ext + "ScrollSnap.NextScreen\nshow P1\ntap LinkButton.OnClick\nkey C");
 		Assert.Contains("text: Pager/Content/Page2/Title: Page2", output);
 		Assert.DoesNotContain("Page1/Title", output);
 		Assert.Contains("object: Pager/nextButton inactive", output);
-		Assert.Contains("object: Pager/prevButton active", output);
+		Assert.Matches(@"object: Pager/prevButton inactive[\s\S]*object: Pager/prevButton active", output);
 		Assert.Contains("object: Pager/Dot2/P1 active", output);
 		Assert.Contains("object: Pager/Dot1/P1 inactive", output);
 		Assert.Contains("open url: market://details?id=yoyo.example", output);
@@ -140,11 +145,12 @@ public class ExtrasTests
 	public void UIExtensionsExamplesDriveTheirControls()
 	{
 		string e = "tap " + Ext + "Examples.";
-		string output = Host.Run("load UIExtensions\n" + e + "OptionsMenu.OnMagicButtonPressed\nshow\nshow Options\ntap " + Ext + "AwesomeMenu.OnBackPressed\nshow Options\n" +
+		string output = Host.Run("load UIExtensions\n" + e + "OptionsMenu.OnMagicButtonPressed\nshow\nshow Options\ntap " + Ext + "AwesomeMenu.OnBackPressed\nshow Options\n" + e + "OptionsMenu.OnBackPressed\nshow Options\n" +
 			"click Dot3\nshow Snap\n" + e + "TestAddingPoints.AddNewPoint\nshow Line\n" + e + "TestAddingPoints.ClearPoints\nshow Line\n" +
 			e + "UpdateRadialValue.UpdateSliderValue\nshow Radial\n" + e + "UpdateRadialValue.UpdateSliderAndle\nshow Radial\nclick Links -130 0\nclick Links 100 0", log: true);
 		Assert.Contains("text: AwesomeMenu/Title: This menu is 50.00 % awesome", output);
 		Assert.Matches(@"object: Options inactive[\s\S]*object: Options active", output);
+		Assert.Equal(2, Count(output, "object: Options "));
 		Assert.Contains("HorizontalScrollSnap.CurrentPage: 2", output);
 		Assert.Matches(@"UILineRenderer.Points: \[\(3.0, 4.0\)\][\s\S]*UILineRenderer.Points: \[\]", output);
 		Assert.Matches(@"RadialSlider.Value: 0.25\n    RadialSlider.Angle: 90\n[\s\S]*RadialSlider.Angle: 0\n", output);
