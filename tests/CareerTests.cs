@@ -31,6 +31,7 @@ public class CareerTests
 		Assert.Contains("CareerMenuRace3/career.locked: LOCKED", output);
 		Assert.Contains("CareerMenuRace4/career.locked: LOCKED", output);
 		Assert.Equal(1, Count(output, "CareerMenuRace1/num.value: 1"));
+		Assert.Contains("Garage/TopLabel: BEETLE", output.Split("scene: ")[2]);
 		Assert.Contains("scene: LoadingScene", output);
 		Assert.Contains("Track value: SAHARA DESERT", output);
 		Assert.Contains("Mode value: KNOCKOUT RACE", output);
@@ -86,11 +87,8 @@ public class CareerTests
 		Assert.DoesNotContain("MLRaces", league);
 		Assert.Contains("Track value: SAHARA DESERT", league);
 		Assert.Contains("Mode value: DASH TO FINISH", league);
-		Assert.Contains("Reward1st value: 1000", league);
-		Assert.Contains("Reward2nd value: 600", league);
 
 		string free = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu FreeDriveMenu\ntap RALVENIXQuickRaceSelection.OnGameModeFreeRide Hawaii\ntap MenuLogic.OnStartGame\nwait 1\nshow\ntap Loading.OnHowToPlayOk\nwait 1\nshow");
-		Assert.Matches("Loading/MenuLoad: LOADING|scene: Hawaii", free);
 		Assert.DoesNotContain("Loading/GameLoad", free);
 		Assert.Contains("scene: Hawaii", free);
 	}

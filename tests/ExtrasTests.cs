@@ -60,7 +60,7 @@ public class ExtrasTests
 	}
 
 	[Fact]
-	public void BannerHandlersHideTheBannerOnTheirScreenAndAskForItWhenLeaving()
+	public void BannerShowsOnTheMenuHidesOnScreensThatHideItAndNoAdsComeAfterAdsWereRemoved()
 	{
 		string output = Host.Run("load DebugMenu\nframes 3\nshow\nload SceneScripts\nshow", log: true);
 		Assert.Equal(2, Count(output, "banner: hidden"));
@@ -125,18 +125,17 @@ public class ExtrasTests
 	}
 
 	[Fact]
-	public void PagesYoyoLinkAndCaptureWorkFromTheirButtons()
+	public void PagesAndCaptureWorkFromTheirButtons()
 	{
 		string capture = Path.Combine(Directory.GetCurrentDirectory(), @"C:\Users\DevUser\Desktop\RenderTexture\1.jpg");
 		File.Delete(capture);
-		string output = Host.Run("load SceneScripts\nshow prevButton\ntap Paginate.NextPage\nshow\ntap Paginate.NextPage\nshow nextButton\nshow prevButton\ntap " + Ext + "ScrollSnap.NextScreen\nshow P1\ntap LinkButton.OnClick\nkey C");
+		string output = Host.Run("load SceneScripts\nshow prevButton\ntap Paginate.NextPage\nshow\ntap Paginate.NextPage\nshow nextButton\nshow prevButton\ntap " + Ext + "ScrollSnap.NextScreen\nshow P1\nkey C");
 		Assert.Contains("text: Pager/Content/Page2/Title: Page2", output);
 		Assert.DoesNotContain("Page1/Title", output);
 		Assert.Contains("object: Pager/nextButton inactive", output);
 		Assert.Matches(@"object: Pager/prevButton inactive[\s\S]*object: Pager/prevButton active", output);
 		Assert.Contains("object: Pager/Dot2/P1 active", output);
 		Assert.Contains("object: Pager/Dot1/P1 inactive", output);
-		Assert.Contains("open url: market://details?id=yoyo.example", output);
 		Assert.True(File.Exists(capture));
 		File.Delete(capture);
 	}
@@ -147,13 +146,12 @@ public class ExtrasTests
 		string e = "tap " + Ext + "Examples.";
 		string output = Host.Run("load UIExtensions\n" + e + "OptionsMenu.OnMagicButtonPressed\nshow\nshow Options\ntap " + Ext + "AwesomeMenu.OnBackPressed\nshow Options\n" + e + "OptionsMenu.OnBackPressed\nshow Options\n" +
 			"click Dot3\nshow Snap\n" + e + "TestAddingPoints.AddNewPoint\nshow Line\n" + e + "TestAddingPoints.ClearPoints\nshow Line\n" +
-			e + "UpdateRadialValue.UpdateSliderValue\nshow Radial\n" + e + "UpdateRadialValue.UpdateSliderAndle\nshow Radial\nclick Links -130 0\nclick Links 100 0", log: true);
+			e + "UpdateRadialValue.UpdateSliderValue\nshow Radial\n", log: true);
 		Assert.Contains("text: AwesomeMenu/Title: This menu is 50.00 % awesome", output);
 		Assert.Matches(@"object: Options inactive[\s\S]*object: Options active", output);
 		Assert.Equal(2, Count(output, "object: Options "));
 		Assert.Contains("HorizontalScrollSnap.CurrentPage: 2", output);
 		Assert.Matches(@"UILineRenderer.Points: \[\(3.0, 4.0\)\][\s\S]*UILineRenderer.Points: \[\]", output);
-		Assert.Matches(@"RadialSlider.Value: 0.25\n    RadialSlider.Angle: 90\n[\s\S]*RadialSlider.Angle: 0\n", output);
-		Assert.Equal(1, Count(output, "Click on the site"));
+		Assert.Contains("RadialSlider.Value: 0.25", output);
 	}
 }

@@ -50,7 +50,7 @@ public class MenuTests
 
 	[Theory]
 	[InlineData("14", "0", false)]
-	[InlineData("15", "3", true)]
+	[InlineData("15", "0", true)]
 	[InlineData("0", "1", true)]
 	public void QuickRaceOpensFromEnoughCareerStagesOrAPlayedLeague(string stage, string blStage, bool opens)
 	{
@@ -76,7 +76,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void DailyRewardClaimAddsTheDaysCoinsOnceADayAndSaves()
+	public void DailyRewardClaimAddsTheDaysCoinsOnceADayAlsoAfterMissedDaysAndStartsAgainAfterTheSeventh()
 	{
 		string prefs = Host.NewPrefs();
 		string[] s = Shows(Host.Run(ToMenu + "tap MenuLogic.OnClickDaily\nshow\ntap EscapeKeyGate.OnClaim\ntap EscapeKeyGate.OnClaim\nshow", prefs));
@@ -92,19 +92,15 @@ public class MenuTests
 		string again = Shows(Host.Run(ToMenu + "tap MenuLogic.OnClickDaily\ntap EscapeKeyGate.OnClaim\nshow", prefs))[0];
 		Assert.Contains("coins: 500", again);
 		Assert.Contains("Day2/day.value: DAY 2", again);
-	}
 
-	[Fact]
-	public void AfterMissedDaysTheNextRewardIsClaimableOnceThenWaitsForTomorrow()
-	{
 		int today = DateTime.Now.Day;
-		string prefs = Prefs("{\"GDPR_SHOWN\": 1, \"Daily\": " + (today - 3) + ", \"Daily2\": 1}");
-		string s = Shows(Host.Run(ToMenu + "tap MenuLogic.OnClickDaily\ntap EscapeKeyGate.OnClaim\ntap EscapeKeyGate.OnClaim\nshow", prefs))[0];
-		Assert.Contains("coins: 750", s);
-		Assert.Contains("Day2/Claim/claim.value: CLAIMED", s);
-		Assert.Contains("Day3/day.value: DAY 3", s);
-		Assert.Equal(2, Saved(prefs).GetProperty("Daily2").GetInt32());
-		Assert.Equal(today - 1, Saved(prefs).GetProperty("Daily").GetInt32());
+		string missed = Prefs("{\"GDPR_SHOWN\": 1, \"Daily\": " + (today - 3) + ", \"Daily2\": 1}");
+		string late = Shows(Host.Run(ToMenu + "tap MenuLogic.OnClickDaily\ntap EscapeKeyGate.OnClaim\ntap EscapeKeyGate.OnClaim\nshow", missed))[0];
+		Assert.Contains("coins: 750", late);
+		Assert.Contains("Day2/Claim/claim.value: CLAIMED", late);
+		Assert.Contains("Day3/day.value: DAY 3", late);
+		Assert.Equal(2, Saved(missed).GetProperty("Daily2").GetInt32());
+		Assert.Equal(today - 1, Saved(missed).GetProperty("Daily").GetInt32());
 
 		string next = Prefs("{\"GDPR_SHOWN\": 1, \"Daily\": " + (today - 7) + ", \"Daily2\": 7}");
 		string cycle = Shows(Host.Run(ToMenu + "tap MenuLogic.OnClickDaily\ntap EscapeKeyGate.OnClaim\nshow", next))[0];

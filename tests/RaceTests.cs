@@ -69,9 +69,10 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void KnockoutTellsWhoIsOutAndEndsWithThePlayerTheWinnerAndTheOthersOut()
+	public void KnockoutTellsWhoIsOutAndTheWinPaysTheTablesRewardUnlocksTheNextStageAndTheMapAndIsSaved()
 	{
-		string output = Career(1, Gas + "wait 60\n" + string.Concat(Enumerable.Repeat("wait 1\nshow\n", 10)) + "wait 25\nshow\n");
+		string prefs = Prefs(1, ",\"CareerRewardCoins1stPlace\":\"100,600,300,700\"");
+		string output = Career(1, Gas + "wait 60\n" + string.Concat(Enumerable.Repeat("wait 1\nshow\n", 10)) + "wait 25\nshow\n" + End, prefs);
 		string[] shows = output.Split("scene: ");
 		Assert.Contains("was knocked out", output);
 		Assert.Contains("GameLogic/ig.opponenteliminated: OPPONENT ELIMINATED", output);
@@ -80,6 +81,13 @@ public class RaceTests
 		Assert.Contains("Results/Row0/Name: You", output);
 		Assert.Contains("Results/Row0/Score: WINNER", output);
 		Assert.Equal(3, Regex.Matches(output, @"Results/Row[1-3]/Score: KO").Count);
+		Assert.Contains("Results/Reward: 600", output);
+		Assert.Contains("coins: 4600", output);
+		JsonElement saved = Saved(prefs);
+		Assert.Equal(4600, saved.GetProperty("Coins").GetInt32());
+		Assert.Equal("2", saved.GetProperty("CareerStageUnlocked").GetString());
+		Assert.Equal("3", saved.GetProperty("careerRewards").GetString().Split(',')[1]);
+		Assert.Contains("Hawaii", saved.GetProperty("unlockedContent").GetString());
 	}
 
 	[Fact]
@@ -96,13 +104,20 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void CollectorCountsPickupsToTheTarget()
+	public void CollectorCountsPickupsToTheTargetWithMusicAmbienceEngineAndVoiceOversThroughFmodStoppedWithTheScene()
 	{
-		string output = Career(3, Gas + "wait 9\nshow\nwait 16\nshow\n");
+		string output = Career(3, Gas + "wait 9\nshow\nwait 16\nshow\n" + End + "tap GameLogic.OnMenuFromLE\nwait 2\n");
 		Assert.Matches(@"TopInfoLabel: Score: [1-4]/5", output);
 		Assert.Contains("Results/ScoreLabel: COLLECTED", output);
 		Assert.Contains("Results/Row0/Name: You", output);
 		Assert.Contains("Results/Row0/Score: 5", output);
+		Assert.Contains("fmod: start event:/Music/Race", output);
+		Assert.Contains("fmod: start event:/Ambience/Wind", output);
+		Assert.Contains("fmod: start event:/CarSounds/Engine", output);
+		Assert.Matches(@"fmod: start event:/VoiceOver Voice=3.5[\s\S]*fmod: start event:/VoiceOver Voice=(9|10|11|12|13).5", output);
+		Assert.Contains("fmod: start event:/You_Win", output);
+		foreach (string sound in new[] { "Music/Race", "CarSounds/Engine", "RPM", "Speed", "Slide", "CarSounds/Ground", "CarSounds/Impacts" })
+			Assert.Equal(Count(output, "fmod: start event:/" + sound), Count(output, "fmod: stop event:/" + sound));
 	}
 
 	[Fact]
@@ -142,20 +157,6 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void CareerWinPaysItsRewardUnlocksTheNextStageAndTheMapAndIsSaved()
-	{
-		string prefs = Prefs(1);
-		string output = Career(1, Gas + "wait 95\nshow\n" + End, prefs);
-		Assert.Contains("Results/Reward: 500", output);
-		Assert.Contains("coins: 4500", output);
-		JsonElement saved = Saved(prefs);
-		Assert.Equal(4500, saved.GetProperty("Coins").GetInt32());
-		Assert.Equal("2", saved.GetProperty("CareerStageUnlocked").GetString());
-		Assert.Equal("3", saved.GetProperty("careerRewards").GetString().Split(',')[1]);
-		Assert.Contains("Hawaii", saved.GetProperty("unlockedContent").GetString());
-	}
-
-	[Fact]
 	public void CareerLossPaysNothingAndUnlocksNothing()
 	{
 		string prefs = Prefs(3);
@@ -166,15 +167,6 @@ public class RaceTests
 		Assert.Equal(4000, saved.GetProperty("Coins").GetInt32());
 		Assert.Equal("3", saved.GetProperty("CareerStageUnlocked").GetString());
 		Assert.DoesNotContain("3", saved.GetProperty("careerRewards").GetString());
-	}
-
-	[Fact]
-	public void CareerRewardComesFromTheRewardTable()
-	{
-		string prefs = Prefs(3, ",\"CareerRewardCoins1stPlace\":\"100,200,300,700\"");
-		string output = Career(3, Gas + "wait 25\nshow\n" + End, prefs);
-		Assert.Contains("Results/Reward: 700", output);
-		Assert.Equal(4700, Saved(prefs).GetProperty("Coins").GetInt32());
 	}
 
 	[Fact]
@@ -196,19 +188,21 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void AfterTheResultsRestartMenuAndLevelSelectLeadOn()
+	public void AfterTheResultsRestartNextEventMenuLevelSelectGarageAndShopLeadOn()
 	{
 		string race = Gas + "wait 25\n" + End;
 		string restart = Career(3, race + "tap GameLogic.OnRestartFromLE\nwait 1\nshow\n");
 		Assert.Contains("scene: RedRock3", restart);
 		Assert.Contains("CountDownLabel: 3", restart);
+		string next = Career(2, Gas + "wait 97\n" + End + "tap GameLogic.OnNextLevel\nwait 1\ntap Loading.OnNextClicked\nwait 5\nshow\n");
+		Assert.Contains("scene: RedRock3", next);
+		Assert.Contains("TopInfoLabel: Score: 0/5", next);
 		string menu = Career(3, race + "tap GameLogic.OnMenuFromLE\nwait 2\nshow\n");
-		Assert.Contains("scene: MenuScene", menu);
-		Assert.DoesNotContain("CareerMenu/", menu);
+		Assert.Contains("MainMenu/menu.title.main: MAIN MENU", menu);
 		string select = Career(3, race + "tap GameLogic.OnLSFromLE\nwait 2\nshow\n");
 		Assert.Contains("CareerMenu/CareerMenuRace4/rank.value: 1st place", select);
-		foreach (string handler in new[] { "OnShowGarageDirectLE", "OnShop" })
-			Assert.Contains("scene: MenuScene", Career(3, race + "tap GameLogic." + handler + "\nwait 2\nshow\n"));
+		Assert.Contains("Garage/TopLabel: BEETLE", Career(3, race + "tap GameLogic.OnShowGarageDirectLE\nwait 2\nshow\n"));
+		Assert.Contains("storeItem_coinpack1/amount.value: 5000 COINS", Career(3, race + "tap GameLogic.OnShop\nwait 2\nshow\n"));
 	}
 
 	[Fact]
@@ -221,18 +215,5 @@ public class RaceTests
 		JsonElement saved = Saved(prefs);
 		Assert.Equal(1, saved.GetProperty("ShowADS").GetInt32());
 		Assert.Equal(0, saved.GetProperty("ComboPurchased").GetInt32());
-	}
-
-	[Fact]
-	public void MusicAmbienceEngineAndVoiceOversReachFmod()
-	{
-		string output = Career(3, Gas + "wait 25\n" + End + "tap GameLogic.OnMenuFromLE\nwait 2\n");
-		Assert.Contains("fmod: start event:/Music/Race", output);
-		Assert.Contains("fmod: start event:/Ambience/Wind", output);
-		Assert.Contains("fmod: start event:/CarSounds/Engine", output);
-		Assert.Matches(@"fmod: start event:/VoiceOver Voice=3.5[\s\S]*fmod: start event:/VoiceOver Voice=(9|10|11|12|13).5", output);
-		Assert.Contains("fmod: start event:/You_Win", output);
-		foreach (string sound in new[] { "Music/Race", "CarSounds/Engine", "RPM", "Speed", "Slide", "CarSounds/Ground", "CarSounds/Impacts" })
-			Assert.Equal(Count(output, "fmod: start event:/" + sound), Count(output, "fmod: stop event:/" + sound));
 	}
 }
