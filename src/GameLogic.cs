@@ -2439,10 +2439,10 @@ public class GameLogic : MonoBehaviour
 				{
 					for (int j = 0; j < Positions.Count - 1; j++)
 					{
-						if (Positions[i].Key.currentLap < Positions[j + 1].Key.currentLap)
+						if (Positions[j].Key.currentLap < Positions[j + 1].Key.currentLap)
 						{
-							KeyValuePair<Driver, float> value = Positions[i];
-							Positions[i] = Positions[j + 1];
+							KeyValuePair<Driver, float> value = Positions[j];
+							Positions[j] = Positions[j + 1];
 							Positions[j + 1] = value;
 						}
 					}

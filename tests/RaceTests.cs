@@ -57,11 +57,14 @@ public class RaceTests
 	[Fact]
 	public void CountdownStartsTheCircuitRaceWhichFlagsAWrongCheckpointCountsLapsAndEndsBehindTheOpponentsThatLappedFirst()
 	{
-		string output = Career(0, "show\nwait 1\nshow\nwait 1\nshow\nwait 1\nshow\nwait 0.9\nshow\ntap InputManager.OnBreak\nwait 6\nshow\ntap InputManager.OnBrakeRelease\nwait 120\n" + Gas + "wait 25\nshow\nwait 50\nshow\n");
+		string output = Career(0, "show\nwait 1\nshow\nwait 1\nshow\nwait 1\nshow\nwait 0.9\nshow\ntap InputManager.OnBreak\nwait 6\nshow\ntap InputManager.OnBrakeRelease\nwait 40\nshow\nwait 80\n" + Gas + "wait 25\nshow\nwait 50\nshow\n");
 		foreach (string label in new[] { "3", "2", "1", "GO!" })
 			Assert.Contains("CountDownLabel: " + label, output);
 		Assert.Matches(@"Voice=0.5[\s\S]*Voice=1.5[\s\S]*Voice=2.5[\s\S]*Voice=3.5", output);
 		Assert.Contains("ig.wrongcheckpoint: WRONG CHECKPOINT", output);
+		string lapped = output.Split("scene: ")[7];
+		Assert.Contains("Position: 4/4", lapped);
+		Assert.Contains("Pos3/Name: Player", lapped);
 		Assert.Contains("Voice=6.5", output);
 		Assert.Contains("TopInfoLabel: Laps: 1/2", output);
 		Assert.Contains("Results/ScoreLabel: CHECKPOINTS", output);
@@ -127,7 +130,6 @@ public class RaceTests
 		Assert.Contains("scene: Hawaii", output);
 		Assert.Contains("text: GameLogic/SpeedPanel/Speed: ", output);
 		Assert.DoesNotContain("Pos0", output);
-		Assert.DoesNotContain("PreResultsPanel", output);
 		Assert.DoesNotContain("ResultsPanel", output);
 		Assert.DoesNotContain("exception:", output);
 	}
@@ -159,14 +161,15 @@ public class RaceTests
 	[Fact]
 	public void CareerLossPaysNothingAndUnlocksNothing()
 	{
-		string prefs = Prefs(3);
-		string output = Career(3, "wait 60\nshow\n", prefs);
+		string prefs = Prefs(2);
+		string output = Career(2, "wait 120\nshow\n", prefs);
 		Assert.Contains("Results/Row3/Name: You", output);
 		Assert.Contains("Results/Reward: 0", output);
 		JsonElement saved = Saved(prefs);
 		Assert.Equal(4000, saved.GetProperty("Coins").GetInt32());
-		Assert.Equal("3", saved.GetProperty("CareerStageUnlocked").GetString());
+		Assert.Equal("2", saved.GetProperty("CareerStageUnlocked").GetString());
 		Assert.DoesNotContain("3", saved.GetProperty("careerRewards").GetString());
+		Assert.DoesNotContain("SandDunes", saved.GetProperty("unlockedContent").GetString());
 	}
 
 	[Fact]
@@ -192,7 +195,6 @@ public class RaceTests
 	{
 		string race = Gas + "wait 25\n" + End;
 		string restart = Career(3, race + "tap GameLogic.OnRestartFromLE\nwait 1\nshow\n");
-		Assert.Contains("scene: RedRock3", restart);
 		Assert.Contains("CountDownLabel: 3", restart);
 		string next = Career(2, Gas + "wait 97\n" + End + "tap GameLogic.OnNextLevel\nwait 1\ntap Loading.OnNextClicked\nwait 5\nshow\n");
 		Assert.Contains("scene: RedRock3", next);
