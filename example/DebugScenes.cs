@@ -105,8 +105,7 @@ public static partial class Scenes
 		OptionsMenu options = new GameObject("Options", typeof(OptionsMenu)).GetComponent<OptionsMenu>();
 		options.Slider = Child("Slider", options.gameObject, typeof(Slider)).GetComponent<Slider>();
 		options.Slider.value = 0.5f;
-		AwesomeMenu awesome = new GameObject("AwesomeMenu", typeof(Image), typeof(AwesomeMenu)).GetComponent<AwesomeMenu>();
-		awesome.Background = awesome.GetComponent<Image>();
+		AwesomeMenu awesome = new GameObject("AwesomeMenu", typeof(AwesomeMenu)).GetComponent<AwesomeMenu>();
 		awesome.Title = Child("Title", awesome.gameObject, typeof(Text)).GetComponent<Text>();
 		awesome.DestroyWhenClosed = false;
 		awesome.gameObject.SetActive(false);

@@ -83,14 +83,11 @@ namespace UnityEngine.UI.Extensions
 
 	public class AwesomeMenu : Menu<AwesomeMenu>
 	{
-		public Image Background;
 		public Text Title;
 
 		public static void Show(float awesomeness)
 		{
 			Open();
-			float a = Mathf.Clamp01(awesomeness);
-			Instance.Background.color = new Color32((byte)(129 * a), (byte)(197 * a), (byte)(34 * a), 255);
 			Instance.Title.text = string.Format("This menu is {0:P} awesome", awesomeness);
 		}
 	}
