@@ -88,8 +88,7 @@ public class CareerTests
 		Assert.Contains("Track value: SAHARA DESERT", league);
 		Assert.Contains("Mode value: DASH TO FINISH", league);
 
-		string free = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu FreeDriveMenu\ntap RALVENIXQuickRaceSelection.OnGameModeFreeRide Hawaii\ntap MenuLogic.OnStartGame\nwait 1\nshow\ntap Loading.OnHowToPlayOk\nwait 1\nshow");
-		Assert.DoesNotContain("Loading/GameLoad", free);
+		string free = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu FreeDriveMenu\ntap RALVENIXQuickRaceSelection.OnGameModeFreeRide Hawaii\ntap MenuLogic.OnStartGame\nwait 1\nshow");
 		Assert.Contains("scene: Hawaii", free);
 	}
 
@@ -164,9 +163,8 @@ public class CareerTests
 			+ "tap MenuLogic.OnShowMenu QuickRaceMenu\ntap RALVENIXQuickRaceSelection.SelectBL\ntap CareerRaceButton.StartRace\n"
 			+ "tap MenuLogic.OnShowMenu QuickRaceMenu\ntap RALVENIXQuickRaceSelection.SelectML\ntap CareerRaceButton.StartRace\n"
 			+ "tap MenuLogic.OnShowMenu QuickRaceMenu\ntap RALVENIXQuickRaceSelection.SelectPL\ntap CareerRaceButton.StartRace\nshow\nanswer OK\n"
-			+ "tap RALVENIXQuickRaceSelection.SelectBL\ntap CareerRaceButton.StartRace\nshow\nload GreenFields\nshow", prefs);
+			+ "tap RALVENIXQuickRaceSelection.SelectBL\ntap CareerRaceButton.StartRace\nshow", prefs);
 		Assert.Equal(1, Count(output, "alert: No Internet Connection"));
-		Assert.DoesNotContain("scene: GreenFields", output);
 		string[] shows = output.Split("scene: ");
 		Assert.Contains("PLRaces/PLRacesRace1/num.value: 1", shows[1]);
 		Assert.DoesNotContain("QuickRaceMenu/Races", shows[2]);

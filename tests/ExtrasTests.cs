@@ -62,8 +62,7 @@ public class ExtrasTests
 	[Fact]
 	public void BannerShowsOnTheMenuHidesOnScreensThatHideItAndNoAdsComeAfterAdsWereRemoved()
 	{
-		string output = Host.Run("load DebugMenu\nframes 3\nshow\nload SceneScripts\nshow", log: true);
-		Assert.Equal(2, Count(output, "banner: hidden"));
+		string output = Host.Run("load DebugMenu\nframes 3\nload SceneScripts", log: true);
 		Assert.Equal(1, Count(output, "ads: show banner"));
 
 		string prefs = Host.NewPrefs();

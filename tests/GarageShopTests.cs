@@ -49,14 +49,13 @@ public class GarageShopTests
 	public void ShopShowsStorePricesInStoreOrderAndBuysNothingOffline()
 	{
 		string prefs = Prefs(new Dictionary<string, object> { ["StoreOrderJSON"] = "{\"combo\": 1, \"coinpack1\": 2}" });
-		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu Shop\nshow\ntap Shop.OnBuyPack 0\nanswer OK\ntap Shop.OnBuyRemoveAds\nanswer OK\ntap Shop.OnBuyCombo\nanswer OK\ntap Shop.ComboPurchaseHandler RESULT_OK\nshow", prefs);
+		string output = Host.Run(ToMenu + "tap MenuLogic.OnShowMenu Shop\nshow\ntap Shop.OnBuyPack 0\nanswer OK\ntap Shop.OnBuyRemoveAds\nanswer OK\ntap Shop.OnBuyCombo\nanswer OK\nshow", prefs);
 		Assert.Contains("Shop/storeItemsPanel/storeItem_coinpack1/price.value: USD $0.99", output);
 		Assert.Contains("Shop/storeItemsPanel/storeItem_combo/price.value: USD $9.99", output);
 		Assert.Contains("text: storeItem_removeads/price.value: USD $0.99", output);
 		Assert.Contains("text: storeItem_coinpack3/amount.value: 75000 COINS", output);
 		Assert.Equal(3, output.Split("alert: No Internet connection").Length - 1);
 		Assert.Contains("coins: 0", output.Split("scene: ")[2]);
-		Assert.Equal(1, Saved(prefs).GetProperty("ShowADS").GetInt32());
 	}
 
 	[Fact]

@@ -15,7 +15,7 @@ public class IntroTests
 		string stamp = JsonDocument.Parse(File.ReadAllText(prefs)).RootElement.GetProperty("FIRST_LAUNCHED_ON").GetString();
 
 		string second = Host.Run("key Escape\nanswer No\nkey Escape\nanswer Yes\nshow", prefs);
-		Assert.Contains("alert: Exit?", second);
+		Assert.Equal(2, second.Split("alert: Exit?").Length - 1);
 		Assert.Contains("quit", second);
 		Assert.DoesNotContain("scene:", second);
 		JsonElement saved = JsonDocument.Parse(File.ReadAllText(prefs)).RootElement;
