@@ -296,7 +296,7 @@ public class CarCamera : MonoBehaviour {
 		camPos = target.position+camDir + currUp*height;
 		
 		Vector3 diffPos = camPos-targetPos;
-		bool hitted = false;
+		bool hitted = true;
 		int collCount = 4;
 		int collId = 0;
 		while(hitted && collId<collCount) {

@@ -353,6 +353,7 @@ public class CarControl : MonoBehaviour
             for (int i = 0; i < crashSoundCount; i++)
             {
                 CrashSound[i] = SoundManager.Instance.GetEvent("event:/Crashes");
+                CrashSound[i].getParameter("Crashes", out crashCrashes[i]);
             }
         }
 
@@ -746,7 +747,7 @@ public class CarControl : MonoBehaviour
         }
         else
         {
-            powertrain.enabled = false;
+            powertrain.enabled = true;
             WheelPhysics[] whPhScripts = transform.GetComponentsInChildren<WheelPhysics>();
             foreach (WheelPhysics whPhScript in whPhScripts)
             {
@@ -1076,6 +1077,7 @@ public class CarControl : MonoBehaviour
                 Throttle = -1;
                 ThrottleSign = -1;
                 Brake = brake_on_steer;
+                car_stopped = false;
             }
         }
         else
@@ -1447,7 +1449,7 @@ public class CarControl : MonoBehaviour
             var w = allWheels[i].Collider;
             if (w.SteerWheel)
             {
-                if (actualSteerAngle < 0 && !w.Right)
+                if ((actualSteerAngle < 0) != w.Right)
                 {
                     w.steeringAngle = left_angle;
                 }
@@ -1978,6 +1980,9 @@ public class CarControl : MonoBehaviour
 
     private void OnCollisionEnter(Collision collInfo)
     {
+        if (CollisionEnter != null)
+            CollisionEnter(collInfo);
+
         if (collInfo.gameObject.transform.root.GetComponent<CarControl>() == this)
             return;
 

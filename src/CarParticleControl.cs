@@ -35,6 +35,7 @@ public class CarParticleControl : MonoBehaviour
 		if ( !inited )
 		{
 			car = GetComponent<CarControl>();
+			CreateEmitters();
 			inited = true;
 		}
 	}

@@ -65,9 +65,8 @@ public class DriverPlayer : Driver {
 				Camera.main.transform.LookAt(GameLogic.Instance.PlayerVehicle.transform);
 			}
 
-
+			coroutinerunning = false;
 		}
-		coroutinerunning = false;
 	}
 	
 	// Update is called once per frame

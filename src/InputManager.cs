@@ -83,6 +83,15 @@ public class InputManager : MonoBehaviour
 
     void Start()
     {
+        if (GameLogic.Instance != null)
+        {
+            PlayerCar = GameLogic.Instance.PlayerVehicle.GetComponent<Driver>();
+            GameLogic.Instance.GameStateChangedHandler += OnGameStateChanged;
+        }
+        else
+        {
+            PlayerCar = FindObjectOfType<DriverPlayer>();
+        }
         UpdateLayout();
         if (buttons != null)
         {
@@ -95,15 +104,6 @@ public class InputManager : MonoBehaviour
                     buttons[i].color = c;
                 }
             }
-        }
-        if (GameLogic.Instance != null)
-        {
-            PlayerCar = GameLogic.Instance.PlayerVehicle.GetComponent<Driver>();
-            GameLogic.Instance.GameStateChangedHandler += OnGameStateChanged;
-        }
-        else
-        {
-            PlayerCar = FindObjectOfType<DriverPlayer>();
         }
         auto.SetActive(PlayerPrefs.GetInt("auto_1", -1) == 1);
     }

@@ -115,17 +115,17 @@ public class Powertrain : MonoBehaviour {
 	void CalculateSpeedLimits() {
 		if(speedLimitsInGears.Length != gearRatios.Length) {
 			speedLimitsInGears = new float[gearRatios.Length];
-			float wheelCirc = poweredWheels[0].radius * 2 * Mathf.PI;
-			for(int i = 0; i < speedLimitsInGears.Length;i++) {
-			    if (i < 2)
-                {
-			        speedLimitsInGears[i] = -1;
-			    }
-			    else
-			    {
-                    speedLimitsInGears[i] = maxRPM * (1 - (i - 1) / 10f) / (gearRatios[i] * finalDriveRatio) / 60 * wheelCirc * 3.6f;
-                }
-			}
+		}
+		float wheelCirc = poweredWheels[0].radius * 2 * Mathf.PI;
+		for(int i = 0; i < speedLimitsInGears.Length;i++) {
+		    if (i < 2)
+            {
+		        speedLimitsInGears[i] = -1;
+		    }
+		    else
+		    {
+                speedLimitsInGears[i] = maxRPM * (1 - (i - 1) / 10f) / (gearRatios[i] * finalDriveRatio) / 60 * wheelCirc * 3.6f;
+            }
 		}
 	}
 
@@ -150,7 +150,7 @@ public class Powertrain : MonoBehaviour {
         {
             for (int i = 0; i < torques.Length; i++)
             {
-                torqueCurve.AddKey(torques[i].RPM, torques[i].Torque);
+                torqueCurve.AddKey(torques[i].RPM * rpmMul, torques[i].Torque * torqueMul);
                 if (torques[i].Torque > maxTrq)
                 {
                     maxTrq = torques[i].Torque;
@@ -158,9 +158,9 @@ public class Powertrain : MonoBehaviour {
                 }
             }
         }
-        for (int i = 0; i < torques.Length; i++)
+        for (int i = 0; i < torqueCurve.keys.Length; i++)
         {
-            torqueCurveNorm.AddKey(torques[i].RPM, torques[i].Torque / maxTrq * 10);
+            torqueCurveNorm.AddKey(torqueCurve.keys[i].time, torqueCurve.keys[i].value / maxTrq * 10);
         }
         torqueCurve.preWrapMode = WrapMode.ClampForever;
         torqueCurve.postWrapMode = WrapMode.ClampForever;
@@ -194,6 +194,7 @@ public class Powertrain : MonoBehaviour {
     {
         CreateTorqueCurve(rpmMul, torqueMul);
         CalculateSpeedLimits();
+        maxangvel = maxRPM * Mathf.PI / 30;
     }
 
 	float Sqr(float x) { return x * x; }

@@ -91,4 +91,10 @@ public class VoiceEmitter : MonoBehaviour
 		FMOD.ATTRIBUTES_3D attributes = UnityUtil.to3DAttributes(Camera.main.gameObject);
 		GUIEvent.set3DAttributes(attributes);
 	}
+
+	void OnDestroy()
+	{
+		foreach (EventInstance voice in new[] { GUIEvent, YouWin, YouLose, checkPoint })
+			if (voice.isValid()) voice.release();
+	}
 }

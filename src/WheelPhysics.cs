@@ -2019,7 +2019,7 @@ public class WheelPhysics : MonoBehaviour
 		}
 		if (num3 < num)
 		{
-			slip = Mathf.Max(0f, num3 / num);
+			slip = Mathf.Max(0f, 1f - num3 / num);
 		}
 		longslip = slip;
 		slip += (lateralslip = Mathf.Max(0f, Mathf.Abs(num2)));

@@ -56,7 +56,7 @@ public class DrivingTests
 	[Fact]
 	public void TouchControlsDriveSteerBrakeAndShiftOnTheSuspension()
 	{
-		string output = FreeRide("tap InputManager.OnGas\nwait 4\nshow\ntap InputManager.OnRight\nwait 1\nshow\n"
+		string output = FreeRide("tap InputManager.OnGas\nwait 4\nshow\ntap InputManager.OnRight\nwait 1\nshow\nshow FLPhysics\nshow FRPhysics\n"
 			+ "tap InputManager.OnRightRelease\ntap InputManager.OnGasRelease\ntap InputManager.OnBreak\nwait 2\nshow\nwait 3\nshow");
 		Car[] cars = Cars(output);
 		Assert.DoesNotContain("CountDownLabel", output);
@@ -64,8 +64,14 @@ public class DrivingTests
 		Assert.True(cars[0].Kmh < 2 && cars[0].Gear == 1 && Level(cars[0]), output);
 		Assert.True(cars[1].Kmh > 40 && cars[1].Gear >= 3 && cars[1].Z > cars[0].Z + 20 && Level(cars[1]), output);
 		Assert.True(cars[2].Steer == 1f && cars[2].X > cars[1].X + 1, output);
+		float[] angles = Regex.Matches(output, @"steeringAngle: (\S+)").Select(m => F(m.Groups[1].Value)).ToArray();
+		Assert.True(angles[1] > angles[0] + 5, output);
 		Assert.True(cars[3].Kmh < cars[2].Kmh && cars[3].Steer == 0f, output);
 		Assert.Equal(0, cars[4].Gear);
+
+		string locked = FreeRide("tap InputManager.OnGas\nwait 4\ntap InputManager.OnGasRelease\ntap InputManager.OnBreak\nframes 20\nshow RLPhysics");
+		Assert.Contains("WheelPhysics.angularVelocity: 0\n", locked);
+		Assert.Contains("WheelPhysics.longslip: 1\n", locked);
 	}
 
 	[Fact]
@@ -73,11 +79,13 @@ public class DrivingTests
 	{
 		string prefs = Host.NewPrefs();
 		File.WriteAllText(prefs, "{\"InputType\":4}");
-		string output = FreeRide("hold UpArrow\nwait 3\nshow\nhold LeftArrow\nwait 1\nshow\nrelease LeftArrow\nrelease UpArrow\nhold DownArrow\nwait 1\nshow", prefs);
+		string output = FreeRide("hold UpArrow\nwait 3\nshow\nhold LeftArrow\nwait 1\nshow\nrelease LeftArrow\nrelease UpArrow\nhold DownArrow\nwait 1\nshow\nwait 5\nshow\nshow FLPhysics", prefs);
 		Car[] cars = Cars(output);
 		Assert.True(cars[1].Kmh > 30 && cars[1].Steer == 0f, output);
 		Assert.True(cars[2].Steer == -1f && cars[2].X < cars[1].X - 1, output);
 		Assert.True(cars[3].Kmh < cars[2].Kmh, output);
+		Assert.True(cars[4].Gear == 0 && cars[4].Kmh > 10, output);
+		Assert.Contains("WheelPhysics.brake: 0\n", output);
 		foreach ((int scheme, string turn, string straighten) in new[] { (2, "tilt 0.5", "tilt 0"), (1, "press Wheel 0 100\ndrag 100 0", "lift") })
 		{
 			File.WriteAllText(prefs, "{\"InputType\":" + scheme + "}");
