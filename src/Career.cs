@@ -173,6 +173,10 @@ public class Career : MonoBehaviour
 			EventPrize.text = "$"+currentEvent.EventPrize;
 			
 		}
+		else
+		{
+			EventPrize.text = string.Empty;
+		}
 		RewardFirstPrize.text = "$"+currentEvent.Rewards.first;
 		RewardSecondPrize.text = "$"+currentEvent.Rewards.second;
 		RewardThirdPrize.text = "$"+currentEvent.Rewards.third;
@@ -294,8 +298,8 @@ public class Career : MonoBehaviour
 	
 	public void OnBack()
 	{
-		PlayerProfile.Instance.Save();
 		PlayerProfile.Instance.LastPlayedCareerLevel= currentCareer;
+		PlayerProfile.Instance.Save();
 		
 	}
 	

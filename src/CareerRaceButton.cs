@@ -46,7 +46,7 @@ public class CareerRaceButton : MonoBehaviour {
     #region PRIVATE
 
     private void Lock(bool flag) {
-        lockBg.SetActive(false);
+        lockBg.SetActive(flag);
         lockicon.SetActive(flag);
     }
     private void Refresh() {

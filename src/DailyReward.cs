@@ -69,6 +69,7 @@ public class DailyReward : MonoBehaviour {
     /// </summary>
     internal void ShowAsUnClaimed()
     {
+        canget = false;
         dayNum.gameObject.SetActive(true);
         claimButton.gameObject.SetActive(false);
         getobj.SetActive(false);

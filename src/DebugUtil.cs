@@ -17,12 +17,12 @@ public class DebugUtil : MonoBehaviour
         var tex = new Texture2D(rt.width, rt.height);
         RenderTexture.active = rt;
         tex.ReadPixels(new Rect(0, 0, rt.width, rt.height), 0, 0);
+        RenderTexture.active = oldRT;
         tex.Apply();
 
         var bytes = tex.EncodeToJPG(100);
+        Destroy(tex);
         File.WriteAllBytes(pngOutPath, bytes);
-
-        RenderTexture.active = oldRT;
     }
 
     void Update()

@@ -66,6 +66,10 @@ public class Dialog : MonoBehaviour {
 		{
 			Title.text = title;
 			Message.text = message.ToUpper();
+			Text okLabel = buttonOK.GetComponentInChildren<Text>();
+			okLabel.text = Locale.Get(okLabel.name);
+			Text cancelLabel = buttonCancel.GetComponentInChildren<Text>();
+			cancelLabel.text = Locale.Get(cancelLabel.name);
 
 			switch (style)
 			{
@@ -82,8 +86,8 @@ public class Dialog : MonoBehaviour {
 				    break;
 
 
-			    // This style relabels OK as "BUY COINS" and Cancel as "LATER". The other styles do
-			    // not restore the labels.
+			    // This style relabels OK as "BUY COINS" and Cancel as "LATER". The labels above are
+			    // restored from the text table for every dialog.
 			    case eDialogButton.Later_BuyCoins:
 				    buttonOK.gameObject.SetActive(true);
 				    buttonCancel.gameObject.SetActive(true);

@@ -27,7 +27,7 @@ public class EscapeKeyGate : MonoBehaviour
 		int claimed = MenuLogic.CanGetDays2();
 		if (claimed >= rewards.Length && reached > claimed)
 		{
-			PlayerPrefs.SetInt("Daily", DateTime.Now.Day);
+			PlayerPrefs.SetInt("Daily", (DateTime.Today - DateTime.MinValue).Days);
 			PlayerPrefs.SetInt("Daily2", claimed = 0);
 			reached = 1;
 		}
@@ -52,7 +52,7 @@ public class EscapeKeyGate : MonoBehaviour
 			PlayerProfile.Instance.Coins += RewardForDay(reward.day);
 			PlayerPrefs.SetInt("Daily2", reward.day);
 			// Counts the days reached from today, so the next reward waits for tomorrow.
-			PlayerPrefs.SetInt("Daily", DateTime.Now.Day - reward.day + 1);
+			PlayerPrefs.SetInt("Daily", (DateTime.Today - DateTime.MinValue).Days - reward.day + 1);
 			PlayerProfile.Instance.Save();
 			ShowRewards();
 			return;

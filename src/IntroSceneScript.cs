@@ -22,7 +22,7 @@ public class IntroSceneScript : MonoBehaviour {
 
 		RALVENIXHelper.LaunchCount ++;
 		string theme = PlayerProfile.Instance.Locale;
-		Locale.Load ("en");
+		Locale.Load (theme.Equals("undefined") ? "en" : theme);
 
 		if(!sessionCounted){
 			sessionCounted = true;
@@ -62,12 +62,14 @@ public class IntroSceneScript : MonoBehaviour {
 	}
 
 	IEnumerator AnimateLoading() {
-		loading += ".";
-		// The dots cycle: "LOADING.." gains one to "LOADING...", and the next step's "LOADING...."
-		// collapses to "LOADING.".
-		loading=loading.Replace("....",".");
-		lblTapToContinue.text = loading;
-		yield return new WaitForSecondsRealtime(0.15f);
+		while (true) {
+			loading += ".";
+			// The dots cycle: "LOADING.." gains one to "LOADING...", and the next step's "LOADING...."
+			// collapses to "LOADING.".
+			loading=loading.Replace("....",".");
+			lblTapToContinue.text = loading;
+			yield return new WaitForSecondsRealtime(0.15f);
+		}
 	}
 
 	IEnumerator LoadMenu() {
@@ -100,6 +102,7 @@ public class IntroSceneScript : MonoBehaviour {
 	void EtceteraAndroidManager_alertCancelledEvent ()
 	{
 		Prime31.EtceteraAndroidManager.alertCancelledEvent -=this.EtceteraAndroidManager_alertCancelledEvent;
+		Prime31.EtceteraAndroidManager.alertButtonClickedEvent -=this.EtceteraAndroidManager_AlertButtonClickedEvent;
 		isPopupShown = false;
 		
 		
@@ -109,6 +112,7 @@ public class IntroSceneScript : MonoBehaviour {
 	{
 		isPopupShown = false;
 		Prime31.EtceteraAndroidManager.alertButtonClickedEvent -=this.EtceteraAndroidManager_AlertButtonClickedEvent;
+		Prime31.EtceteraAndroidManager.alertCancelledEvent -=this.EtceteraAndroidManager_alertCancelledEvent;
 		RALVENIXAnalyticsHelper.LogEvent("Exit Popup",obj);
 		// Must match the "Yes" label passed to showAlert, or the game never quits.
 		if(obj=="Yes"){

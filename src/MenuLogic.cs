@@ -69,6 +69,7 @@ public class MenuLogic : MonoBehaviour
 
 	static bool interstitRequested;
 	static bool BannerCreated;
+	bool gdprOpen;
 
 	public GameObject Header;
 	public GameObject FreeRideMenu;
@@ -76,9 +77,9 @@ public class MenuLogic : MonoBehaviour
 
 	public static int CanGetDays()
 	{
-		// Uses only the day of the month. The same day as the stored value gives 1, e.g. stored 10
-		// and today 12 gives 3.
-		return DateTime.Now.Day - PlayerPrefs.GetInt("Daily", DateTime.Now.Day) + 1;
+		// Counts days since 1 January 0001, so a month's end is crossed. The same day as the stored
+		// value gives 1, e.g. stored 10 and today 12 gives 3.
+		return (DateTime.Today - DateTime.MinValue).Days - PlayerPrefs.GetInt("Daily", (DateTime.Today - DateTime.MinValue).Days) + 1;
 	}
 
 	public static int CanGetDays2()
@@ -91,7 +92,7 @@ public class MenuLogic : MonoBehaviour
 
 		// Seeded only on first run, so existing values are kept.
 		if (!PlayerPrefs.HasKey("Daily"))
-			PlayerPrefs.SetInt( "Daily", DateTime.Now.Day);
+			PlayerPrefs.SetInt( "Daily", (DateTime.Today - DateTime.MinValue).Days);
 
 		if (!PlayerPrefs.HasKey("Daily2"))
 			PlayerPrefs.SetInt("Daily2", 0);
@@ -125,6 +126,7 @@ public class MenuLogic : MonoBehaviour
 			EscapeKeyGate.ignoreEscape = true;
 			MainMenu.SetActive(false);
 			GDPR_SHOWN = true;
+			gdprOpen = true;
 		}
 	}
 
@@ -164,6 +166,13 @@ public class MenuLogic : MonoBehaviour
 			case GameSettings.LastEvent.Credits:
 				OnShowMenu(CreditsMenu);
 				break;
+		}
+
+		// Hiding the menus above let escape through again; the consent panel keeps both closed.
+		if (gdprOpen)
+		{
+			MainMenu.SetActive(false);
+			EscapeKeyGate.ignoreEscape = true;
 		}
 
 		if (RALVENIXHelper.IsDirectGarage)

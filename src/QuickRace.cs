@@ -352,7 +352,7 @@ public class QuickRace : MonoBehaviour
         if (GameSettings.Instance.GameMode == GameMode.Knockout)
         {
             GameSettings.Instance.NumberOfDrivers = 4;
-            if (GameSettings.Instance.opponents == OpponentsType.Same)
+            if (GameSettings.Instance.opponents == OpponentsType.Same && dir != 0 || GameSettings.Instance.opponents == OpponentsType.Random && dir == 0)
             {
                 GameSettings.Instance.opponents = OpponentsType.Random;
                 OpponentImages[1].SetActive(true);
@@ -401,11 +401,11 @@ public class QuickRace : MonoBehaviour
 
         OpponentText.text = OpponentStrings[opponents];
 
-        if (opponents > 0 && opponents < 6)
+        if (opponents > 0 && opponents <= GameSettings.Instance.MaxOpponents)
         {
             OpponentImages[0].SetActive(true);
         }
-        else if (opponents >= 6)
+        else if (opponents > GameSettings.Instance.MaxOpponents)
         {
             OpponentImages[1].SetActive(true);
         }

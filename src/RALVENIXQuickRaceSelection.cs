@@ -213,7 +213,7 @@ public class RALVENIXQuickRaceSelection : MonoBehaviour {
         break;
     }
 
-    GameSettings.Instance.laps = r.length;
+    GameSettings.Instance.laps = r.mode != GameMode.ABRace ? r.length : 1;
     GameSettings.Instance.GameMode = r.mode;
     GameSettings.Instance.NumberOfDrivers = r.opponentCount + 1;
     if (r.mode == GameMode.Knockout){

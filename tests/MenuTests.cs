@@ -31,21 +31,23 @@ public class MenuTests
 	public void MenuStackBackEscapeGdprQuickRaceLockAndBackToIntro()
 	{
 		string prefs = Host.NewPrefs();
-		string[] s = Shows(Host.Run(ToMenu + "show\ntap MenuLogic.OnShowMenu CreditsMenu\nshow\nkey Escape\nshow\ntap MenuLogic.OnShowMenu CreditsMenu\ntap MenuLogic.OnBackMenu\n"
-			+ "tap MenuLogic.CloseGDPR\nwait 0.6\nshow\ntap MenuLogic.OnShowMenu QuickRaceMenu\nkey Escape\nshow\ntap MenuLogic.QRUnlockPopupOK\nshow\nkey Escape\nshow", prefs));
+		string[] s = Shows(Host.Run(ToMenu + "show\nkey Escape\nshow\ntap MenuLogic.CloseGDPR\nwait 0.6\ntap MenuLogic.OnShowMenu CreditsMenu\nshow\nkey Escape\nshow\ntap MenuLogic.OnShowMenu CreditsMenu\ntap MenuLogic.OnBackMenu\n"
+			+ "show\ntap MenuLogic.OnShowMenu QuickRaceMenu\nkey Escape\nshow\ntap MenuLogic.QRUnlockPopupOK\nshow\nkey Escape\nshow", prefs));
 		Assert.Equal(1, Saved(prefs).GetProperty("GDPR_SHOWN").GetInt32());
-		Assert.Contains("MAIN MENU", s[0]);
-		Assert.Contains("CREDITS", s[1]);
+		Assert.DoesNotContain("MAIN MENU", s[0]);
+		Assert.StartsWith("MenuScene", s[1]);
 		Assert.DoesNotContain("MAIN MENU", s[1]);
-		Assert.Contains("MAIN MENU", s[2]);
-		Assert.DoesNotContain("CREDITS", s[2]);
+		Assert.Contains("CREDITS", s[2]);
+		Assert.DoesNotContain("MAIN MENU", s[2]);
 		Assert.Contains("MAIN MENU", s[3]);
 		Assert.DoesNotContain("CREDITS", s[3]);
-		Assert.Contains("MenuScene", s[4]);
-		Assert.Contains("qr.value: YOU NEED TO WIN 15 RACES IN CAREER MODE TO UNLOCK QUICK RACE!!", s[4]);
-		Assert.DoesNotContain("YOU NEED TO WIN", s[5]);
-		Assert.Contains("MAIN MENU", s[5]);
-		Assert.StartsWith("IntroScene", s[6]);
+		Assert.Contains("MAIN MENU", s[4]);
+		Assert.DoesNotContain("CREDITS", s[4]);
+		Assert.Contains("MenuScene", s[5]);
+		Assert.Contains("qr.value: YOU NEED TO WIN 15 RACES IN CAREER MODE TO UNLOCK QUICK RACE!!", s[5]);
+		Assert.DoesNotContain("YOU NEED TO WIN", s[6]);
+		Assert.Contains("MAIN MENU", s[6]);
+		Assert.StartsWith("IntroScene", s[7]);
 	}
 
 	[Theory]
@@ -93,7 +95,7 @@ public class MenuTests
 		Assert.Contains("coins: 500", again);
 		Assert.Contains("Day2/day.value: DAY 2", again);
 
-		int today = DateTime.Now.Day;
+		int today = (DateTime.Today - DateTime.MinValue).Days;
 		string missed = Prefs("{\"GDPR_SHOWN\": 1, \"Daily\": " + (today - 3) + ", \"Daily2\": 1}");
 		string late = Shows(Host.Run(ToMenu + "tap MenuLogic.OnClickDaily\ntap EscapeKeyGate.OnClaim\ntap EscapeKeyGate.OnClaim\nshow", missed))[0];
 		Assert.Contains("coins: 750", late);
@@ -151,7 +153,7 @@ public class MenuTests
 	[Fact]
 	public void LocaleLoadsEnAndMenuLabelsShowItsText()
 	{
-		string s = Shows(Host.Run(ToMenu + "tap MenuLogic.OnClickDaily\nshow"))[0];
+		string s = Shows(Host.Run(ToMenu + "tap MenuLogic.OnClickDaily\nshow", Prefs("{\"GDPR_SHOWN\": 1}")))[0];
 		Assert.Contains("MainMenu/menu.title.main: MAIN MENU", s);
 		Assert.Contains("DailyRewardPanel/menu.title.daily: DAILY REWARD", s);
 		Assert.Contains("DailyRewardPanel/Close/menu.back: BACK", s);
@@ -161,7 +163,7 @@ public class MenuTests
 	public void MoreGamesPanelShowsTilesFromTheLocalDataAndHides()
 	{
 		string[] s = Shows(Host.Run(ToMenu + "show\ntap MenuLogic.OnGetMore\nwait 0.2\nshow\ntap FenleMex.MoreGamesPanelController.Hide\nshow\nwait 2\n"
-			+ "tap FenleMex.MoreGamesPanelController.Hide\nshow\ntap MenuLogic.OnGetMore\nwait 0.2\nshow\nwait 2\nkey Escape\nshow"));
+			+ "tap FenleMex.MoreGamesPanelController.Hide\nshow\ntap MenuLogic.OnGetMore\nwait 0.2\nshow\nwait 2\nkey Escape\nshow", Prefs("{\"GDPR_SHOWN\": 1}")));
 		Assert.DoesNotContain("MORE GAMES", s[0]);
 		Assert.Contains("MoreGames/Root/header.value: MORE GAMES", s[1]);
 		Assert.Contains("Game Box 0/name.value: Truck Trials", s[1]);

@@ -282,6 +282,7 @@ namespace FenleMex
                 }
             }
             rootPanel.gameObject.SetActive(false);
+            activeQuitButton = false;
             hidePanelEvent.Invoke();
         }
 
