@@ -596,7 +596,7 @@ public class GameLogic : MonoBehaviour
 				if (finished[k].Equals(playerVehicle))
 				{
 					position = k + 1;
-					if (GameSettings.Instance.NumberOfDrivers > 1)
+					if (GameSettings.Instance.NumberOfDrivers > 1 && position == 1)
 					{
 						PlayerProfile.Instance.RacesWon++;
 					}
@@ -646,7 +646,7 @@ public class GameLogic : MonoBehaviour
 				if (finished[idx].Equals(playerVehicle))
 				{
 					position = idx + 1;
-					if (GameSettings.Instance.NumberOfDrivers > 1)
+					if (GameSettings.Instance.NumberOfDrivers > 1 && position == 1)
 					{
 						PlayerProfile.Instance.RacesWon++;
 					}
@@ -735,7 +735,7 @@ public class GameLogic : MonoBehaviour
 					position = idx + 1;
 				}
 				resultsPositionLabels[idx].SetValues(knockoutList[idx].Key.identifier, resultText, knockoutList[idx].Key.carName, idx + 1 + ".", (3 - idx >= 0) ? (3 - idx) : 0, knockoutList[idx].Key.Equals(playerVehicle), GameSettings.Instance.GameType == GameType.Career);
-				if (knockoutList[idx].Key.Equals(playerVehicle) && GameSettings.Instance.NumberOfDrivers > 1)
+				if (knockoutList[idx].Key.Equals(playerVehicle) && GameSettings.Instance.NumberOfDrivers > 1 && idx == 0)
 				{
 					PlayerProfile.Instance.RacesWon++;
 				}
@@ -1297,10 +1297,6 @@ public class GameLogic : MonoBehaviour
 		WorldArrow.SetActive(false);
 		CountDownPanel.gameObject.SetActive(true);
 		string text = CountDownLabel.text;
-		if (CountDownLabel.text != text)
-		{
-			CountDownLabel.GetComponent<Animator>().Play("Change", -1, 0f);
-		}
 		if (countDown <= 0f)
 		{
 			CountDownPanel.gameObject.SetActive(false);
@@ -1350,6 +1346,10 @@ public class GameLogic : MonoBehaviour
 			countdownlastnumber = Mathf.FloorToInt(countDown);
 		}
 		CountDownLabel.text = ((countDown <= 1f) ? "GO!" : Mathf.FloorToInt(countDown).ToString());
+		if (CountDownLabel.text != text)
+		{
+			CountDownLabel.GetComponent<Animator>().Play("Change", -1, 0f);
+		}
 	}
 
 	private void StartGame()
@@ -2290,7 +2290,7 @@ public class GameLogic : MonoBehaviour
 		for (int i = 0; i < gameModeCollector.Checkpoints.Length; i++)
 		{
 			Transform checkpoint = UnityEngine.Object.Instantiate(checkpointRoot.GetChild(i));
-			checkpoint.position = new Vector3(checkpoint.position.x + vector.x, terrainManager.GetHeight(checkpoint.position.x, checkpoint.position.y), checkpoint.position.z + vector.z);
+			checkpoint.position = new Vector3(checkpoint.position.x + vector.x, terrainManager.GetHeight(checkpoint.position.x, checkpoint.position.z), checkpoint.position.z + vector.z);
 			gameModeCollector.Checkpoints[i] = checkpoint;
 		}
 		Instance.GameStateChangedHandler += gameModeCollector.OnGameStateChanged;
@@ -2474,7 +2474,7 @@ public class GameLogic : MonoBehaviour
 				}
 				Positions_temp.AddRange(Positions_sublist);
 			}
-			Positions = Positions_temp;
+			Positions = new List<KeyValuePair<Driver, float>>(Positions_temp);
 		}
 		for (int m = 0; m < Positions.Count; m++)
 		{

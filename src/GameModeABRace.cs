@@ -77,18 +77,17 @@ public class GameModeABRace : MonoBehaviour
     {
         int currentCheckpointIndex = Checkpoints.IndexOf(m);
 
-        if (currentCheckpointIndex == 0)
-        {
-            driver.currentLap++;
-        }
-
-
         if (driver.LastCheckpointIndex + 1 == currentCheckpointIndex || (driver.LastCheckpointIndex == Checkpoints.Count - 1 && currentCheckpointIndex == 0))
         {
+            if (currentCheckpointIndex == 0)
+            {
+                driver.currentLap++;
+            }
+
             currentCheckpointIndex = driver.LastCheckpointIndex != Checkpoints.Count - 1 ? currentCheckpointIndex : 0;
             driver.prevTarget = driver.Target;
             driver.Target = Checkpoints[currentCheckpointIndex + 1 == Checkpoints.Count ? 0 : currentCheckpointIndex + 1].transform;
-            driver.nextTarget = Checkpoints[currentCheckpointIndex + 2 >= Checkpoints.Count ? 1 : currentCheckpointIndex + 2].transform;
+            driver.nextTarget = Checkpoints[(currentCheckpointIndex + 2) % Checkpoints.Count].transform;
 
             if (driver.getType() == DriverType.Computer)
             {

@@ -82,7 +82,7 @@ public class GameModeCircuitRace : MonoBehaviour
             currentCheckpointIndex = driver.LastCheckpointIndex != Checkpoints.Count - 1 ? currentCheckpointIndex : 0;
             driver.prevTarget = driver.Target;
             driver.Target = Checkpoints[currentCheckpointIndex + 1 == Checkpoints.Count ? 0 : currentCheckpointIndex + 1].transform;
-            driver.nextTarget = Checkpoints[currentCheckpointIndex + 2 >= Checkpoints.Count ? 1 : currentCheckpointIndex + 2].transform;
+            driver.nextTarget = Checkpoints[(currentCheckpointIndex + 2) % Checkpoints.Count].transform;
 
             if (driver.getType() == DriverType.Computer)
             {

@@ -124,7 +124,7 @@ public class GameModeKnockout : MonoBehaviour {
 
 			driver.prevTarget = driver.Target;
 			driver.Target = Checkpoints[currentCheckIndex + 1 == Checkpoints.Count ? 0 : currentCheckIndex + 1].transform;
-            driver.nextTarget = Checkpoints[currentCheckIndex+2 >= Checkpoints.Count ? 1 : currentCheckIndex + 2].transform;
+            driver.nextTarget = Checkpoints[(currentCheckIndex + 2) % Checkpoints.Count].transform;
 
             if (driver.getType() == DriverType.Computer)
                 driver.need_path = true;

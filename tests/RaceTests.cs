@@ -10,6 +10,8 @@ public class RaceTests
 	const string Load = "tap MenuLogic.OnStartGame\nwait 1\ntap Loading.OnNextClicked\nwait 1\n";
 	const string Gas = "tap InputManager.OnGas\n";
 	const string End = "tap GameLogic.OnShowLEScreen\n";
+	/// <summary>The debug line the profile writes when the races-won count goes from 0 to 1.</summary>
+	const string RaceWon = @"(?m)^100 10 2\r?$";
 
 	/// <summary>A returning player's prefs (intros seen, career unlocked up to the given event), plus extra JSON members.</summary>
 	static string Prefs(int stage, string extra = "")
@@ -69,6 +71,7 @@ public class RaceTests
 		Assert.Contains("TopInfoLabel: Laps: 1/2", output);
 		Assert.Contains("Results/ScoreLabel: CHECKPOINTS", output);
 		Assert.Contains("Results/Row3/Name: You", output);
+		Assert.DoesNotMatch(RaceWon, output);
 	}
 
 	[Fact]
@@ -91,6 +94,12 @@ public class RaceTests
 		Assert.Equal("2", saved.GetProperty("CareerStageUnlocked").GetString());
 		Assert.Equal("3", saved.GetProperty("careerRewards").GetString().Split(',')[1]);
 		Assert.Contains("Hawaii", saved.GetProperty("unlockedContent").GetString());
+		Assert.Matches(RaceWon, output);
+
+		string knockedOut = Career(1, Gas + "wait 6\ntap InputManager.OnGasRelease\nwait 120\nshow\n");
+		Assert.Contains("Results/Row3/Name: You", knockedOut);
+		Assert.Contains("Results/Row3/Score: KO", knockedOut);
+		Assert.DoesNotMatch(RaceWon, knockedOut);
 	}
 
 	[Fact]
