@@ -168,7 +168,8 @@ public class MenuLogic : MonoBehaviour
 				break;
 		}
 
-		// Hiding the menus above let escape through again; the consent panel keeps both closed.
+		// The menus hidden above let escape through again and the switch may show the main menu:
+		// while the consent panel is open, both stay closed.
 		if (gdprOpen)
 		{
 			MainMenu.SetActive(false);
