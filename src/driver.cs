@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Norrario;
 
 /*
  * This is the class for the driver, whether it be player or AI

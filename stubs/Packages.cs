@@ -1,5 +1,5 @@
 // Stand-in for script packages that the game names only in `using` lines (DOTween, Unity Ads,
-// SgLib, ProgressBar, Norrario): nothing of them is called, so each holds one empty marker type.
+// SgLib, ProgressBar): nothing of them is called, so each holds one empty marker type.
 namespace DG.Tweening
 {
 	internal static class Package
@@ -22,13 +22,6 @@ namespace SgLib
 }
 
 namespace ProgressBar
-{
-	internal static class Package
-	{
-	}
-}
-
-namespace Norrario
 {
 	internal static class Package
 	{
