@@ -781,7 +781,7 @@ public class CarControl : MonoBehaviour
     {
         if (GameLogic.Instance != null && GameLogic.Instance.groundParticleSystem != null)
         {
-            GameObject groundParticle = (GameObject)Instantiate(GameLogic.Instance.groundParticleSystem);
+            GameObject groundParticle = Instantiate(GameLogic.Instance.groundParticleSystem);
 
             groundParticle.transform.parent = _parent;
             groundParticle.transform.position = Vector3.zero;
@@ -798,7 +798,7 @@ public class CarControl : MonoBehaviour
 
         if (GameLogic.Instance != null && GameLogic.Instance.waterParticleSystem != null)
         {
-            GameObject waterParticles = (GameObject)Instantiate(GameLogic.Instance.waterParticleSystem);
+            GameObject waterParticles = Instantiate(GameLogic.Instance.waterParticleSystem);
 
             waterParticles.transform.parent = _parent;
             waterParticles.transform.position = Vector3.zero;

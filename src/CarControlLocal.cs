@@ -170,7 +170,7 @@ public class CarControlLocal : MonoBehaviour
 				// this improves stability.
 				steerSpeed *=  Mathf.Min( speed / 12.0f, 1.5f );
 			}
-			float newSteerAngle = car.ActualSteerAngle + ( ( float )sign * Time.deltaTime * steerSpeed * car.MaximumSteerAngle);
+			float newSteerAngle = car.ActualSteerAngle + ( sign * Time.deltaTime * steerSpeed * car.MaximumSteerAngle);
 
 			// check if we've gone far enough and clamp to the target if so
 			if ( ( sign > 0 && newSteerAngle > targetSteerAngle ) ||
@@ -185,7 +185,7 @@ public class CarControlLocal : MonoBehaviour
 		}
 		else
 		{
-			car.ActualSteerRatio += ( Time.deltaTime * car.SteerSpeed * Mathf.Sign( (float)steer ) );
+			car.ActualSteerRatio += ( Time.deltaTime * car.SteerSpeed * Mathf.Sign( steer ) );
 		}
 	}
 }

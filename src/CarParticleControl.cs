@@ -232,7 +232,7 @@ public class CarParticleControl : MonoBehaviour
 	{
 		GameObject go = Instantiate (particlePrefab) as GameObject;
 
-		AnimationControl pe = go.GetComponent<AnimationControl>() as AnimationControl;
+		AnimationControl pe = go.GetComponent<AnimationControl>();
 
 		go.transform.parent = w.WheelGraphic;
 		go.transform.localPosition = new Vector3(0, -w.Collider.radius, 0);

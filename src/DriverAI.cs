@@ -65,7 +65,7 @@ public class DriverAI : Driver {
 	{
 		base.Start ();
 
-		agent = ((GameObject)Instantiate(GameLogic.Instance.navMeshAgentPrefab)).GetComponent<NavMeshAgent>();
+		agent = Instantiate(GameLogic.Instance.navMeshAgentPrefab).GetComponent<NavMeshAgent>();
 		agent.transform.name = name + "'s navigator";
 
 		collector = GameLogic.Instance.transform.GetComponent<GameModeCollector>();

@@ -28,7 +28,7 @@ public class DriverPlayer : Driver {
 			CarCamera cam = gameObject.GetComponentInChildren<CarCamera>();
 			if (cam != null) cam.gameObject.SetActive(false);
 			
-			GameObject startCam = (GameObject)Instantiate(GameLogic.Instance.StartCamera, transform.position, Quaternion.identity);
+			GameObject startCam = Instantiate(GameLogic.Instance.StartCamera, transform.position, Quaternion.identity);
 			startCam.transform.rotation = transform.rotation;
 			string sctrigger = "start0" + Random.Range(1, 5);
 			Debug.Log(sctrigger);

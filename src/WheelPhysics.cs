@@ -1701,7 +1701,7 @@ public class WheelPhysics : MonoBehaviour
 		float num4 = longitudinalCoefficients[9] * Fz + longitudinalCoefficients[10];
 		float num5 = longitudinalCoefficients[11] * Fz + longitudinalCoefficients[12];
 		float num6 = longitudinalCoefficients[6] * Fz * Fz + longitudinalCoefficients[7] * Fz + longitudinalCoefficients[8];
-		return num2 * (float)Math.Sin(longitudinalCoefficients[0] * Math.Atan(num3 * (1f - num6) * (slip + num4) + num6 * Math.Atan((double)(num3 * (slip + num4))))) + num5;
+		return num2 * (float)Math.Sin(longitudinalCoefficients[0] * Math.Atan(num3 * (1f - num6) * (slip + num4) + num6 * Math.Atan(num3 * (slip + num4)))) + num5;
 	}
 
 	private float CalcLateralForce0(float Fz, float slipAngle)
@@ -1730,7 +1730,7 @@ public class WheelPhysics : MonoBehaviour
 		// instead.
 		if (num2 <= -Mathf.Epsilon || num2 >= Mathf.Epsilon)
 		{
-			float num5 = LateralCoefficients[3] * (float)Math.Sin(2.0 * Math.Atan((double)(Fz / LateralCoefficients[4]))) * (1f - LateralCoefficients[5] * Math.Abs(camber));
+			float num5 = LateralCoefficients[3] * (float)Math.Sin(2.0 * Math.Atan(Fz / LateralCoefficients[4])) * (1f - LateralCoefficients[5] * Math.Abs(camber));
 			num4 = num5 / (LateralCoefficients[0] * num2);
 		}
 		else
@@ -1739,7 +1739,7 @@ public class WheelPhysics : MonoBehaviour
 		}
 		float num6 = LateralCoefficients[8] * camber + LateralCoefficients[9] * Fz + LateralCoefficients[10];
 		float num7 = LateralCoefficients[12] * Fz + LateralCoefficients[13];
-		return num2 * (float)Math.Sin(LateralCoefficients[0] * Math.Atan(num4 * (1f - num3) * (slipAngle + num6) + num3 * Math.Atan((double)(num4 * (slipAngle + num6))))) + num7;
+		return num2 * (float)Math.Sin(LateralCoefficients[0] * Math.Atan(num4 * (1f - num3) * (slipAngle + num6) + num3 * Math.Atan(num4 * (slipAngle + num6)))) + num7;
 	}
 
 	private float CalcLongitudinalForceUnit(float Fz, float slip)

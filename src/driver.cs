@@ -167,7 +167,7 @@ public class Driver : MonoBehaviour {
 
     public float GetSplineTravel()
     {
-        return (float)(currentLap - 1) + spline_travel;
+        return (currentLap - 1) + spline_travel;
     }
 
     public void SetBoS(float value)
