@@ -1358,12 +1358,12 @@ public class CarControl : MonoBehaviour
 
             if (!w.Collider.DriveWheel)
             {
-                w.TireGraphic.Rotate(57.29578f * w.Collider.angularVelocity * Time.deltaTime, 0, 0);
+                w.TireGraphic.Rotate(Mathf.Rad2Deg * w.Collider.angularVelocity * Time.deltaTime, 0, 0);
             }
 
             if (w.Collider.DriveWheel)
             {
-                w.TireGraphic.Rotate(57.29578f * w.Collider.angularVelocity * Time.deltaTime, 0, 0);
+                w.TireGraphic.Rotate(Mathf.Rad2Deg * w.Collider.angularVelocity * Time.deltaTime, 0, 0);
             }
         }
     }

@@ -1721,7 +1721,7 @@ public class WheelPhysics : MonoBehaviour
 	{
 		Fz *= 0.001f;
 		// Slip angle arrives in radians and is converted to degrees.
-		slipAngle *= 57.29578f;
+		slipAngle *= Mathf.Rad2Deg;
 		float num = LateralCoefficients[1] * Fz + LateralCoefficients[2];
 		float num2 = num * Fz;
 		float num3 = LateralCoefficients[6] * Fz + LateralCoefficients[7];
@@ -1997,7 +1997,7 @@ public class WheelPhysics : MonoBehaviour
 			// full compression it sits at the origin.
 			model.transform.localPosition = Vector3.up * (compression - 1f) * suspensionTravel;
 			// rotation is in radians and Euler takes degrees.
-			model.transform.localRotation = Quaternion.Euler(57.29578f * rotation, steeringAngle, 0f);
+			model.transform.localRotation = Quaternion.Euler(Mathf.Rad2Deg * rotation, steeringAngle, 0f);
 		}
 		updateHandbrakeGrip();
 	}
@@ -2088,7 +2088,7 @@ public class WheelPhysics : MonoBehaviour
 		// Blends a soft atan saturation with a hard Min, weighted by fade. The result never
 		// exceeds LoadCapacity. Example: Fy = 1, capacity 1, fade 0.5 gives 0.5 * 0.639 + 0.5 * 1
 		// ≈ 0.82.
-		return Mathf.Atan(Fy * 1.57079637f / LoadCapacity) / 1.57079637f * LoadCapacity * fade + Mathf.Min(Fy, LoadCapacity) * (1f - fade);
+		return Mathf.Atan(Fy * PI2 / LoadCapacity) / PI2 * LoadCapacity * fade + Mathf.Min(Fy, LoadCapacity) * (1f - fade);
 	}
 
 	private float PacFc(float slip, float Fy, float extra_friction, float vhub, float angvel, float st_mul)
