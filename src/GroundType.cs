@@ -8,9 +8,7 @@ public class GroundType : MonoBehaviour
     private GroundData groundData;
     private void Awake()
     {
-        GameObject obj = Instantiate(groundPrefab);
-
-        groundData = obj.GetComponent<GroundData>();
+        groundData = Instantiate(groundPrefab).GetComponent<GroundData>();
     }
 
     public GroundData getGroundData()

@@ -203,9 +203,7 @@ public class Powertrain : MonoBehaviour {
 		if(rpm < minRPM) 
 			rpm = minRPM;
 		
-		float retVal = torqueCurve.Evaluate(rpm) * Mathf.Abs(throttle);
-
-		return retVal;
+		return torqueCurve.Evaluate(rpm) * Mathf.Abs(throttle);
 	}
 	
 	public float ratio;

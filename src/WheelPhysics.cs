@@ -2235,8 +2235,7 @@ public class WheelPhysics : MonoBehaviour
 			// rest. It only reaches the force once speed and rollres2 both exceed 0.1, and it acts
 			// against the hub velocity.
 			rollres2 = Load * Mathf.Sign(num17) * mParams[17] + Load * (num17 * num17) * mParams[36];
-			float x = Fz - rollres;
-			Vector3 vector = new Vector3(Fx, 0f, x);
+			Vector3 vector = new Vector3(Fx, 0f, Fz - rollres);
 			if (num17 > 0.1f && rollres2 > 0.1f)
 			{
 				vector.x -= rollres2 * vhub_x / num17;
