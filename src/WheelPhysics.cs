@@ -1775,21 +1775,21 @@ public class WheelPhysics : MonoBehaviour
 	/// </summary>
 	private void InitSlipMaxima()
 	{
-		float num = 0f;
-		float num2 = 0.001f;
-		for (; (!(num >= CalcLongitudinalForce(2750f, num2))); num2 += 0.001f)
+		float lastForce = 0f;
+		float slipInput = 0.001f;
+		for (; (!(lastForce >= CalcLongitudinalForce(2750f, slipInput))); slipInput += 0.001f)
 		{
-			num = CalcLongitudinalForce(2750f, num2);
+			lastForce = CalcLongitudinalForce(2750f, slipInput);
 		}
-		maxSlip = num2 - 0.001f;
-		num = 0f;
-		float num3 = 0.001f;
-		while (!(num >= CalcLateralForce(2750f, num3)))
+		maxSlip = slipInput - 0.001f;
+		lastForce = 0f;
+		float angleInput = 0.001f;
+		while (!(lastForce >= CalcLateralForce(2750f, angleInput)))
 		{
-			num = CalcLateralForce(2750f, num3);
-			num3 += 0.001f;
+			lastForce = CalcLateralForce(2750f, angleInput);
+			angleInput += 0.001f;
 		}
-		maxAngle = num3 - 0.001f;
+		maxAngle = angleInput - 0.001f;
 	}
 
 	private void Awake()
@@ -1875,12 +1875,12 @@ public class WheelPhysics : MonoBehaviour
 	/// </summary>
 	private Vector3 CalcSuspensionForce()
 	{
-		float num = compression * fullCompressionSpringForce;
-		normalForce = num;
+		float springForce = compression * fullCompressionSpringForce;
+		normalForce = springForce;
 		// Damping opposes wheel velocity along the ground normal. The total force is applied along
 		// the body's up axis.
-		float num2 = Vector3.Dot(localVelo, groundNormal) * damping;
-		return (num - num2 + suspensionForceInput) * body.transform.up;
+		float damperForce = Vector3.Dot(localVelo, groundNormal) * damping;
+		return (springForce - damperForce + suspensionForceInput) * body.transform.up;
 	}
 
 	private float SlipAngle()
@@ -1910,43 +1910,43 @@ public class WheelPhysics : MonoBehaviour
 		// The ray starts where the wheel will be after this step, using the current point
 		// velocity.
 		Vector3 origin = CurrentPos + pointVelocity * Time.deltaTime;
-		float num = suspensionTravel + radius;
+		float rayLength = suspensionTravel + radius;
 		// Tests the last hit collider alone first. The whole scene is cast only when that misses.
 		if (hit.collider != null)
 		{
 			ray.origin = origin;
 			ray.direction = -up;
-			onGround = hit.collider.Raycast(ray, out hit, num);
+			onGround = hit.collider.Raycast(ray, out hit, rayLength);
 			if (!onGround)
 			{
-				onGround = Physics.Raycast(origin, -up, out hit, num, layerMask);
+				onGround = Physics.Raycast(origin, -up, out hit, rayLength, layerMask);
 			}
 		}
 		else
 		{
-			onGround = Physics.Raycast(origin, -up, out hit, num, layerMask);
+			onGround = Physics.Raycast(origin, -up, out hit, rayLength, layerMask);
 		}
 		// A trigger is not ground. Re-casts from the current position, not the advanced origin.
-		// Because num shrinks with each accepted hit, the nearest non-trigger hit within range is
+		// Because rayLength shrinks with each accepted hit, the nearest non-trigger hit within range is
 		// the one kept.
 		if (onGround && hit.collider.isTrigger)
 		{
 			onGround = false;
-			RaycastHit[] array = Physics.RaycastAll(CurrentPos, -up, num, layerMask);
-			for (int i = 0; i < array.Length; i++)
+			RaycastHit[] hits = Physics.RaycastAll(CurrentPos, -up, rayLength, layerMask);
+			for (int i = 0; i < hits.Length; i++)
 			{
-				if (!array[i].collider.isTrigger && array[i].distance <= num)
+				if (!hits[i].collider.isTrigger && hits[i].distance <= rayLength)
 				{
-					hit = array[i];
+					hit = hits[i];
 					onGround = true;
-					num = hit.distance;
+					rayLength = hit.distance;
 				}
 			}
 		}
-		float num2 = compression;
+		float lastCompression = compression;
 		if (onGround)
 		{
-			num = hit.distance;
+			rayLength = hit.distance;
 			groundNormal = new Vector3(Vector3.Dot(transform.right, hit.normal), Vector3.Dot(transform.up, hit.normal), Vector3.Dot(transform.forward, hit.normal));
 			// Example: radius 0.5, travel 0.2. Hit distance 0.6 gives 0.5, 0.7 gives 0, and under
 			// 0.5 goes above 1. The unclamped value is used for the spring force and for
@@ -1972,14 +1972,14 @@ public class WheelPhysics : MonoBehaviour
 			RoadForce = Vector3.zero;
 			// In the air there is no tyre force; drive and friction still act. Friction stops the
 			// wheel but never reverses it.
-			float num3 = inertia + drivetrainInertia;
-			float num4 = driveTorque * Time.deltaTime / num3;
-			float num5 = brakeFrictionTorque * brake + handbrakeFrictionTorque * handbrake + frictionTorque + driveFrictionTorque;
-			float num6 = num5 * Time.deltaTime / num3;
-			angularVelocity += num4;
-			if (Mathf.Abs(angularVelocity) > num6)
+			float totalInertia = inertia + drivetrainInertia;
+			float driveDelta = driveTorque * Time.deltaTime / totalInertia;
+			float airFrictionTorque = brakeFrictionTorque * brake + handbrakeFrictionTorque * handbrake + frictionTorque + driveFrictionTorque;
+			float frictionDelta = airFrictionTorque * Time.deltaTime / totalInertia;
+			angularVelocity += driveDelta;
+			if (Mathf.Abs(angularVelocity) > frictionDelta)
 			{
-				angularVelocity -= num6 * Mathf.Sign(angularVelocity);
+				angularVelocity -= frictionDelta * Mathf.Sign(angularVelocity);
 			}
 			else
 			{
@@ -1988,7 +1988,7 @@ public class WheelPhysics : MonoBehaviour
 			slipRatio = 0f;
 			slipVelo = 0f;
 		}
-		deltacompression = compression - num2;
+		deltacompression = compression - lastCompression;
 		compression = Mathf.Clamp01(compression);
 		rotation += angularVelocity * Time.deltaTime;
 		if (model != null)
@@ -2010,19 +2010,19 @@ public class WheelPhysics : MonoBehaviour
 	{
 		slip = 0f;
 		Vector3 pointVelocity = body.GetPointVelocity(transform.position);
-		float num = Mathf.Abs(Vector3.Dot(transform.forward, pointVelocity));
-		float num2 = Mathf.Clamp(Vector3.Dot(transform.right, pointVelocity), -1f, 1f);
-		float num3 = Mathf.Abs(radius * angularVelocity);
-		if (num3 > num)
+		float groundSpeed = Mathf.Abs(Vector3.Dot(transform.forward, pointVelocity));
+		float lateralSpeed = Mathf.Clamp(Vector3.Dot(transform.right, pointVelocity), -1f, 1f);
+		float surfaceSpeed = Mathf.Abs(radius * angularVelocity);
+		if (surfaceSpeed > groundSpeed)
 		{
-			slip = Mathf.Max(0f, 1f - num / num3);
+			slip = Mathf.Max(0f, 1f - groundSpeed / surfaceSpeed);
 		}
-		if (num3 < num)
+		if (surfaceSpeed < groundSpeed)
 		{
-			slip = Mathf.Max(0f, 1f - num3 / num);
+			slip = Mathf.Max(0f, 1f - surfaceSpeed / groundSpeed);
 		}
 		longslip = slip;
-		slip += (lateralslip = Mathf.Max(0f, Mathf.Abs(num2)));
+		slip += (lateralslip = Mathf.Max(0f, Mathf.Abs(lateralSpeed)));
 		slip *= 0.5f;
 		if (GameLogic.Instance != null && carControl.checkWater)
 		{
@@ -2072,15 +2072,15 @@ public class WheelPhysics : MonoBehaviour
 
 	private void calcSlip(float vhub, Vector3 relgvel, out float slip_angle, out float slip_ratio)
 	{
-		float num = angularVelocity * radius;
-		float num2 = vhub - num;
+		float surfaceSpeed = angularVelocity * radius;
+		float slipSpeed = vhub - surfaceSpeed;
 		// Taking |z| keeps the slip angle's sign the same when rolling backwards. relgvel is the
 		// negated local velocity.
 		slip_angle = Mathf.Atan2(relgvel.x, Mathf.Abs(relgvel.z));
 		// Slip ratio is (hub speed − surface speed) / |hub speed|. Example: vhub 10 and ωr 12 give
 		// −0.2, so wheelspin is negative and a locked wheel gives 1. It is exactly 0 when vhub is
 		// 0, which avoids a division by zero.
-		slip_ratio = ((vhub == 0f) ? 0f : (num2 / Mathf.Abs(vhub)));
+		slip_ratio = ((vhub == 0f) ? 0f : (slipSpeed / Mathf.Abs(vhub)));
 	}
 
 	private float PacEffectiveLoad(float Fy, float LoadCapacity, float fade)
@@ -2253,11 +2253,11 @@ public class WheelPhysics : MonoBehaviour
 
 	private Vector3 CalcRoadForce2()
 	{
-		float num = steeringAngle;
-		Vector3 vector = Vector3.zero;
-		float num2 = inertia + drivetrainInertia;
+		float angle = steeringAngle;
+		Vector3 force = Vector3.zero;
+		float totalInertia = inertia + drivetrainInertia;
 		totalFrictionTorque = brakeFrictionTorque * brake + handbrakeFrictionTorque * handbrake + driveFrictionTorque + frictionTorque;
-		frictionAngularDelta = totalFrictionTorque * Time.deltaTime / num2;
+		frictionAngularDelta = totalFrictionTorque * Time.deltaTime / totalInertia;
 		// Drive torque divides by wheel inertia alone, while friction divides by wheel plus
 		// drivetrain inertia.
 		driveAngularDelta = driveTorque * Time.deltaTime / inertia;
@@ -2266,24 +2266,24 @@ public class WheelPhysics : MonoBehaviour
 		Vector3 relgvel = new Vector3(0f - vhub_x, 0f, 0f - vhub);
 		calcSlip(vhub, relgvel, out slipAngle, out slipRatio);
 		Fy = SuspensionForce.magnitude;
-		Vector3 vector2 = calcPacejka(wheelVelo, Fy, vhub, vhub_x, slipAngle, slipRatio);
+		Vector3 tyreForce = calcPacejka(wheelVelo, Fy, vhub, vhub_x, slipAngle, slipRatio);
 		// Below 5 m/s hub speed, and with a drive delta of 0.1 or less, the tyre force does not
 		// feed back into wheel spin.
 		if (Mathf.Abs(vhub) > 5f || Mathf.Abs(driveAngularDelta) > 0.1f)
 		{
-			float num3 = vector2.z * radius * Time.deltaTime / inertia;
-			angularVelocity -= num3;
+			float tyreAngularDelta = tyreForce.z * radius * Time.deltaTime / inertia;
+			angularVelocity -= tyreAngularDelta;
 		}
 		angularVelocity += driveAngularDelta;
 		// Friction pulls the spin toward zero but never reverses it. Because Mathf.Sign(0) is 1, a
 		// wheel at rest stays at 0.
-		float num4 = angularVelocity - frictionAngularDelta * Mathf.Sign(angularVelocity);
-		angularVelocity = ((Mathf.Sign(angularVelocity) == Mathf.Sign(num4)) ? num4 : 0f);
+		float slowedAngularVelocity = angularVelocity - frictionAngularDelta * Mathf.Sign(angularVelocity);
+		angularVelocity = ((Mathf.Sign(angularVelocity) == Mathf.Sign(slowedAngularVelocity)) ? slowedAngularVelocity : 0f);
 		Vector3 forward = transform.forward;
 		Vector3 right = transform.right;
-		Vector3 vector3 = forward * vector2.z + right * vector2.x;
-		vector += vector3;
-		oldAngle = num;
-		return vector;
+		Vector3 worldTyreForce = forward * tyreForce.z + right * tyreForce.x;
+		force += worldTyreForce;
+		oldAngle = angle;
+		return force;
 	}
 }
