@@ -178,7 +178,7 @@ public class DriverAI : Driver {
 		race_initialized = false;
 		
 		hasCollectibleTarget = false;
-		hk = collector_timing;
+		collector_search_timer = collector_timing;
 		collector_item_search_attempt = 0;
 
 		SetLevel (baseLevel);
@@ -552,7 +552,7 @@ public class DriverAI : Driver {
 		
 		if (collector != null)
 		{
-			if (!hasCollectibleTarget || hk > collector_timing)
+			if (!hasCollectibleTarget || collector_search_timer > collector_timing)
 			{
 				collector_item_search_attempt++;
 				Transform candidate = collector.FindBestCollectible(transform);
@@ -575,12 +575,12 @@ public class DriverAI : Driver {
 					}
 				}
 
-				hk = 0;
+				collector_search_timer = 0;
 			}
 		}
 
 		if (!hasCollectibleTarget)
-			hk += Time.deltaTime;
+			collector_search_timer += Time.deltaTime;
 		
 		
 		off_track = 0f;

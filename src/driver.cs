@@ -101,7 +101,7 @@ public class Driver : MonoBehaviour {
         outside = false;
     }
 
-    protected float hk;
+    protected float collector_search_timer;
 
     void Update() {
 
