@@ -312,12 +312,12 @@ public class Loading : MonoBehaviour
 
 	void ActivateScene()
 	{
-		// When the map contains a G2WLSOBJ, its "Container" child is hidden and LoadingScene is
+		// When the map contains a G2WLoadingSceneObject, its "Container" child is hidden and LoadingScene is
 		// kept as the active scene. transform.Find returns null if there is no such child.
-		G2WLSOBJ sceneLogicObject = FindObjectOfType<G2WLSOBJ>();
-		if( sceneLogicObject != null)
+		G2WLoadingSceneObject loadingSceneObject = FindObjectOfType<G2WLoadingSceneObject>();
+		if( loadingSceneObject != null)
 		{
-			sceneLogicObject.transform.Find("Container").gameObject.SetActive(false);
+			loadingSceneObject.transform.Find("Container").gameObject.SetActive(false);
             GameLogic gameLogic = FindObjectOfType<GameLogic>();
             Debug.Log("Pausing the Game for HTP");
 

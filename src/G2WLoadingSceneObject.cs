@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class G2WLSOBJ : MonoBehaviour {
+public class G2WLoadingSceneObject : MonoBehaviour {
 
   // Use this for initialization
   void Start () {
