@@ -76,7 +76,7 @@ public class Garage : MonoBehaviour
             yield return new WaitForEndOfFrame();
 
             string[] ss = info.Id.Split('/');
-            loaded_car = (GameObject)Instantiate(Resources.Load<GameObject>("Vehicles/Show/" + ss[ss.Length - 1]), Vector3.zero, Quaternion.identity);
+            loaded_car = Instantiate(Resources.Load<GameObject>("Vehicles/Show/" + ss[ss.Length - 1]), Vector3.zero, Quaternion.identity);
             loaded_car.GetComponent<CarControl>().MenuMode(true);
 
             textureChanger = loaded_car.GetComponentInChildren<TextureChanger>();

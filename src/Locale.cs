@@ -45,7 +45,7 @@ public static class Locale
 	public static void Load( string lang )
 	{
 		XmlSerializer serializer = new XmlSerializer( typeof( LangItem[] ), new XmlRootAttribute() { ElementName = "items" } );
-		TextAsset xmlText = (TextAsset)Resources.Load<TextAsset>( lang );
+		TextAsset xmlText = Resources.Load<TextAsset>( lang );
 		MemoryStream memoryStream = new MemoryStream( xmlText.bytes, false );
 		XmlReader xmlReader = XmlReader.Create( memoryStream, new XmlReaderSettings() { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null } );
 		LangItem[] items = (LangItem[])serializer.Deserialize( xmlReader );

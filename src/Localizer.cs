@@ -24,7 +24,7 @@ public class Localizer : MonoBehaviour
 
 
         // FindObjectsOfTypeAll also returns Text on inactive objects.
-        labels = new List<global::UnityEngine.UI.Text>(Resources.FindObjectsOfTypeAll<Text>());       
+        labels = new List<Text>(Resources.FindObjectsOfTypeAll<Text>());       
         StartCoroutine(RunOnScene());
     }
 
