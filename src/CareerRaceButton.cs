@@ -45,9 +45,9 @@ public class CareerRaceButton : MonoBehaviour {
 
     #region PRIVATE
 
-    private void Lock(bool flag) {
-        lockBg.SetActive(flag);
-        lockicon.SetActive(flag);
+    private void Lock(bool locked) {
+        lockBg.SetActive(locked);
+        lockicon.SetActive(locked);
     }
     private void Refresh() {
         bool g2waChecked = false;

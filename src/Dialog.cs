@@ -96,9 +96,9 @@ public class Dialog : MonoBehaviour {
 
 				    buyText.text = "Buy Coins".ToUpper();
 
-				    Text okText = buttonCancel.GetComponentInChildren<Text>();
+				    Text laterText = buttonCancel.GetComponentInChildren<Text>();
 
-				    okText.text = "Later".ToUpper();
+				    laterText.text = "Later".ToUpper();
 				    break;
 
 

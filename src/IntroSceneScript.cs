@@ -21,8 +21,8 @@ public class IntroSceneScript : MonoBehaviour {
 	void Awake(){
 
 		RALVENIXHelper.LaunchCount ++;
-		string theme = PlayerProfile.Instance.Locale;
-		Locale.Load (theme.Equals("undefined") ? "en" : theme);
+		string locale = PlayerProfile.Instance.Locale;
+		Locale.Load (locale.Equals("undefined") ? "en" : locale);
 
 		if(!sessionCounted){
 			sessionCounted = true;
@@ -108,14 +108,14 @@ public class IntroSceneScript : MonoBehaviour {
 		
 	}
 
-	void EtceteraAndroidManager_AlertButtonClickedEvent (string obj)
+	void EtceteraAndroidManager_AlertButtonClickedEvent (string button)
 	{
 		isPopupShown = false;
 		Prime31.EtceteraAndroidManager.alertButtonClickedEvent -=this.EtceteraAndroidManager_AlertButtonClickedEvent;
 		Prime31.EtceteraAndroidManager.alertCancelledEvent -=this.EtceteraAndroidManager_alertCancelledEvent;
-		RALVENIXAnalyticsHelper.LogEvent("Exit Popup",obj);
+		RALVENIXAnalyticsHelper.LogEvent("Exit Popup",button);
 		// Must match the "Yes" label passed to showAlert, or the game never quits.
-		if(obj=="Yes"){
+		if(button=="Yes"){
 			Application.Quit();
 			
 		}

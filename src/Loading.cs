@@ -172,7 +172,7 @@ public class Loading : MonoBehaviour
 	void IntroduceRace(GameMode gameMode)
 	{
 		string title = string.Empty;
-		string title1 = string.Empty;
+		string description = string.Empty;
 
 		switch (gameMode)
 		{
@@ -186,27 +186,27 @@ public class Loading : MonoBehaviour
 				return;
 
 			case GameMode.Jam:
-				title1 = "Go past all the green smoke gates before opponents do and cross the required number of the gates to win the race.";
+				description = "Go past all the green smoke gates before opponents do and cross the required number of the gates to win the race.";
 				imgGate.SetActive(true);
 				break;
 
 			case GameMode.Collector:
-				title1 = "Collect the given number of checkpoints before the opponents do.";
+				description = "Collect the given number of checkpoints before the opponents do.";
 				imgCheckpoint.SetActive(true);
 				break;
 
 			case GameMode.Race:
-				title1 = "Race to the finish line.Finish in either 1st, 2nd and 3rd position to win the race.";
+				description = "Race to the finish line.Finish in either 1st, 2nd and 3rd position to win the race.";
 				imgRace.SetActive(true);
 				break;
 
 			case GameMode.Knockout:
-				title1 = "Player finishing the lap at the last position gets eliminated. Finish in either 1st, 2nd and 3rd position to win the race.";
+				description = "Player finishing the lap at the last position gets eliminated. Finish in either 1st, 2nd and 3rd position to win the race.";
 				imgRace.SetActive(true);
 				break;
 
 			case GameMode.ABRace:
-				title1 = "Sprint. Finish in either 1st, 2nd and 3rd position to win the race.";
+				description = "Sprint. Finish in either 1st, 2nd and 3rd position to win the race.";
 				imgRace.SetActive(true);
 				break;
 
@@ -218,7 +218,7 @@ public class Loading : MonoBehaviour
 		title = gameModeNames[GameSettings.Instance.GameMode];
 		
 		introPopupTitle.text = title.ToUpper();
-		introPopupDesc.text = title1.ToUpper();
+		introPopupDesc.text = description.ToUpper();
 		introPopup.SetActive(true);
 		commonBG2.SetActive(true);
 		TutsUI.SetActive(true);

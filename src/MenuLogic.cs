@@ -281,10 +281,10 @@ public class MenuLogic : MonoBehaviour
 
 		if (MenuStack.Count > 0)
 		{
-			GameObject obj = MenuStack.Peek();
-			if (obj != null && obj != nextMenu)
+			GameObject current = MenuStack.Peek();
+			if (current != null && current != nextMenu)
 			{
-				obj.SetActive(false);
+				current.SetActive(false);
 				nextMenu.SetActive(true);
 				MenuStack.Push(nextMenu);
 			}

@@ -306,11 +306,11 @@ public class Options : MonoBehaviour
         UpdateControlScheme();
     }
 
-    void SetSetting(int flag)
+    void SetSetting(int scheme)
     {
-        arrow.transform.Find("1").gameObject.SetActive(flag == 1);
-        tilt.transform.Find("1").gameObject.SetActive(flag == 2);
-        wheel.transform.Find("1").gameObject.SetActive(flag == 3);
+        arrow.transform.Find("1").gameObject.SetActive(scheme == 1);
+        tilt.transform.Find("1").gameObject.SetActive(scheme == 2);
+        wheel.transform.Find("1").gameObject.SetActive(scheme == 3);
     }
 
     void UpdateControlScheme()
