@@ -75,8 +75,8 @@ public class Garage : MonoBehaviour
 
             yield return new WaitForEndOfFrame();
 
-            string[] ss = info.Id.Split('/');
-            loaded_car = Instantiate(Resources.Load<GameObject>("Vehicles/Show/" + ss[ss.Length - 1]), Vector3.zero, Quaternion.identity);
+            string[] idParts = info.Id.Split('/');
+            loaded_car = Instantiate(Resources.Load<GameObject>("Vehicles/Show/" + idParts[idParts.Length - 1]), Vector3.zero, Quaternion.identity);
             loaded_car.GetComponent<CarControl>().MenuMode(true);
 
             textureChanger = loaded_car.GetComponentInChildren<TextureChanger>();
@@ -152,9 +152,9 @@ public class Garage : MonoBehaviour
 
     public void OnBuyPaintJob(int index)
     {
-        VehiclePaintInfo buspaint = GameSettings.Instance.AllVehicle[selected_car].paints[index];
+        VehiclePaintInfo paint = GameSettings.Instance.AllVehicle[selected_car].paints[index];
 
-        if (buspaint.UnlockPrice <= PlayerProfile.Instance.Coins)
+        if (paint.UnlockPrice <= PlayerProfile.Instance.Coins)
         {
             ForPurchasePaintJob = index;
             BuyPaintJobwithMoney();

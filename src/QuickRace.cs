@@ -150,9 +150,9 @@ public class QuickRace : MonoBehaviour
         {
             if (quickScroll)
             {
-                Vector3 a = MapScrollviewContent.localPosition;
-                a.y = mapScrollviewtargetOffset + (mapImageHeightOffset / 2);
-                MapScrollviewContent.localPosition = a;
+                Vector3 position = MapScrollviewContent.localPosition;
+                position.y = mapScrollviewtargetOffset + (mapImageHeightOffset / 2);
+                MapScrollviewContent.localPosition = position;
                 quickScroll = false;
                 scrolling = quickScroll;
             }

@@ -194,26 +194,26 @@ public static class RALVENIXHelper {
       if(GameSettings.Instance.GameMode == GameMode.Freeride){
         return "FreeDrive";
       }
-      string str = string.Empty;
-      int num = 0;
+      string league = string.Empty;
+      int race = 0;
       switch (RALVENIXQuickRaceSelection.LeagueSelected)
       {
       case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.BeginnerLeague:
-        num = RALVENIXQuickRaceSelection.currentRace;
-        str = "BL";
+        race = RALVENIXQuickRaceSelection.currentRace;
+        league = "BL";
         break;
       case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.MediumLeague:
-        num = RALVENIXQuickRaceSelection.currentRace;
-        str = "ML";
+        race = RALVENIXQuickRaceSelection.currentRace;
+        league = "ML";
         break;
       case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.ProLeague:
-        num = RALVENIXQuickRaceSelection.currentRace;
-        str = "PL";
+        race = RALVENIXQuickRaceSelection.currentRace;
+        league = "PL";
         break;
       default:
         break;
       }
-      chapter = string.Format("QuickRace:{0}:{1}", str, num + 1);
+      chapter = string.Format("QuickRace:{0}:{1}", league, race + 1);
     }
     return chapter;
   }
