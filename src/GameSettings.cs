@@ -251,8 +251,7 @@ public class GameSettings
             maxOppenents = 3;
         }
 
-        QualityGame qgame = PlayerProfile.Instance.Quality;
-        switch (qgame)
+        switch (PlayerProfile.Instance.Quality)
         {
             case QualityGame.QG_Low:
                 qPosteffect = QualityPosteffect.QP_None;

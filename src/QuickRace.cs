@@ -233,8 +233,7 @@ public class QuickRace : MonoBehaviour
             GameModeImages[i].SetActive(false);
         }
 
-        int gameModeIndex = (int)(GameSettings.Instance.GameMode);
-        GameModeImages[gameModeIndex].SetActive(true);
+        GameModeImages[(int)GameSettings.Instance.GameMode].SetActive(true);
     }
 
     public void OnLengthChange(int dir)

@@ -119,8 +119,7 @@ namespace FenleMex
 
             orientation = Screen.orientation;
             cameraList.Clear();
-            Camera[] tmp = FindObjectsOfType<Camera>();
-            foreach (Camera camera in tmp)
+            foreach (Camera camera in FindObjectsOfType<Camera>())
             {
                 cameraList.Add(new CameraConfig(camera));
             }
