@@ -443,7 +443,7 @@ public class GameLogic : MonoBehaviour
 		UpdatePurchaseUI();
 		RALVENIXHelper.LetterboxIFiPhoneX(Camera.main);
 		Application.targetFrameRate = 60;
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		SetupQuality();
 		currentRaceTrack = GameSettings.Instance.raceTrack;
 		soundManager = GameObject.Find("soundmanager").GetComponent<SoundManager>();
@@ -2554,7 +2554,7 @@ public class GameLogic : MonoBehaviour
 		RALVENIXAnalyticsHelper.LogEvent("Camera Button");
 		if (carCamera != null)
 		{
-			carCamera.Type = (((int)carCamera.Type + 1 <= 2) ? (carCamera.Type + 1) : default(CarCamera.CameraType));
+			carCamera.Type = (((int)carCamera.Type + 1 <= 2) ? (carCamera.Type + 1) : CarCamera.CameraType.Hood);
 			RALVENIXAnalyticsHelper.LogEvent("Camera View Screen", carCamera.Type.ToString());
 		}
 	}

@@ -83,7 +83,7 @@ public class GameModeJam : MonoBehaviour
             if (GameLogic.Instance.vehicles[i].Score / gateScore >= gateAmmount)
             {
                 GameLogic.Instance.GameOver();
-				GameLogic.Instance.GUISounds.PlayEvent(65);
+				GameLogic.Instance.GUISounds.PlayEvent(GUISound.Wasted);
                 GameLogic.Instance.Voices.PlayEvent(eVoices.Game_Over, 0.1f);
                 gameover = true;
             }
@@ -120,7 +120,7 @@ public class GameModeJam : MonoBehaviour
                     GameLogic.Instance.Voices.PlayEvent(eVoices.Gate_Won, 0.1f);
                     break;
                 }
-				GameLogic.Instance.GUISounds.PlayEvent(45);
+				GameLogic.Instance.GUISounds.PlayEvent(GUISound.Activate);
             }
             else
             {

@@ -111,7 +111,7 @@ public class GameModeKnockout : MonoBehaviour {
                 Debug.Log(string.Format("Driver {0} was knocked out", position + 1));
                 GameLogic.Instance.OpponentKnockedOut(position + 1);
             }
-            GameLogic.Instance.GUISounds.PlayEvent(55);
+            GameLogic.Instance.GUISounds.PlayEvent(GUISound.Notification4);
         }
     }
 
@@ -146,7 +146,7 @@ public class GameModeKnockout : MonoBehaviour {
                     GameLogic.Instance.GameOver();
                     if (win == false)
                     {
-						GameLogic.Instance.GUISounds.PlayEvent(65);
+						GameLogic.Instance.GUISounds.PlayEvent(GUISound.Wasted);
                         GameLogic.Instance.Voices.PlayEvent(eVoices.Game_Over, 0);
                     }
                     win = true;
@@ -172,7 +172,7 @@ public class GameModeKnockout : MonoBehaviour {
             // Show only if player just hit checkpoint
             if (driver == GameLogic.Instance.PlayerVehicle)
             {
-				GameLogic.Instance.GUISounds.PlayEvent(45);
+				GameLogic.Instance.GUISounds.PlayEvent(GUISound.Activate);
                 int nextCheckPoint = currentCheckIndex + 1 == Checkpoints.Count ? 0 : currentCheckIndex + 1;
                 if (driver.currentLap <= GameSettings.Instance.laps)
                 {
