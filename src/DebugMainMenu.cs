@@ -28,7 +28,7 @@ public class DebugMainMenu : MonoBehaviour
 
 		foreach(MapInfo map in GameSettings.Instance.AllMaps)
 		{
-			Button bt = (Button) Instantiate(templateB);
+			Button bt = Instantiate(templateB);
 			bt.transform.parent = canvas.transform;
 			bt.GetComponent<RectTransform>().position = new Vector3(posX, posY, 0);
 			// StartMap loads the scene named by the button, so each map Id must be a scene name in

@@ -363,7 +363,7 @@ public class GameLogic : MonoBehaviour
 			Shader.DisableKeyword("SIMPLE_OFF");
 		}
 		Bloom component = Camera.main.GetComponent<Bloom>();
-		if ((bool)component)
+		if (component)
 		{
 			QualityPosteffect posteffectQuality = GameSettings.Instance.PosteffectQuality;
 			if (posteffectQuality != QualityPosteffect.QP_None)
@@ -388,33 +388,33 @@ public class GameLogic : MonoBehaviour
 		Transform rainCollision = Camera.main.transform.Find("Rain_coll");
 		if (GameSettings.Instance.RainQuality == QualityRain.QR_Simple)
 		{
-			if ((bool)transform)
+			if (transform)
 			{
 				transform.gameObject.SetActive(true);
 			}
-			if ((bool)rainCollision)
+			if (rainCollision)
 			{
 				rainCollision.gameObject.SetActive(false);
 			}
 		}
 		else if (GameSettings.Instance.RainQuality == QualityRain.QR_Full)
 		{
-			if ((bool)transform)
+			if (transform)
 			{
 				transform.gameObject.SetActive(false);
 			}
-			if ((bool)rainCollision)
+			if (rainCollision)
 			{
 				rainCollision.gameObject.SetActive(true);
 			}
 		}
 		else
 		{
-			if ((bool)transform)
+			if (transform)
 			{
 				transform.gameObject.SetActive(false);
 			}
-			if ((bool)rainCollision)
+			if (rainCollision)
 			{
 				rainCollision.gameObject.SetActive(false);
 			}
@@ -422,12 +422,12 @@ public class GameLogic : MonoBehaviour
 		Transform cameraEffects = Camera.main.transform.Find("Camera_Effects");
 		if (GameSettings.Instance.SandstormQuality == QualitySandStorm.QSS_Full)
 		{
-			if ((bool)cameraEffects)
+			if (cameraEffects)
 			{
 				cameraEffects.gameObject.SetActive(true);
 			}
 		}
-		else if ((bool)cameraEffects)
+		else if (cameraEffects)
 		{
 			cameraEffects.gameObject.SetActive(false);
 		}
@@ -589,7 +589,7 @@ public class GameLogic : MonoBehaviour
 			for (int k = 0; k < finished.Count; k++)
 			{
 				int minutes = Mathf.FloorToInt(finished[k].time / 60f);
-				float seconds = Mathf.Clamp(finished[k].time - (float)(minutes * 60), 0f, 60f);
+				float seconds = Mathf.Clamp(finished[k].time - minutes * 60, 0f, 60f);
 				string text = "{0:00}:{1:00.000}";
 				string timeText = string.Format(text, minutes, seconds);
 				resultsPositionLabels[k].SetValues(finished[k].identifier, timeText, finished[k].carName, k + 1 + ".", (3 - k >= 0) ? (3 - k) : 0, finished[k].Equals(playerVehicle), GameSettings.Instance.GameType == GameType.Career);
@@ -639,7 +639,7 @@ public class GameLogic : MonoBehaviour
 			for (int idx = 0; idx < finished.Count; idx++)
 			{
 				int minutes = Mathf.FloorToInt(finished[idx].time / 60f);
-				float seconds = Mathf.Clamp(finished[idx].time - (float)(minutes * 60), 0f, 60f);
+				float seconds = Mathf.Clamp(finished[idx].time - minutes * 60, 0f, 60f);
 				string format = "{0:00}:{1:00.000}";
 				string timeText = string.Format(format, minutes, seconds);
 				resultsPositionLabels[idx].SetValues(finished[idx].identifier, timeText, finished[idx].carName, idx + 1 + ".", (3 - idx >= 0) ? (3 - idx) : 0, finished[idx].Equals(playerVehicle), GameSettings.Instance.GameType == GameType.Career);
@@ -1113,7 +1113,7 @@ public class GameLogic : MonoBehaviour
 		{
 			return;
 		}
-		if ((bool)playerVehicle.Target && (bool)WorldArrow)
+		if (playerVehicle.Target && WorldArrow)
 		{
 			Distance = Vector3.Distance(playerVehicle.Target.position, playerVehicle.transform.position);
 			WorldArrow.transform.LookAt(new Vector3(playerVehicle.Target.position.x, WorldArrow.transform.position.y - 0.15f, playerVehicle.Target.position.z));
@@ -1553,7 +1553,7 @@ public class GameLogic : MonoBehaviour
 			for (int j = 0; j < GameSettings.Instance.NumberOfDrivers - 1; j++)
 			{
 				OpponentPlayer opponentPlayer = CurrentCareerEvent._Opponents[j];
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(opponentPlayer.GetCar()), Vector3.zero, Quaternion.identity);
+				GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(opponentPlayer.GetCar()), Vector3.zero, Quaternion.identity);
 				gameObject.name = j.ToString();
 				DriverAI driverAI = gameObject.AddComponent<DriverAI>();
 				Driver component = gameObject.GetComponent<Driver>();
@@ -1600,7 +1600,7 @@ public class GameLogic : MonoBehaviour
 			{
 				bool sameCar = GameSettings.Instance.opponents == OpponentsType.Same;
 				VehicleInfo vehicleInfo = ((!sameCar) ? shuffledVehicles[l] : GameSettings.Instance.PlayerVehicle);
-				GameObject opponentObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(vehicleInfo.Id), Vector3.zero, Quaternion.identity);
+				GameObject opponentObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(vehicleInfo.Id), Vector3.zero, Quaternion.identity);
 				opponentObject.name = l.ToString();
 				DriverAI opponentAI = opponentObject.AddComponent<DriverAI>();
 				Driver opponentDriver = opponentObject.GetComponent<Driver>();
@@ -1657,7 +1657,7 @@ public class GameLogic : MonoBehaviour
 				UnityEngine.Object.DestroyImmediate(childCamera.gameObject);
 			}
 		}
-		GameObject playerObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(playerVehicle.Id), Vector3.zero, Quaternion.identity);
+		GameObject playerObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(playerVehicle.Id), Vector3.zero, Quaternion.identity);
 		this.playerVehicle = playerObject.AddComponent<DriverPlayer>();
 		this.playerVehicle.name = vehicles.Count.ToString();
 		this.playerVehicle.GetComponent<Driver>().identifier = PlayerProfile.Instance.playerName;
@@ -2126,7 +2126,7 @@ public class GameLogic : MonoBehaviour
 		Rescue.gameObject.SetActive(false);
 		gameState = GameState.Paused;
 		Time.timeScale = 0f;
-		if ((bool)InputManager.Instance)
+		if (InputManager.Instance)
 		{
 			InputManager.Instance.InputHolder.SetActive(false);
 		}
@@ -2351,7 +2351,7 @@ public class GameLogic : MonoBehaviour
 	private Transform GetSpline(Transform parent)
 	{
 		Transform transform = parent.Find("Spline");
-		if ((bool)transform)
+		if (transform)
 		{
 			Transform splineCopy = UnityEngine.Object.Instantiate(transform, transform.position, transform.rotation);
 			if (splineCopy != null)
