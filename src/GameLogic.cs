@@ -571,8 +571,7 @@ public class GameLogic : MonoBehaviour
 				{
 					continue;
 				}
-				float time = playerVehicle.time * (1f + playerVehicle.DistanceTraveled - list[i].Key.DistanceTraveled);
-				list[i].Key.time = time;
+				list[i].Key.time = playerVehicle.time * (1f + playerVehicle.DistanceTraveled - list[i].Key.DistanceTraveled);
 			}
 			list.Sort((KeyValuePair<Driver, float> firstPair, KeyValuePair<Driver, float> nextPair) => firstPair.Value.CompareTo(nextPair.Value));
 			if (finished.Count < vehicles.Count)
@@ -590,8 +589,7 @@ public class GameLogic : MonoBehaviour
 			{
 				int minutes = Mathf.FloorToInt(finished[k].time / 60f);
 				float seconds = Mathf.Clamp(finished[k].time - minutes * 60, 0f, 60f);
-				string text = "{0:00}:{1:00.000}";
-				string timeText = string.Format(text, minutes, seconds);
+				string timeText = string.Format("{0:00}:{1:00.000}", minutes, seconds);
 				resultsPositionLabels[k].SetValues(finished[k].identifier, timeText, finished[k].carName, k + 1 + ".", (3 - k >= 0) ? (3 - k) : 0, finished[k].Equals(playerVehicle), GameSettings.Instance.GameType == GameType.Career);
 				if (finished[k].Equals(playerVehicle))
 				{
@@ -621,8 +619,7 @@ public class GameLogic : MonoBehaviour
 				{
 					continue;
 				}
-				float estimatedTime = playerVehicle.time * (1f + playerVehicle.DistanceTraveled - abList[m].Key.DistanceTraveled);
-				abList[m].Key.time = estimatedTime;
+				abList[m].Key.time = playerVehicle.time * (1f + playerVehicle.DistanceTraveled - abList[m].Key.DistanceTraveled);
 			}
 			abList.Sort((KeyValuePair<Driver, float> firstPair, KeyValuePair<Driver, float> nextPair) => firstPair.Value.CompareTo(nextPair.Value));
 			if (finished.Count < vehicles.Count)
@@ -640,8 +637,7 @@ public class GameLogic : MonoBehaviour
 			{
 				int minutes = Mathf.FloorToInt(finished[idx].time / 60f);
 				float seconds = Mathf.Clamp(finished[idx].time - minutes * 60, 0f, 60f);
-				string format = "{0:00}:{1:00.000}";
-				string timeText = string.Format(format, minutes, seconds);
+				string timeText = string.Format("{0:00}:{1:00.000}", minutes, seconds);
 				resultsPositionLabels[idx].SetValues(finished[idx].identifier, timeText, finished[idx].carName, idx + 1 + ".", (3 - idx >= 0) ? (3 - idx) : 0, finished[idx].Equals(playerVehicle), GameSettings.Instance.GameType == GameType.Career);
 				if (finished[idx].Equals(playerVehicle))
 				{
