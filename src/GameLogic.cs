@@ -362,35 +362,35 @@ public class GameLogic : MonoBehaviour
 			Shader.EnableKeyword("SIMPLE_ON");
 			Shader.DisableKeyword("SIMPLE_OFF");
 		}
-		Bloom component = Camera.main.GetComponent<Bloom>();
-		if (component)
+		Bloom bloom = Camera.main.GetComponent<Bloom>();
+		if (bloom)
 		{
 			QualityPosteffect posteffectQuality = GameSettings.Instance.PosteffectQuality;
 			if (posteffectQuality != QualityPosteffect.QP_None)
 			{
 				if (posteffectQuality != QualityPosteffect.QP_WithoutFlare)
 				{
-					component.enabled = true;
-					component.enableFlare = true;
+					bloom.enabled = true;
+					bloom.enableFlare = true;
 				}
 				else
 				{
-					component.enabled = true;
-					component.enableFlare = false;
+					bloom.enabled = true;
+					bloom.enableFlare = false;
 				}
 			}
 			else
 			{
-				component.enabled = false;
+				bloom.enabled = false;
 			}
 		}
-		Transform transform = Camera.main.transform.Find("Rain");
+		Transform rain = Camera.main.transform.Find("Rain");
 		Transform rainCollision = Camera.main.transform.Find("Rain_coll");
 		if (GameSettings.Instance.RainQuality == QualityRain.QR_Simple)
 		{
-			if (transform)
+			if (rain)
 			{
-				transform.gameObject.SetActive(true);
+				rain.gameObject.SetActive(true);
 			}
 			if (rainCollision)
 			{
@@ -399,9 +399,9 @@ public class GameLogic : MonoBehaviour
 		}
 		else if (GameSettings.Instance.RainQuality == QualityRain.QR_Full)
 		{
-			if (transform)
+			if (rain)
 			{
-				transform.gameObject.SetActive(false);
+				rain.gameObject.SetActive(false);
 			}
 			if (rainCollision)
 			{
@@ -410,9 +410,9 @@ public class GameLogic : MonoBehaviour
 		}
 		else
 		{
-			if (transform)
+			if (rain)
 			{
-				transform.gameObject.SetActive(false);
+				rain.gameObject.SetActive(false);
 			}
 			if (rainCollision)
 			{
@@ -873,10 +873,10 @@ public class GameLogic : MonoBehaviour
 		dictionary.Add("GameMode", gameMode.ToString());
 		dictionary.Add("Player Car", GameSettings.Instance.PlayerVehicle.Name);
 		dictionary.Add("pos", position.ToString());
-		HorizontalLayoutGroup component = ResultsCareerRewardText.transform.parent.GetComponent<HorizontalLayoutGroup>();
-		if (component != null)
+		HorizontalLayoutGroup layoutGroup = ResultsCareerRewardText.transform.parent.GetComponent<HorizontalLayoutGroup>();
+		if (layoutGroup != null)
 		{
-			component.enabled = false;
+			layoutGroup.enabled = false;
 			Invoke("EnableHLG", 0.25f);
 		}
 	}
@@ -1009,11 +1009,11 @@ public class GameLogic : MonoBehaviour
 
 	private void EnableHLG()
 	{
-		HorizontalLayoutGroup component = ResultsCareerRewardText.transform.parent.GetComponent<HorizontalLayoutGroup>();
-		if (component != null)
+		HorizontalLayoutGroup layoutGroup = ResultsCareerRewardText.transform.parent.GetComponent<HorizontalLayoutGroup>();
+		if (layoutGroup != null)
 		{
-			component.enabled = true;
-			component.spacing += component.spacing * 0.1f;
+			layoutGroup.enabled = true;
+			layoutGroup.spacing += layoutGroup.spacing * 0.1f;
 			Debug.LogWarning("HLG Spacing fixed");
 		}
 	}
@@ -1262,25 +1262,25 @@ public class GameLogic : MonoBehaviour
 			RALVENIXAnalyticsHelper.LogEvent("Interim Screen Shown-" + GameSettings.Instance.GameType + ":" + (GameSettings.Instance.currentCareerEvent + 1));
 			return;
 		}
-		string text = string.Empty;
+		string leagueCode = string.Empty;
 		int raceNumber;
 		switch (RALVENIXQuickRaceSelection.LeagueSelected)
 		{
 		case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.BeginnerLeague:
 			raceNumber = RALVENIXQuickRaceSelection.BLStageUnlocked;
-			text = "BL";
+			leagueCode = "BL";
 			break;
 		case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.MediumLeague:
 			raceNumber = RALVENIXQuickRaceSelection.MLStageUnlocked;
-			text = "ML";
+			leagueCode = "ML";
 			break;
 		case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.ProLeague:
 			raceNumber = RALVENIXQuickRaceSelection.PLStageUnlocked;
-			text = "PL";
+			leagueCode = "PL";
 			break;
 		}
 		raceNumber = RALVENIXQuickRaceSelection.currentRace + 1;
-		RALVENIXAnalyticsHelper.LogEvent("Interim Screen Shown-" + GameSettings.Instance.GameType + "-" + text + ":" + raceNumber);
+		RALVENIXAnalyticsHelper.LogEvent("Interim Screen Shown-" + GameSettings.Instance.GameType + "-" + leagueCode + ":" + raceNumber);
 	}
 
 	private void RefreshCountDown()
@@ -1292,7 +1292,7 @@ public class GameLogic : MonoBehaviour
 		CompassPanel.gameObject.SetActive(false);
 		WorldArrow.SetActive(false);
 		CountDownPanel.gameObject.SetActive(true);
-		string text = CountDownLabel.text;
+		string previousText = CountDownLabel.text;
 		if (countDown <= 0f)
 		{
 			CountDownPanel.gameObject.SetActive(false);
@@ -1342,7 +1342,7 @@ public class GameLogic : MonoBehaviour
 			countdownlastnumber = Mathf.FloorToInt(countDown);
 		}
 		CountDownLabel.text = ((countDown <= 1f) ? "GO!" : Mathf.FloorToInt(countDown).ToString());
-		if (CountDownLabel.text != text)
+		if (CountDownLabel.text != previousText)
 		{
 			CountDownLabel.GetComponent<Animator>().Play("Change", -1, 0f);
 		}
@@ -1409,32 +1409,32 @@ public class GameLogic : MonoBehaviour
 			}
 			else
 			{
-				string text = string.Empty;
+				string leagueCode = string.Empty;
 				switch (RALVENIXQuickRaceSelection.LeagueSelected)
 				{
 				case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.BeginnerLeague:
 				{
 					QuickRaceInfo quickRaceInfo = RALVENIXQuickRaceSelection.BeginnerLeagueRaces_ST[RALVENIXQuickRaceSelection.currentRace];
-					text = "BL";
+					leagueCode = "BL";
 					break;
 				}
 				case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.MediumLeague:
 				{
 					QuickRaceInfo quickRaceInfo = RALVENIXQuickRaceSelection.MediumLeagueRaces_ST[RALVENIXQuickRaceSelection.currentRace];
-					text = "ML";
+					leagueCode = "ML";
 					break;
 				}
 				case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.ProLeague:
 				{
 					QuickRaceInfo quickRaceInfo = RALVENIXQuickRaceSelection.ProLeagueRaces_ST[RALVENIXQuickRaceSelection.currentRace];
-					text = "PL";
+					leagueCode = "PL";
 					break;
 				}
 				}
 				int raceIndex = RALVENIXQuickRaceSelection.currentRace;
-				RALVENIXAnalyticsHelper.LogEvent("Funnel-Start Level-QuickRace-" + text + ":" + (raceIndex + 1));
-				RALVENIXAnalyticsHelper.LogEvent("Start Level-QuickRace-" + text + ":" + (raceIndex + 1), "Source", startSource + string.Empty);
-				RALVENIXAnalyticsHelper.LogEvent("Start Level-QuickRace-" + text + ":" + (raceIndex + 1), "Opening Coin Balance", PlayerProfile.Instance.Coins.ToString());
+				RALVENIXAnalyticsHelper.LogEvent("Funnel-Start Level-QuickRace-" + leagueCode + ":" + (raceIndex + 1));
+				RALVENIXAnalyticsHelper.LogEvent("Start Level-QuickRace-" + leagueCode + ":" + (raceIndex + 1), "Source", startSource + string.Empty);
+				RALVENIXAnalyticsHelper.LogEvent("Start Level-QuickRace-" + leagueCode + ":" + (raceIndex + 1), "Opening Coin Balance", PlayerProfile.Instance.Coins.ToString());
 			}
 		}
 		startSource = string.Empty;
@@ -1492,19 +1492,19 @@ public class GameLogic : MonoBehaviour
 	private void SetupSpawnPoints()
 	{
 		GameMode gameMode = GameSettings.Instance.GameMode;
-		Transform transform = referenceTerrain.transform.Find((gameMode != GameMode.Knockout) ? gameMode.ToString() : GameMode.Race.ToString());
-		if (transform == null)
+		Transform modeRoot = referenceTerrain.transform.Find((gameMode != GameMode.Knockout) ? gameMode.ToString() : GameMode.Race.ToString());
+		if (modeRoot == null)
 		{
-			transform = referenceTerrain.transform.Find("Jam");
+			modeRoot = referenceTerrain.transform.Find("Jam");
 		}
 		Transform spawnRoot;
 		if (gameMode == GameMode.Race || gameMode == GameMode.Knockout || gameMode == GameMode.ABRace)
 		{
-			spawnRoot = transform.Find(currentRaceTrack.ToString() + "/SpawnPoints");
+			spawnRoot = modeRoot.Find(currentRaceTrack.ToString() + "/SpawnPoints");
 		}
 		else
 		{
-			spawnRoot = transform.Find("SpawnPoints");
+			spawnRoot = modeRoot.Find("SpawnPoints");
 		}
 		Transform spawnSet = spawnRoot.GetChild(UnityEngine.Random.Range(0, spawnRoot.childCount));
 		for (int i = 0; i < spawnSet.childCount; i++)
@@ -1540,7 +1540,7 @@ public class GameLogic : MonoBehaviour
 			drivers[swapIndex] = value;
 		}
 		VehicleInfo playerVehicle = GameSettings.Instance.PlayerVehicle;
-		int index = PlayerProfile.Instance.LastPainted[PlayerProfile.Instance.PlayerVehicleIndex];
+		int playerPaint = PlayerProfile.Instance.LastPainted[PlayerProfile.Instance.PlayerVehicleIndex];
 		int paintStep = 1;
 		if (GameSettings.Instance.GameType == GameType.Career)
 		{
@@ -1549,24 +1549,24 @@ public class GameLogic : MonoBehaviour
 			for (int j = 0; j < GameSettings.Instance.NumberOfDrivers - 1; j++)
 			{
 				OpponentPlayer opponentPlayer = CurrentCareerEvent._Opponents[j];
-				GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(opponentPlayer.GetCar()), Vector3.zero, Quaternion.identity);
-				gameObject.name = j.ToString();
-				DriverAI driverAI = gameObject.AddComponent<DriverAI>();
-				Driver component = gameObject.GetComponent<Driver>();
+				GameObject opponentObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(opponentPlayer.GetCar()), Vector3.zero, Quaternion.identity);
+				opponentObject.name = j.ToString();
+				DriverAI driverAI = opponentObject.AddComponent<DriverAI>();
+				Driver opponentDriver = opponentObject.GetComponent<Driver>();
 				if (GameSettings.Instance.currentCareerEvent < 1)
 				{
 					driverAI.timeDelay = 2f;
 				}
 				vehicles.Add(driverAI);
-				component.SetBoS(0.66f);
+				opponentDriver.SetBoS(0.66f);
 				driverAI.baseLevel = opponentPlayer.AIDifficulty;
 				driverAI.SetLevel(opponentPlayer.AIDifficulty);
-				component.identifier = drivers[j].Name;
+				opponentDriver.identifier = drivers[j].Name;
 				VehicleInfo carByID = GameSettings.Instance.GetCarByID(opponentPlayer.GetCar());
-				component.carName = carByID.Name;
-				TextureChanger textureChanger = gameObject.GetComponentInChildren<TextureChanger>();
+				opponentDriver.carName = carByID.Name;
+				TextureChanger textureChanger = opponentObject.GetComponentInChildren<TextureChanger>();
 				int paint = UnityEngine.Random.Range(0, carByID.paints.Length);
-				if (carByID.Id == playerVehicle.Id && paint == index)
+				if (carByID.Id == playerVehicle.Id && paint == playerPaint)
 				{
 					paint += paintStep;
 					paintStep = ~(paintStep - 1);
@@ -1611,7 +1611,7 @@ public class GameLogic : MonoBehaviour
 				if (sameCar)
 				{
 					paint = l % vehicleInfo.paints.Length;
-					if (paint == index)
+					if (paint == playerPaint)
 					{
 						paint += paintStep;
 						paintStep = ~(paintStep - 1);
@@ -1628,7 +1628,7 @@ public class GameLogic : MonoBehaviour
 				else
 				{
 					paint = UnityEngine.Random.Range(0, vehicleInfo.paints.Length);
-					if (vehicleInfo.Id == playerVehicle.Id && paint == index)
+					if (vehicleInfo.Id == playerVehicle.Id && paint == playerPaint)
 					{
 						paint += paintStep;
 						paintStep = ~(paintStep - 1);
@@ -1658,7 +1658,7 @@ public class GameLogic : MonoBehaviour
 		this.playerVehicle.name = vehicles.Count.ToString();
 		this.playerVehicle.GetComponent<Driver>().identifier = PlayerProfile.Instance.playerName;
 		TextureChanger playerTextureChanger = this.playerVehicle.GetComponentInChildren<TextureChanger>();
-		playerTextureChanger.ChangeTexture(playerVehicle.paints[index]);
+		playerTextureChanger.ChangeTexture(playerVehicle.paints[playerPaint]);
 		vehicles.Add(this.playerVehicle);
 		this.playerVehicle.GetComponent<Driver>().SetBoS(PlayerProfile.Instance.BrakeOnSteer * 0.66f);
 		this.playerVehicle.transform.Find("CarCamera").gameObject.SetActive(true);
@@ -1793,29 +1793,29 @@ public class GameLogic : MonoBehaviour
 		}
 		else
 		{
-			string text = string.Empty;
+			string leagueCode = string.Empty;
 			switch (RALVENIXQuickRaceSelection.LeagueSelected)
 			{
 			case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.BeginnerLeague:
 			{
 				int bLStageUnlocked = RALVENIXQuickRaceSelection.BLStageUnlocked;
-				text = "BL";
+				leagueCode = "BL";
 				break;
 			}
 			case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.MediumLeague:
 			{
 				int mLStageUnlocked = RALVENIXQuickRaceSelection.MLStageUnlocked;
-				text = "ML";
+				leagueCode = "ML";
 				break;
 			}
 			case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.ProLeague:
 			{
 				int pLStageUnlocked = RALVENIXQuickRaceSelection.PLStageUnlocked;
-				text = "PL";
+				leagueCode = "PL";
 				break;
 			}
 			}
-			RALVENIXAnalyticsHelper.LogEvent("Replay Level-QuickRace-" + text + ":" + (RALVENIXQuickRaceSelection.currentRace + 1), "Paused Screen");
+			RALVENIXAnalyticsHelper.LogEvent("Replay Level-QuickRace-" + leagueCode + ":" + (RALVENIXQuickRaceSelection.currentRace + 1), "Paused Screen");
 		}
 		popupConfirmAction = RestartFunction;
 	}
@@ -1829,29 +1829,29 @@ public class GameLogic : MonoBehaviour
 		}
 		else
 		{
-			string text = string.Empty;
+			string leagueCode = string.Empty;
 			switch (RALVENIXQuickRaceSelection.LeagueSelected)
 			{
 			case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.BeginnerLeague:
 			{
 				int bLStageUnlocked = RALVENIXQuickRaceSelection.BLStageUnlocked;
-				text = "BL";
+				leagueCode = "BL";
 				break;
 			}
 			case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.MediumLeague:
 			{
 				int mLStageUnlocked = RALVENIXQuickRaceSelection.MLStageUnlocked;
-				text = "ML";
+				leagueCode = "ML";
 				break;
 			}
 			case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.ProLeague:
 			{
 				int pLStageUnlocked = RALVENIXQuickRaceSelection.PLStageUnlocked;
-				text = "PL";
+				leagueCode = "PL";
 				break;
 			}
 			}
-			RALVENIXAnalyticsHelper.LogEvent("Replay Level-QuickRace-" + text + ":" + (RALVENIXQuickRaceSelection.currentRace + 1), "Interim Screen");
+			RALVENIXAnalyticsHelper.LogEvent("Replay Level-QuickRace-" + leagueCode + ":" + (RALVENIXQuickRaceSelection.currentRace + 1), "Interim Screen");
 		}
 		RestartFunction();
 	}
@@ -1872,35 +1872,35 @@ public class GameLogic : MonoBehaviour
 		}
 		else
 		{
-			string text = string.Empty;
+			string leagueCode = string.Empty;
 			switch (RALVENIXQuickRaceSelection.LeagueSelected)
 			{
 			case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.BeginnerLeague:
 			{
 				int bLStageUnlocked = RALVENIXQuickRaceSelection.BLStageUnlocked;
-				text = "BL";
+				leagueCode = "BL";
 				break;
 			}
 			case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.MediumLeague:
 			{
 				int mLStageUnlocked = RALVENIXQuickRaceSelection.MLStageUnlocked;
-				text = "ML";
+				leagueCode = "ML";
 				break;
 			}
 			case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.ProLeague:
 			{
 				int pLStageUnlocked = RALVENIXQuickRaceSelection.PLStageUnlocked;
-				text = "PL";
+				leagueCode = "PL";
 				break;
 			}
 			}
 			if (Instance.PlayerVehicle.RacePosition > 3)
 			{
-				RALVENIXAnalyticsHelper.LogEvent("Replay Level-QuickRace-" + text + ":" + (RALVENIXQuickRaceSelection.currentRace + 1), "Lose Screen");
+				RALVENIXAnalyticsHelper.LogEvent("Replay Level-QuickRace-" + leagueCode + ":" + (RALVENIXQuickRaceSelection.currentRace + 1), "Lose Screen");
 			}
 			else
 			{
-				RALVENIXAnalyticsHelper.LogEvent("Replay Level-QuickRace-" + text + ":" + (RALVENIXQuickRaceSelection.currentRace + 1), "End Screen");
+				RALVENIXAnalyticsHelper.LogEvent("Replay Level-QuickRace-" + leagueCode + ":" + (RALVENIXQuickRaceSelection.currentRace + 1), "End Screen");
 			}
 		}
 		RestartFunction();
@@ -1997,29 +1997,29 @@ public class GameLogic : MonoBehaviour
 			}
 			else
 			{
-				string text = string.Empty;
+				string leagueCode = string.Empty;
 				switch (RALVENIXQuickRaceSelection.LeagueSelected)
 				{
 				case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.BeginnerLeague:
 				{
 					int bLStageUnlocked = RALVENIXQuickRaceSelection.BLStageUnlocked;
-					text = "BL";
+					leagueCode = "BL";
 					break;
 				}
 				case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.MediumLeague:
 				{
 					int mLStageUnlocked = RALVENIXQuickRaceSelection.MLStageUnlocked;
-					text = "ML";
+					leagueCode = "ML";
 					break;
 				}
 				case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.ProLeague:
 				{
 					int pLStageUnlocked = RALVENIXQuickRaceSelection.PLStageUnlocked;
-					text = "PL";
+					leagueCode = "PL";
 					break;
 				}
 				}
-				RALVENIXAnalyticsHelper.LogEvent("Abandon Level-QuickRace-" + text + ":" + (RALVENIXQuickRaceSelection.currentRace + 1), "Pause Abandon", "level end");
+				RALVENIXAnalyticsHelper.LogEvent("Abandon Level-QuickRace-" + leagueCode + ":" + (RALVENIXQuickRaceSelection.currentRace + 1), "Pause Abandon", "level end");
 			}
 		}
 		StartCoroutine(menuCoroutine());
@@ -2040,29 +2040,29 @@ public class GameLogic : MonoBehaviour
 			}
 			else
 			{
-				string text = string.Empty;
+				string leagueCode = string.Empty;
 				switch (RALVENIXQuickRaceSelection.LeagueSelected)
 				{
 				case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.BeginnerLeague:
 				{
 					int bLStageUnlocked = RALVENIXQuickRaceSelection.BLStageUnlocked;
-					text = "BL";
+					leagueCode = "BL";
 					break;
 				}
 				case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.MediumLeague:
 				{
 					int mLStageUnlocked = RALVENIXQuickRaceSelection.MLStageUnlocked;
-					text = "ML";
+					leagueCode = "ML";
 					break;
 				}
 				case RALVENIXQuickRaceSelection.RALVENIXQuickRaceLeague.ProLeague:
 				{
 					int pLStageUnlocked = RALVENIXQuickRaceSelection.PLStageUnlocked;
-					text = "PL";
+					leagueCode = "PL";
 					break;
 				}
 				}
-				RALVENIXAnalyticsHelper.LogEvent("Abandon Level-QuickRace-" + text + ":" + (RALVENIXQuickRaceSelection.currentRace + 1), "Pause Abandon", "level end");
+				RALVENIXAnalyticsHelper.LogEvent("Abandon Level-QuickRace-" + leagueCode + ":" + (RALVENIXQuickRaceSelection.currentRace + 1), "Pause Abandon", "level end");
 			}
 		}
 		StartCoroutine(menuCoroutine(goHome: true));
@@ -2215,26 +2215,26 @@ public class GameLogic : MonoBehaviour
 
 	private void CreateKnockout(int laps = 3)
 	{
-		GameObject gameObject = new GameObject("PPP");
-		gameObject.transform.position = referenceTerrain.transform.position;
-		gameObject.transform.rotation = referenceTerrain.transform.rotation;
+		GameObject raceRoot = new GameObject("PPP");
+		raceRoot.transform.position = referenceTerrain.transform.position;
+		raceRoot.transform.rotation = referenceTerrain.transform.rotation;
 		GameSettings.Instance.laps = laps;
 		GameModeKnockout gameModeKnockout = base.gameObject.AddComponent<GameModeKnockout>();
-		Vector3 vector = terrainManager.GetPlayerArea().transform.position - referenceTerrain.transform.position;
-		Transform transform = referenceTerrain.transform.Find(GameMode.Race.ToString());
-		Transform checkpointRoot = transform.Find(currentRaceTrack.ToString()).Find("Checkpoints");
+		Vector3 offset = terrainManager.GetPlayerArea().transform.position - referenceTerrain.transform.position;
+		Transform modeRoot = referenceTerrain.transform.Find(GameMode.Race.ToString());
+		Transform checkpointRoot = modeRoot.Find(currentRaceTrack.ToString()).Find("Checkpoints");
 		gameModeKnockout.Checkpoints = new List<CheckPoint>(checkpointRoot.childCount);
 		trackLength = 0f;
-		Transform spline = GetSpline(transform.Find(currentRaceTrack.ToString()));
-		spline.parent = gameObject.transform;
-		Transform objects = UnityEngine.Object.Instantiate(transform.Find(currentRaceTrack.ToString()).Find("Objects"));
-		objects.parent = gameObject.transform;
-		objects.position += new Vector3(vector.x, 0f, vector.z);
+		Transform spline = GetSpline(modeRoot.Find(currentRaceTrack.ToString()));
+		spline.parent = raceRoot.transform;
+		Transform objects = UnityEngine.Object.Instantiate(modeRoot.Find(currentRaceTrack.ToString()).Find("Objects"));
+		objects.parent = raceRoot.transform;
+		objects.position += new Vector3(offset.x, 0f, offset.z);
 		for (int i = 0; i < checkpointRoot.childCount; i++)
 		{
 			Transform checkpoint = UnityEngine.Object.Instantiate(checkpointRoot.GetChild(i));
-			checkpoint.parent = gameObject.transform;
-			checkpoint.position = new Vector3(checkpoint.position.x + vector.x, checkpoint.position.y, checkpoint.position.z + vector.z);
+			checkpoint.parent = raceRoot.transform;
+			checkpoint.position = new Vector3(checkpoint.position.x + offset.x, checkpoint.position.y, checkpoint.position.z + offset.z);
 			CheckPoint component = checkpoint.GetComponent<CheckPoint>();
 			if (i == gameModeKnockout.Checkpoints.Count)
 			{
@@ -2258,15 +2258,15 @@ public class GameLogic : MonoBehaviour
 		GameModeJam gameModeJam = base.gameObject.AddComponent<GameModeJam>();
 		gameModeJam.gateAmmount = gateAmmount;
 		gameModeJam.gateScore = gateScore;
-		Vector3 vector = terrainManager.GetPlayerArea().transform.position - referenceTerrain.transform.position;
-		Transform transform = referenceTerrain.transform.Find(GameSettings.Instance.GameMode.ToString()).Find("Checkpoints");
+		Vector3 offset = terrainManager.GetPlayerArea().transform.position - referenceTerrain.transform.position;
+		Transform checkpointRoot = referenceTerrain.transform.Find(GameSettings.Instance.GameMode.ToString()).Find("Checkpoints");
 		Transform objects = UnityEngine.Object.Instantiate(referenceTerrain.transform.Find(GameSettings.Instance.GameMode.ToString()).Find("Objects"));
-		objects.position += new Vector3(vector.x, 0f, vector.z);
-		gameModeJam.Checkpoints = new Transform[transform.childCount];
-		for (int i = 0; i < transform.childCount; i++)
+		objects.position += new Vector3(offset.x, 0f, offset.z);
+		gameModeJam.Checkpoints = new Transform[checkpointRoot.childCount];
+		for (int i = 0; i < checkpointRoot.childCount; i++)
 		{
-			Transform checkpoint = UnityEngine.Object.Instantiate(transform.GetChild(i));
-			checkpoint.position = new Vector3(checkpoint.position.x + vector.x, terrainManager.GetHeight(checkpoint.position.x, checkpoint.position.z), checkpoint.position.z + vector.z);
+			Transform checkpoint = UnityEngine.Object.Instantiate(checkpointRoot.GetChild(i));
+			checkpoint.position = new Vector3(checkpoint.position.x + offset.x, terrainManager.GetHeight(checkpoint.position.x, checkpoint.position.z), checkpoint.position.z + offset.z);
 			gameModeJam.Checkpoints[i] = checkpoint;
 		}
 		Instance.GameStateChangedHandler += gameModeJam.OnGameStateChanged;
@@ -2276,9 +2276,9 @@ public class GameLogic : MonoBehaviour
 	{
 		GameSettings.Instance.targetScore = itemAmmount;
 		GameModeCollector gameModeCollector = base.gameObject.AddComponent<GameModeCollector>();
-		Vector3 vector = terrainManager.GetPlayerArea().transform.position - referenceTerrain.transform.position;
-		Transform transform = UnityEngine.Object.Instantiate(referenceTerrain.transform.Find(GameSettings.Instance.GameMode.ToString()).Find("Objects"));
-		transform.position += new Vector3(vector.x, 0f, vector.z);
+		Vector3 offset = terrainManager.GetPlayerArea().transform.position - referenceTerrain.transform.position;
+		Transform objects = UnityEngine.Object.Instantiate(referenceTerrain.transform.Find(GameSettings.Instance.GameMode.ToString()).Find("Objects"));
+		objects.position += new Vector3(offset.x, 0f, offset.z);
 		gameModeCollector.itemAmmount = itemAmmount;
 		gameModeCollector.itemScore = itemScore;
 		Transform checkpointRoot = referenceTerrain.transform.Find("Collector/Checkpoints");
@@ -2286,7 +2286,7 @@ public class GameLogic : MonoBehaviour
 		for (int i = 0; i < gameModeCollector.Checkpoints.Length; i++)
 		{
 			Transform checkpoint = UnityEngine.Object.Instantiate(checkpointRoot.GetChild(i));
-			checkpoint.position = new Vector3(checkpoint.position.x + vector.x, terrainManager.GetHeight(checkpoint.position.x, checkpoint.position.z), checkpoint.position.z + vector.z);
+			checkpoint.position = new Vector3(checkpoint.position.x + offset.x, terrainManager.GetHeight(checkpoint.position.x, checkpoint.position.z), checkpoint.position.z + offset.z);
 			gameModeCollector.Checkpoints[i] = checkpoint;
 		}
 		Instance.GameStateChangedHandler += gameModeCollector.OnGameStateChanged;
@@ -2295,15 +2295,15 @@ public class GameLogic : MonoBehaviour
 	private void CreateFreeRide()
 	{
 		GameModeFreeRide gameModeFreeRide = base.gameObject.AddComponent<GameModeFreeRide>();
-		Vector3 vector = terrainManager.GetPlayerArea().transform.position - referenceTerrain.transform.position;
-		Transform transform = referenceTerrain.transform.Find(GameSettings.Instance.GameMode.ToString()).Find("Checkpoints");
+		Vector3 offset = terrainManager.GetPlayerArea().transform.position - referenceTerrain.transform.position;
+		Transform checkpointRoot = referenceTerrain.transform.Find(GameSettings.Instance.GameMode.ToString()).Find("Checkpoints");
 		Transform objects = UnityEngine.Object.Instantiate(referenceTerrain.transform.Find(GameSettings.Instance.GameMode.ToString()).Find("Objects"));
-		objects.position += new Vector3(vector.x, 0f, vector.z);
-		gameModeFreeRide.Checkpoints = new Transform[transform.childCount];
-		for (int i = 0; i < transform.childCount; i++)
+		objects.position += new Vector3(offset.x, 0f, offset.z);
+		gameModeFreeRide.Checkpoints = new Transform[checkpointRoot.childCount];
+		for (int i = 0; i < checkpointRoot.childCount; i++)
 		{
-			Transform checkpoint = UnityEngine.Object.Instantiate(transform.GetChild(i));
-			checkpoint.position = new Vector3(checkpoint.position.x + vector.x, checkpoint.position.y, checkpoint.position.z + vector.z);
+			Transform checkpoint = UnityEngine.Object.Instantiate(checkpointRoot.GetChild(i));
+			checkpoint.position = new Vector3(checkpoint.position.x + offset.x, checkpoint.position.y, checkpoint.position.z + offset.z);
 			gameModeFreeRide.Checkpoints[i] = checkpoint;
 		}
 		Instance.GameStateChangedHandler += gameModeFreeRide.OnGameStateChanged;
@@ -2313,20 +2313,20 @@ public class GameLogic : MonoBehaviour
 	{
 		GameSettings.Instance.laps = laps;
 		GameModeABRace gameModeABRace = base.gameObject.AddComponent<GameModeABRace>();
-		Vector3 vector = terrainManager.GetPlayerArea().transform.position - referenceTerrain.transform.position;
-		Transform transform = referenceTerrain.transform.Find(GameSettings.Instance.GameMode.ToString());
-		Transform checkpointRoot = transform.Find(currentRaceTrack.ToString()).Find("Checkpoints");
-		GetSpline(transform.Find(currentRaceTrack.ToString()));
-		Transform objectsSource = transform.Find(currentRaceTrack.ToString()).Find("Objects");
+		Vector3 offset = terrainManager.GetPlayerArea().transform.position - referenceTerrain.transform.position;
+		Transform modeRoot = referenceTerrain.transform.Find(GameSettings.Instance.GameMode.ToString());
+		Transform checkpointRoot = modeRoot.Find(currentRaceTrack.ToString()).Find("Checkpoints");
+		GetSpline(modeRoot.Find(currentRaceTrack.ToString()));
+		Transform objectsSource = modeRoot.Find(currentRaceTrack.ToString()).Find("Objects");
 		Transform objects = UnityEngine.Object.Instantiate(objectsSource, objectsSource.position, objectsSource.rotation);
-		objects.position += new Vector3(vector.x, 0f, vector.z);
+		objects.position += new Vector3(offset.x, 0f, offset.z);
 		gameModeABRace.Checkpoints = new List<CheckPoint>(checkpointRoot.childCount);
 		trackLength = 0f;
 		for (int i = 0; i < checkpointRoot.childCount; i++)
 		{
 			Transform source = checkpointRoot.GetChild(i);
 			Transform checkpoint = UnityEngine.Object.Instantiate(source, source.position, source.rotation);
-			checkpoint.position = new Vector3(checkpoint.position.x + vector.x, checkpoint.position.y, checkpoint.position.z + vector.z);
+			checkpoint.position = new Vector3(checkpoint.position.x + offset.x, checkpoint.position.y, checkpoint.position.z + offset.z);
 			CheckPoint component = checkpoint.GetComponent<CheckPoint>();
 			if (i == gameModeABRace.Checkpoints.Count)
 			{
@@ -2346,10 +2346,10 @@ public class GameLogic : MonoBehaviour
 
 	private Transform GetSpline(Transform parent)
 	{
-		Transform transform = parent.Find("Spline");
-		if (transform)
+		Transform spline = parent.Find("Spline");
+		if (spline)
 		{
-			Transform splineCopy = UnityEngine.Object.Instantiate(transform, transform.position, transform.rotation);
+			Transform splineCopy = UnityEngine.Object.Instantiate(spline, spline.position, spline.rotation);
 			if (splineCopy != null)
 			{
 				splineCopy.position -= new Vector3(250f, 0f, 250f);
@@ -2374,26 +2374,26 @@ public class GameLogic : MonoBehaviour
 
 	private void CreateRace(int laps)
 	{
-		GameObject gameObject = new GameObject("PPP");
-		gameObject.transform.position = referenceTerrain.transform.position;
-		gameObject.transform.rotation = referenceTerrain.transform.rotation;
+		GameObject raceRoot = new GameObject("PPP");
+		raceRoot.transform.position = referenceTerrain.transform.position;
+		raceRoot.transform.rotation = referenceTerrain.transform.rotation;
 		GameSettings.Instance.laps = laps;
 		GameModeCircuitRace gameModeCircuitRace = base.gameObject.AddComponent<GameModeCircuitRace>();
-		Vector3 vector = terrainManager.GetPlayerArea().transform.position - referenceTerrain.transform.position;
-		Transform transform = referenceTerrain.transform.Find(GameSettings.Instance.GameMode.ToString());
-		Transform checkpointRoot = transform.Find(currentRaceTrack.ToString()).Find("Checkpoints");
-		Transform spline = GetSpline(transform.Find(currentRaceTrack.ToString()));
-		spline.parent = gameObject.transform;
-		Transform objects = UnityEngine.Object.Instantiate(transform.Find(currentRaceTrack.ToString()).Find("Objects"));
-		objects.parent = gameObject.transform;
-		objects.position += new Vector3(vector.x, 0f, vector.z);
+		Vector3 offset = terrainManager.GetPlayerArea().transform.position - referenceTerrain.transform.position;
+		Transform modeRoot = referenceTerrain.transform.Find(GameSettings.Instance.GameMode.ToString());
+		Transform checkpointRoot = modeRoot.Find(currentRaceTrack.ToString()).Find("Checkpoints");
+		Transform spline = GetSpline(modeRoot.Find(currentRaceTrack.ToString()));
+		spline.parent = raceRoot.transform;
+		Transform objects = UnityEngine.Object.Instantiate(modeRoot.Find(currentRaceTrack.ToString()).Find("Objects"));
+		objects.parent = raceRoot.transform;
+		objects.position += new Vector3(offset.x, 0f, offset.z);
 		gameModeCircuitRace.Checkpoints = new List<CheckPoint>(checkpointRoot.childCount);
 		trackLength = 0f;
 		for (int i = 0; i < checkpointRoot.childCount; i++)
 		{
 			Transform checkpoint = UnityEngine.Object.Instantiate(checkpointRoot.GetChild(i));
-			checkpoint.position = new Vector3(checkpoint.position.x + vector.x, checkpoint.position.y, checkpoint.position.z + vector.z);
-			checkpoint.parent = gameObject.transform;
+			checkpoint.position = new Vector3(checkpoint.position.x + offset.x, checkpoint.position.y, checkpoint.position.z + offset.z);
+			checkpoint.parent = raceRoot.transform;
 			CheckPoint component = checkpoint.GetComponent<CheckPoint>();
 			if (i == gameModeCircuitRace.Checkpoints.Count)
 			{
