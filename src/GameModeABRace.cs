@@ -73,9 +73,9 @@ public class GameModeABRace : MonoBehaviour
 
     }
 
-    public void OnVehicleHitCheckPointTrigger(CheckPoint m, Driver driver)
+    public void OnVehicleHitCheckPointTrigger(CheckPoint checkpoint, Driver driver)
     {
-        int currentCheckpointIndex = Checkpoints.IndexOf(m);
+        int currentCheckpointIndex = Checkpoints.IndexOf(checkpoint);
 
         if (driver.LastCheckpointIndex + 1 == currentCheckpointIndex || (driver.LastCheckpointIndex == Checkpoints.Count - 1 && currentCheckpointIndex == 0))
         {
@@ -121,7 +121,7 @@ public class GameModeABRace : MonoBehaviour
                 //Particles on next next checkpoint
                 if (currentCheckpointIndex + 1 != Checkpoints.Count)
                 {
-                    m.ParticlesEnabled(false);
+                    checkpoint.ParticlesEnabled(false);
                     int nextCheckpointIndex = currentCheckpointIndex + 1 == Checkpoints.Count ? 0 : currentCheckpointIndex + 1;
                     Checkpoints[nextCheckpointIndex].ParticlesEnabled(true);
                     //particles on the following checkpoint

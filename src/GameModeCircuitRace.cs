@@ -73,9 +73,9 @@ public class GameModeCircuitRace : MonoBehaviour
 
     }
 
-    public void OnVehicleHitCheckPointTrigger(CheckPoint m, Driver driver)
+    public void OnVehicleHitCheckPointTrigger(CheckPoint checkpoint, Driver driver)
     {
-        int currentCheckpointIndex = Checkpoints.IndexOf(m);
+        int currentCheckpointIndex = Checkpoints.IndexOf(checkpoint);
 
         if (driver.LastCheckpointIndex + 1 == currentCheckpointIndex || (driver.LastCheckpointIndex == Checkpoints.Count - 1 && currentCheckpointIndex == 0))
         {
@@ -134,7 +134,7 @@ public class GameModeCircuitRace : MonoBehaviour
                 int nextCheckpointIndex = currentCheckpointIndex + 1 == Checkpoints.Count ? 0 : currentCheckpointIndex + 1;
                 if (driver.currentLap <= GameSettings.Instance.laps)
                 {
-                    m.ParticlesEnabled(false);
+                    checkpoint.ParticlesEnabled(false);
 
                     Checkpoints[nextCheckpointIndex].ParticlesEnabled(true);
 
@@ -147,7 +147,7 @@ public class GameModeCircuitRace : MonoBehaviour
                 }
                 else if (nextCheckpointIndex == 0)
                 {
-                    m.ParticlesEnabled(false);
+                    checkpoint.ParticlesEnabled(false);
 
                     Checkpoints[nextCheckpointIndex].ParticlesEnabled(true);
                 }

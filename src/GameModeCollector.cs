@@ -183,7 +183,7 @@ public class GameModeCollector : MonoBehaviour
         }
     }
 
-    public void OnVehicleHitCollectibleTrigger(Collectible m, Driver driver)
+    public void OnVehicleHitCollectibleTrigger(Collectible collectible, Driver driver)
     {
         if ((GameLogic.Instance.GameState != GameState.Racing)) return;
 
@@ -193,9 +193,9 @@ public class GameModeCollector : MonoBehaviour
 
         driver.hasCollectibleTarget = false;
 
-        m.GetComponent<Collider>().enabled = false;
-        TeleportCollectible(m);
-        m.GetComponent<Collider>().enabled = true;
+        collectible.GetComponent<Collider>().enabled = false;
+        TeleportCollectible(collectible);
+        collectible.GetComponent<Collider>().enabled = true;
 
         bool gameOver = false;
 
@@ -335,16 +335,16 @@ public class GameModeCollector : MonoBehaviour
 
     private int getLeadingCarIndex()
     {
-        int ind = 0;
-        int min = -1;
+        int leadingIndex = 0;
+        int leadingScore = -1;
         for (int i = 0; i < GameLogic.Instance.vehicles.Count; ++i)
         {
-            if (GameLogic.Instance.vehicles[i].Score > min)
+            if (GameLogic.Instance.vehicles[i].Score > leadingScore)
             {
-                ind = i;
-                min = GameLogic.Instance.vehicles[i].Score;
+                leadingIndex = i;
+                leadingScore = GameLogic.Instance.vehicles[i].Score;
             }
         }
-        return ind;
+        return leadingIndex;
     }
 }

@@ -115,9 +115,9 @@ public class GameModeKnockout : MonoBehaviour {
         }
     }
 
-    public void OnVehicleHitCheckPointTrigger(CheckPoint m, Driver driver)
+    public void OnVehicleHitCheckPointTrigger(CheckPoint checkpoint, Driver driver)
     {
-        int currentCheckIndex = Checkpoints.IndexOf(m);
+        int currentCheckIndex = Checkpoints.IndexOf(checkpoint);
         if (driver.LastCheckpointIndex + 1 == currentCheckIndex || (driver.LastCheckpointIndex == Checkpoints.Count - 1 && currentCheckIndex == 0))
         {
             currentCheckIndex = driver.LastCheckpointIndex == Checkpoints.Count - 1 ? 0 : currentCheckIndex;
@@ -176,7 +176,7 @@ public class GameModeKnockout : MonoBehaviour {
                 int nextCheckPoint = currentCheckIndex + 1 == Checkpoints.Count ? 0 : currentCheckIndex + 1;
                 if (driver.currentLap <= GameSettings.Instance.laps)
                 {
-                    m.ParticlesEnabled(false);
+                    checkpoint.ParticlesEnabled(false);
                     Checkpoints[nextCheckPoint].ParticlesEnabled(true);
                     nextCheckPoint = nextCheckPoint + 1 == Checkpoints.Count ? 0 : nextCheckPoint + 1;
                     if (nextCheckPoint != 1)
@@ -189,7 +189,7 @@ public class GameModeKnockout : MonoBehaviour {
                 {
                     if (nextCheckPoint == 0)
                     {
-                        m.ParticlesEnabled(false);
+                        checkpoint.ParticlesEnabled(false);
                         Checkpoints[nextCheckPoint].ParticlesEnabled(true);
                     }
                 }
