@@ -10,7 +10,7 @@ public class DebugUtil : MonoBehaviour
     /// Reads the texture back through RenderTexture.active and then restores the previous active
     /// target, so later rendering is not redirected. The file is JPG at quality 100.
     /// </summary>
-    public void DumpRenderTexture(RenderTexture rt, string pngOutPath)
+    public void DumpRenderTexture(RenderTexture rt, string jpgOutPath)
     {
         var oldRT = RenderTexture.active;
 
@@ -22,7 +22,7 @@ public class DebugUtil : MonoBehaviour
 
         var bytes = tex.EncodeToJPG(100);
         Destroy(tex);
-        File.WriteAllBytes(pngOutPath, bytes);
+        File.WriteAllBytes(jpgOutPath, bytes);
     }
 
     void Update()
