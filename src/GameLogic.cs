@@ -2681,13 +2681,11 @@ public class GameLogic : MonoBehaviour
 
 	public void OnLeftHandSelect()
 	{
-		Image[] array = righthandimages;
-		foreach (Image image in array)
+		foreach (Image image in righthandimages)
 		{
 			image.color = Color.white;
 		}
-		array = lefthandimages;
-		foreach (Image image in array)
+		foreach (Image image in lefthandimages)
 		{
 			image.color = activeColor;
 		}
@@ -2696,13 +2694,11 @@ public class GameLogic : MonoBehaviour
 
 	public void OnRightHandSelect()
 	{
-		Image[] array = righthandimages;
-		foreach (Image image in array)
+		foreach (Image image in righthandimages)
 		{
 			image.color = activeColor;
 		}
-		array = lefthandimages;
-		foreach (Image image in array)
+		foreach (Image image in lefthandimages)
 		{
 			image.color = Color.white;
 		}
